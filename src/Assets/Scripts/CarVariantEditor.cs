@@ -1,0 +1,8 @@
+using System;
+using UnityEngine;
+
+public class CarVariantEditor : MonoBehaviour
+{
+    [NonSerialized]
+    public string CarVariantId;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+[System.Serializable]
+public class CarUpgradesData {
+    
+    public string ModelName;
+    
+    public CarUpgrades Upgrades;
+    }

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CarModelNameAttribute : PropertyAttribute 
+{
+    /* no members */
+}

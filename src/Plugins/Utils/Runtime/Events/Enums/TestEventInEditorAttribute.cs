@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class TestEventInEditorAttribute : PropertyAttribute
+{
+    public TestEventInEditorAttribute()
+    {
+
+    }
+}

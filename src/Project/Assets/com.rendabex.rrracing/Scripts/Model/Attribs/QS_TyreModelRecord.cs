@@ -1,0 +1,34 @@
+using System;
+using UnityEngine;
+
+[System.Serializable]
+public class TyreModelRecord : QuickSheetRecord<TyreModelRecord>
+{
+	// Fields.
+	[SerializeField] private string m_key;
+	[SerializeField] private string m_model;
+	[SerializeField] private string m_thumbnail;
+
+	// Construction.
+	public TyreModelRecord(
+    TyreModelsData data
+  ) {
+    m_key = data.Key;
+    m_model = data.Model;
+    m_thumbnail = data.Thumbnail;
+	}
+
+	// Inherited members.
+	public override string Key() {
+	  return m_key;
+	}
+    
+  // Properties.
+  public string Thumbnail() {
+    return m_thumbnail;
+  }
+
+  public string Model() {
+    return m_model;
+  }
+}

@@ -1,0 +1,33 @@
+using System;
+using UnityEngine;
+
+[System.Serializable]
+public class UpgradeResourcesData
+{
+	[SerializeField] private GUID id;
+	public GUID ID { get { return id; } set { id = value; } }
+
+	[SerializeField] private string displayname;
+	public string Displayname { get { return displayname; } set { displayname = value; } }
+
+	[SerializeField] private string imagename;
+	public string Imagename { get { return imagename; } set { imagename = value; } }
+
+	[SerializeField] private CarUpgradeType carupgradetype;
+	public CarUpgradeType CARUPGRADETYPE { get { return carupgradetype; } set { carupgradetype = value; } }
+
+	[SerializeField] private int category;
+	public int Category { get { return category; } set { category = value; } }
+
+	[SerializeField] private Manufacturer manufacturer;
+	public Manufacturer MANUFACTURER { get { return manufacturer; } set { manufacturer = value; } }
+
+	[SerializeField] private int goldprice;
+	public int Goldprice { get { return goldprice; } set { goldprice = value; } }
+
+	[SerializeField] private int cashsellprice;
+	public int Cashsellprice { get { return cashsellprice; } set { cashsellprice = value; } }
+
+	[SerializeField] private int maxamount;
+	public int Maxamount { get { return maxamount; } set { maxamount = value; } }
+}

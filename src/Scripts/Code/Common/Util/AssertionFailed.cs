@@ -1,0 +1,9 @@
+using System;
+
+public class AssertionFailed : Exception
+{
+	public AssertionFailed(string message)
+		: base(message)
+	{
+	}
+}

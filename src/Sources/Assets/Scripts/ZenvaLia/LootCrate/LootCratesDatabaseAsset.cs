@@ -1,0 +1,7 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class LootCratesDatabaseAsset : ScriptableObject
+{
+    public List<LootCrateData> Data = new List<LootCrateData>();
+}

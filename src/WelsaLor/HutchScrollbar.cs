@@ -1,0 +1,3 @@
+using UnityEngine.UI;
+
+public class HutchScrollbar : Scrollbar {}
