@@ -1,0 +1,274 @@
+// Stand-in for UnityEngine.Resources and TextAsset (Unity engine, not rebuilt). Assets are files under
+// Resources/ beside the program: a ScriptableObject is Resources/<path>.json filled into a new instance;
+// a TextAsset is <path>.txt, .bytes or .json; a prefab (asked for as a GameObject or a component) is a
+// GameObject carrying the MonoBehaviour named by the last part of the path, its serialized fields
+// filled from <path>.json where that exists, and its null Component or GameObject fields filled with
+// blank placeholder children (missing scene wiring). Other art is a blank placeholder of its type.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        readonly byte[] m_bytes;
+
+        public TextAsset() : this("") { }
+
+        public TextAsset(string text) { m_bytes = System.Text.Encoding.UTF8.GetBytes(text); }
+
+        internal TextAsset(byte[] bytes) { m_bytes = bytes; }
+
+        public string text { get { return System.Text.Encoding.UTF8.GetString(m_bytes); } }
+        public byte[] bytes { get { return m_bytes; } }
+
+        public override string ToString() { return text; }
+    }
+
+    public static class Resources
+    {
+        const int k_placeholderDepth = 3;
+
+        static readonly Dictionary<string, Object> s_cache = new Dictionary<string, Object>();
+        static Dictionary<string, Type> s_typesByName;
+
+        public static string Folder { get { return System.IO.Path.Combine(AppContext.BaseDirectory, "Resources"); } }
+
+        internal static void Reset() { s_cache.Clear(); }
+
+        public static Object Load(string path) { return Load(path, typeof(Object)); }
+        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            string key = systemTypeInstance.FullName + ":" + path;
+            Object asset;
+            if (s_cache.TryGetValue(key, out asset) && asset)
+            {
+                return asset;
+            }
+            asset = LoadUncached(path, systemTypeInstance);
+            if (asset != null)
+            {
+                s_cache[key] = asset;
+            }
+            return asset;
+        }
+
+        public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
+
+        public static ResourceRequest LoadAsync(string path, Type type)
+        {
+            ResourceRequest request = new ResourceRequest();
+            request.m_asset = Load(path, type);
+            request.Complete();
+            return request;
+        }
+
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            List<T> list = new List<T>();
+            string folder = System.IO.Path.Combine(Folder, path);
+            if (Directory.Exists(folder))
+            {
+                foreach (string file in Directory.GetFiles(folder))
+                {
+                    T asset = Load<T>(path.TrimEnd('/') + "/" + System.IO.Path.GetFileNameWithoutExtension(file));
+                    if (asset != null && !list.Contains(asset))
+                    {
+                        list.Add(asset);
+                    }
+                }
+            }
+            return list.ToArray();
+        }
+
+        public static AsyncOperation UnloadUnusedAssets()
+        {
+            AsyncOperation operation = new AsyncOperation();
+            operation.Complete();
+            return operation;
+        }
+
+        public static Object[] FindObjectsOfTypeAll(Type type)
+        {
+            List<Object> list = new List<Object>(PlayerLoop.LiveObjects(type, true));
+            foreach (Object asset in s_cache.Values)
+            {
+                if (asset && type.IsInstanceOfType(asset) && !list.Contains(asset))
+                {
+                    list.Add(asset);
+                }
+            }
+            return list.ToArray();
+        }
+
+        static string FileFor(string path, params string[] extensions)
+        {
+            foreach (string extension in extensions)
+            {
+                string file = System.IO.Path.Combine(Folder, path + extension);
+                if (File.Exists(file))
+                {
+                    return file;
+                }
+            }
+            return null;
+        }
+
+        internal static Type TypeNamed(string name)
+        {
+            if (s_typesByName == null)
+            {
+                s_typesByName = new Dictionary<string, Type>();
+                foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+                {
+                    Type[] types;
+                    try
+                    {
+                        types = assembly.GetTypes();
+                    }
+                    catch (ReflectionTypeLoadException e)
+                    {
+                        types = e.Types;
+                    }
+                    foreach (Type t in types)
+                    {
+                        if (t != null && typeof(Object).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition && !s_typesByName.ContainsKey(t.Name))
+                        {
+                            s_typesByName[t.Name] = t;
+                        }
+                    }
+                }
+            }
+            Type type;
+            return s_typesByName.TryGetValue(name, out type) ? type : null;
+        }
+
+        static Object LoadUncached(string path, Type type)
+        {
+            string last = path.Substring(path.LastIndexOf('/') + 1);
+            Type named = TypeNamed(last);
+            if (named != null && !type.IsAssignableFrom(named) && !(typeof(GameObject) == type && typeof(MonoBehaviour).IsAssignableFrom(named)))
+            {
+                named = null;
+            }
+            if (typeof(TextAsset) == type || (type == typeof(Object) && named == null && FileFor(path, ".txt", ".bytes") != null))
+            {
+                string file = FileFor(path, ".txt", ".bytes", ".json");
+                return file == null ? null : new TextAsset(File.ReadAllBytes(file)) { name = last };
+            }
+            if (typeof(ScriptableObject).IsAssignableFrom(type) || (named != null && typeof(ScriptableObject).IsAssignableFrom(named)))
+            {
+                string file = FileFor(path, ".json");
+                Type soType = named ?? type;
+                if (file == null || soType.IsAbstract)
+                {
+                    return null;
+                }
+                ScriptableObject so = ScriptableObject.CreateUnloaded(soType);
+                so.name = last;
+                JsonUtility.FromJsonOverwrite(File.ReadAllText(file), so);
+                FillDefaults(so, 0);
+                so.RunOnEnable();
+                return so;
+            }
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) || (named != null && typeof(MonoBehaviour).IsAssignableFrom(named)))
+            {
+                Type componentType = named ?? (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract ? type : null);
+                if (componentType == null || !typeof(Component).IsAssignableFrom(componentType))
+                {
+                    return null;
+                }
+                GameObject prefab = MakePrefab(path, last, componentType);
+                return type == typeof(GameObject) || type == typeof(Object) ? prefab : (Object)prefab.GetComponent(type);
+            }
+            if (type.IsAbstract || type == typeof(Object) || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
+            {
+                return null;
+            }
+            Object art = (Object)Activator.CreateInstance(type, true);
+            art.name = last;
+            return art;
+        }
+
+        static GameObject MakePrefab(string path, string name, Type componentType)
+        {
+            GameObject prefab = new GameObject(name, true);
+            prefab.m_isAsset = true;
+            Component component = prefab.AddComponent(componentType);
+            string file = FileFor(path, ".json");
+            if (file != null)
+            {
+                JsonUtility.FromJsonOverwrite(File.ReadAllText(file), component);
+            }
+            FillPlaceholders(component, 0);
+            return prefab;
+        }
+
+        // Unity never leaves a serialized array, list, string or plain class null in a loaded asset.
+        static void FillDefaults(object target, int depth)
+        {
+            foreach (FieldInfo f in Object.SerializedFields(target.GetType()))
+            {
+                if (f.GetValue(target) != null)
+                {
+                    continue;
+                }
+                Type t = f.FieldType;
+                if (t.IsArray)
+                {
+                    f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
+                }
+                else if (t == typeof(string))
+                {
+                    f.SetValue(target, "");
+                }
+                else if (!typeof(Object).IsAssignableFrom(t) && !t.IsValueType && depth < 7)
+                {
+                    object value = Activator.CreateInstance(t, true);
+                    FillDefaults(value, depth + 1);
+                    f.SetValue(target, value);
+                }
+            }
+        }
+
+        static void FillPlaceholders(Component component, int depth)
+        {
+            FillDefaults(component, 0);
+            if (depth >= k_placeholderDepth)
+            {
+                return;
+            }
+            foreach (FieldInfo f in Object.SerializedFields(component.GetType()))
+            {
+                Type t = f.FieldType;
+                bool isComponent = typeof(Component).IsAssignableFrom(t) && !t.IsAbstract;
+                if ((!isComponent && t != typeof(GameObject)) || f.GetValue(component) as Object != null)
+                {
+                    continue;
+                }
+                GameObject child = new GameObject(f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name, component.transform is RectTransform);
+                child.m_isAsset = true;
+                child.transform.SetParent(component.transform, false);
+                if (t == typeof(GameObject))
+                {
+                    f.SetValue(component, child);
+                }
+                else if (typeof(Transform).IsAssignableFrom(t))
+                {
+                    f.SetValue(component, t == typeof(RectTransform) ? child.AddComponent(t) : child.transform);
+                }
+                else
+                {
+                    Component placeholder = child.AddComponent(t);
+                    f.SetValue(component, placeholder);
+                    FillPlaceholders(placeholder, depth + 1);
+                }
+            }
+        }
+    }
+}

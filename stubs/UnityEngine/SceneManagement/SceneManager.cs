@@ -1,0 +1,115 @@
+// Stand-in for UnityEngine.SceneManagement (Unity engine, not rebuilt). Scenes are not files here: the
+// host (the Player, a test) fills a table of scene names, each with the code that creates its root
+// objects. LoadScene takes effect at the start of the next frame, as in Unity: what is not
+// DontDestroyOnLoad is destroyed, the scene's roots are created and sceneLoaded is raised.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode
+    {
+        Single,
+        Additive
+    }
+
+    public struct Scene
+    {
+        internal string m_name;
+        internal int m_buildIndex;
+
+        public string name { get { return m_name; } }
+        public int buildIndex { get { return m_buildIndex; } }
+        public bool isLoaded { get { return m_name != null; } }
+        public bool IsValid() { return m_name != null; }
+
+        public GameObject[] GetRootGameObjects()
+        {
+            List<GameObject> roots = new List<GameObject>();
+            foreach (GameObject go in PlayerLoop.SceneObjects())
+            {
+                if (go.transform.parent == null && !go.m_dontDestroyOnLoad)
+                {
+                    roots.Add(go);
+                }
+            }
+            return roots.ToArray();
+        }
+    }
+
+    public static class SceneManager
+    {
+        static readonly List<KeyValuePair<string, Action>> s_table = new List<KeyValuePair<string, Action>>();
+        static Scene s_active;
+        static string s_pending;
+        static LoadSceneMode s_pendingMode;
+        static AsyncOperation s_pendingOperation;
+
+        public static event Action<Scene, LoadSceneMode> sceneLoaded;
+
+        public static int sceneCountInBuildSettings { get { return s_table.Count; } }
+
+        public static Scene GetActiveScene() { return s_active; }
+
+        // Host: a scene of the build, in build order, and what it holds.
+        public static void AddToBuild(string name, Action createRoots)
+        {
+            s_table.RemoveAll(p => p.Key == name);
+            s_table.Add(new KeyValuePair<string, Action>(name, createRoots));
+        }
+
+        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
+        public static void LoadScene(int sceneBuildIndex) { LoadScene(s_table[sceneBuildIndex].Key, LoadSceneMode.Single); }
+
+        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        {
+            if (s_table.FindIndex(p => p.Key == sceneName) < 0)
+            {
+                Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings");
+                return;
+            }
+            s_pending = sceneName;
+            s_pendingMode = mode;
+            s_pendingOperation = new AsyncOperation();
+        }
+
+        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
+
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        {
+            LoadScene(sceneName, mode);
+            return s_pendingOperation;
+        }
+
+        internal static void LoadPending()
+        {
+            if (s_pending == null)
+            {
+                return;
+            }
+            string name = s_pending;
+            AsyncOperation operation = s_pendingOperation;
+            s_pending = null;
+            if (s_pendingMode == LoadSceneMode.Single)
+            {
+                foreach (GameObject root in s_active.GetRootGameObjects())
+                {
+                    Object.DestroyImmediate(root);
+                }
+            }
+            int index = s_table.FindIndex(p => p.Key == name);
+            s_active = new Scene { m_name = name, m_buildIndex = index };
+            Time.LevelLoadTime = Time.time;
+            s_table[index].Value?.Invoke();
+            sceneLoaded?.Invoke(s_active, s_pendingMode);
+            operation.Complete();
+        }
+
+        internal static void Reset()
+        {
+            s_active = default(Scene);
+            s_pending = null;
+            sceneLoaded = null;
+        }
+    }
+}
