@@ -1,0 +1,62 @@
+// Stand-in for UnityEngine.Random (Unity engine, not rebuilt): a seedable generator over System.Random with the members the game calls.
+using System;
+
+namespace UnityEngine
+{
+    public static class Random
+    {
+        // The state is the seed plus the count of draws made since seeding; restoring it replays the draws.
+        [Serializable]
+        public struct State
+        {
+            internal int seed;
+            internal long draws;
+        }
+
+        static int s_Seed = Environment.TickCount;
+        static long s_Draws;
+        static System.Random s_Rng = new System.Random(s_Seed);
+
+        public static void InitState(int seed)
+        {
+            s_Seed = seed;
+            s_Draws = 0;
+            s_Rng = new System.Random(seed);
+        }
+
+        public static State state
+        {
+            get { return new State { seed = s_Seed, draws = s_Draws }; }
+            set
+            {
+                InitState(value.seed);
+                for (long i = 0; i < value.draws; i++) Next();
+            }
+        }
+
+        static double Next()
+        {
+            s_Draws++;
+            return s_Rng.NextDouble();
+        }
+
+        public static float value { get { return (float)Next(); } }
+
+        // Float range: min and max both included.
+        public static float Range(float minInclusive, float maxInclusive)
+        {
+            float t = (float)Next();
+            return minInclusive + (maxInclusive - minInclusive) * t;
+        }
+
+        // Int range: max excluded; an empty range gives min.
+        public static int Range(int minInclusive, int maxExclusive)
+        {
+            if (maxExclusive <= minInclusive) return minInclusive;
+            long span = (long)maxExclusive - minInclusive;
+            long offset = (long)(Next() * span);
+            if (offset >= span) offset = span - 1;
+            return (int)(minInclusive + offset);
+        }
+    }
+}
