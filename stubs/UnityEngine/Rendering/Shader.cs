@@ -1,7 +1,64 @@
-// Stand-in for UnityEngine.Shader (Unity engine, not rebuilt): rendering is not rebuilt; it holds its values.
+// Stand-in for UnityEngine.Shader (Unity engine, not rebuilt): shaders are not compiled; Find gives the one
+// shader of each name, PropertyToID a stable id per property name, and the global values and keywords
+// are held for whoever reads them.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
-    public class Shader : Object
+    public sealed class Shader : Object
     {
+        static readonly Dictionary<string, Shader> s_shaders = new Dictionary<string, Shader>();
+        static readonly Dictionary<string, int> s_propertyIds = new Dictionary<string, int>();
+        static readonly PropertySheet s_globals = new PropertySheet();
+        static readonly HashSet<string> s_keywords = new HashSet<string>();
+
+        // The blank placeholder that Resources.Load makes for missing art.
+        Shader() { }
+
+        public int renderQueue { get { return (int)Rendering.RenderQueue.Geometry; } }
+
+        public static Shader Find(string name)
+        {
+            if (string.IsNullOrEmpty(name))
+            {
+                return null;
+            }
+            Shader shader;
+            if (!s_shaders.TryGetValue(name, out shader) || !shader)
+            {
+                shader = new Shader { name = name };
+                s_shaders[name] = shader;
+            }
+            return shader;
+        }
+
+        public static int PropertyToID(string name)
+        {
+            int id;
+            if (!s_propertyIds.TryGetValue(name, out id))
+            {
+                id = s_propertyIds.Count + 1;
+                s_propertyIds[name] = id;
+            }
+            return id;
+        }
+
+        public static void SetGlobalFloat(string name, float value) { s_globals.SetFloat(PropertyToID(name), value); }
+        public static void SetGlobalFloat(int nameID, float value) { s_globals.SetFloat(nameID, value); }
+        public static void SetGlobalColor(string name, Color value) { s_globals.SetVector(PropertyToID(name), value); }
+        public static void SetGlobalColor(int nameID, Color value) { s_globals.SetVector(nameID, value); }
+        public static void SetGlobalVector(string name, Vector4 value) { s_globals.SetVector(PropertyToID(name), value); }
+        public static void SetGlobalVector(int nameID, Vector4 value) { s_globals.SetVector(nameID, value); }
+
+        public static float GetGlobalFloat(string name) { return s_globals.GetFloat(PropertyToID(name)); }
+        public static float GetGlobalFloat(int nameID) { return s_globals.GetFloat(nameID); }
+        public static Color GetGlobalColor(string name) { return s_globals.GetVector(PropertyToID(name)); }
+        public static Color GetGlobalColor(int nameID) { return s_globals.GetVector(nameID); }
+        public static Vector4 GetGlobalVector(string name) { return s_globals.GetVector(PropertyToID(name)); }
+        public static Vector4 GetGlobalVector(int nameID) { return s_globals.GetVector(nameID); }
+
+        public static void EnableKeyword(string keyword) { s_keywords.Add(keyword); }
+        public static void DisableKeyword(string keyword) { s_keywords.Remove(keyword); }
+        public static bool IsKeywordEnabled(string keyword) { return s_keywords.Contains(keyword); }
     }
 }

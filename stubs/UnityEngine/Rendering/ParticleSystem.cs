@@ -1,0 +1,54 @@
+// Stand-in for UnityEngine.ParticleSystem (Unity engine, not rebuilt): particles are not simulated; the
+// system holds its module settings. Modules are views onto their system, as in Unity: setting a value on
+// a copy of the module sets it on the system.
+namespace UnityEngine
+{
+    public enum ParticleSystemCurveMode
+    {
+        Constant = 0,
+        Curve = 1,
+        TwoCurves = 2,
+        TwoConstants = 3
+    }
+
+    public sealed class ParticleSystem : Component
+    {
+        [SerializeField] MinMaxCurve m_rateOverTime = new MinMaxCurve(10f);
+
+        public EmissionModule emission { get { return new EmissionModule(this); } }
+
+        // Removes the particles alive; none ever are.
+        public void Clear() { }
+
+        [System.Serializable]
+        public struct MinMaxCurve
+        {
+            [SerializeField] ParticleSystemCurveMode m_mode;
+            [SerializeField] float m_constantMin;
+            [SerializeField] float m_constantMax;
+
+            public MinMaxCurve(float constant)
+            {
+                m_mode = ParticleSystemCurveMode.Constant;
+                m_constantMin = 0f;
+                m_constantMax = constant;
+            }
+
+            public ParticleSystemCurveMode mode { get { return m_mode; } set { m_mode = value; } }
+            public float constant { get { return m_constantMax; } set { m_constantMax = value; } }
+            public float constantMin { get { return m_constantMin; } set { m_constantMin = value; } }
+            public float constantMax { get { return m_constantMax; } set { m_constantMax = value; } }
+
+            public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
+        }
+
+        public struct EmissionModule
+        {
+            readonly ParticleSystem m_system;
+
+            internal EmissionModule(ParticleSystem system) { m_system = system; }
+
+            public MinMaxCurve rateOverTime { get { return m_system.m_rateOverTime; } set { m_system.m_rateOverTime = value; } }
+        }
+    }
+}

@@ -1,0 +1,129 @@
+// Stand-in for UnityEngine.Renderer, MeshRenderer and TrailRenderer (Unity engine, not rebuilt): nothing is
+// drawn; a renderer holds its materials, property block and settings. Reading material gives the renderer
+// its own copy of the shared material, as Unity does; bounds are the mesh's bounds in world space, and it
+// is visible when an enabled camera has those bounds in view.
+using System.Collections.Generic;
+using UnityEngine.Rendering;
+
+namespace UnityEngine
+{
+    public class Renderer : Component
+    {
+        [SerializeField] bool m_enabled = true;
+        [SerializeField] Material[] m_materials = new Material[0];
+        [SerializeField] ShadowCastingMode m_shadowCastingMode = ShadowCastingMode.On;
+        [SerializeField] bool m_receiveShadows = true;
+        [SerializeField] LightProbeUsage m_lightProbeUsage = LightProbeUsage.BlendProbes;
+        [SerializeField] ReflectionProbeUsage m_reflectionProbeUsage = ReflectionProbeUsage.BlendProbes;
+        readonly List<Material> m_instances = new List<Material>();
+        readonly PropertySheet m_propertyBlock = new PropertySheet();
+
+        public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
+        public ShadowCastingMode shadowCastingMode { get { return m_shadowCastingMode; } set { m_shadowCastingMode = value; } }
+        public bool receiveShadows { get { return m_receiveShadows; } set { m_receiveShadows = value; } }
+        public LightProbeUsage lightProbeUsage { get { return m_lightProbeUsage; } set { m_lightProbeUsage = value; } }
+        public ReflectionProbeUsage reflectionProbeUsage { get { return m_reflectionProbeUsage; } set { m_reflectionProbeUsage = value; } }
+
+        public Material sharedMaterial
+        {
+            get { return m_materials.Length > 0 ? m_materials[0] : null; }
+            set
+            {
+                if (m_materials.Length == 0)
+                {
+                    m_materials = new Material[1];
+                }
+                m_materials[0] = value;
+            }
+        }
+
+        public Material[] sharedMaterials
+        {
+            get { return (Material[])m_materials.Clone(); }
+            set { m_materials = (Material[])(value ?? new Material[0]).Clone(); }
+        }
+
+        // The renderer's own copy of its first material, made on first use.
+        public Material material
+        {
+            get
+            {
+                Material shared = sharedMaterial;
+                if (shared == null || m_instances.Contains(shared))
+                {
+                    return shared;
+                }
+                Material instance = new Material(shared) { name = shared.name + " (Instance)" };
+                m_instances.Add(instance);
+                sharedMaterial = instance;
+                return instance;
+            }
+            set { sharedMaterial = value; }
+        }
+
+        public void SetPropertyBlock(MaterialPropertyBlock properties)
+        {
+            if (properties == null)
+            {
+                m_propertyBlock.Clear();
+            }
+            else
+            {
+                m_propertyBlock.CopyFrom(properties.m_properties);
+            }
+        }
+
+        public void GetPropertyBlock(MaterialPropertyBlock dest) { dest.m_properties.CopyFrom(m_propertyBlock); }
+
+        // Whether an enabled camera has it in view: nothing is drawn, so this is the cameras' culling alone.
+        public bool isVisible
+        {
+            get
+            {
+                if (!m_enabled || !gameObject.activeInHierarchy)
+                {
+                    return false;
+                }
+                Bounds box = bounds;
+                foreach (Object o in PlayerLoop.LiveObjects(typeof(Camera), false))
+                {
+                    if (((Camera)o).enabled && ((Camera)o).Sees(box, gameObject.layer))
+                    {
+                        return true;
+                    }
+                }
+                return false;
+            }
+        }
+
+        // The world-space box around the mesh beside it (a point at the transform when there is none).
+        public Bounds bounds
+        {
+            get
+            {
+                MeshFilter filter = GetComponent<MeshFilter>();
+                if (filter == null || filter.sharedMesh == null)
+                {
+                    return new Bounds(transform.position, Vector3.zero);
+                }
+                Bounds local = filter.sharedMesh.bounds;
+                Matrix4x4 toWorld = transform.localToWorldMatrix;
+                Bounds world = new Bounds(toWorld.MultiplyPoint3x4(local.min), Vector3.zero);
+                for (int i = 1; i < 8; i++)
+                {
+                    Vector3 corner = new Vector3((i & 1) != 0 ? local.max.x : local.min.x, (i & 2) != 0 ? local.max.y : local.min.y, (i & 4) != 0 ? local.max.z : local.min.z);
+                    world.Encapsulate(toWorld.MultiplyPoint3x4(corner));
+                }
+                return world;
+            }
+        }
+    }
+
+    public class MeshRenderer : Renderer
+    {
+    }
+
+    public sealed class TrailRenderer : Renderer
+    {
+    }
+}
