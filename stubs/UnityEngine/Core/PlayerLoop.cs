@@ -127,6 +127,7 @@ namespace UnityEngine
                     Call(mb, "OnPostRender");
                 }
             }
+            Camera.RaiseFrameCallbacks();
 
             BeginGUI();
             CallActive("OnGUI");

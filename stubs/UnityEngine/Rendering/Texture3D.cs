@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Texture3D and Cubemap (Unity engine, not rebuilt): volume and cube textures
-// hold their size and format; their texels are not kept.
+// Stand-in for UnityEngine.Texture3D (Unity engine, not rebuilt): a volume texture holds its size and
+// format; its texels are not kept.
 namespace UnityEngine
 {
     public sealed class Texture3D : Texture
@@ -15,19 +15,6 @@ namespace UnityEngine
         }
 
         public int depth { get { return m_depth; } }
-        public TextureFormat format { get { return m_format; } }
-    }
-
-    public sealed class Cubemap : Texture
-    {
-        [SerializeField] TextureFormat m_format;
-
-        public Cubemap(int width, TextureFormat textureFormat, bool mipChain)
-        {
-            SetSize(width, width);
-            m_format = textureFormat;
-        }
-
         public TextureFormat format { get { return m_format; } }
     }
 }
