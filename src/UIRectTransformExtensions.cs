@@ -248,6 +248,18 @@ public static class RectTransformExtensions
         return rect.AddGroup<HorizontalLayoutGroup>(pivot, align);
     }
 
+    private static TGroup AddGroup<TGroup>(this RectTransform rect, Vector2 pivot, TextAnchor align)
+        where TGroup : HorizontalOrVerticalLayoutGroup
+    {
+        rect.pivot = pivot;
+        var group = rect.AddComponent<TGroup>();
+        group.childAlignment = align;
+        group.childForceExpandWidth = false;
+        group.childForceExpandHeight = false;
+        rect.AddContentFitter();
+        return group;
+    }
+
     public static Canvas AddOverlayCanvas(this RectTransform rect, float scale = 1, bool addRaycaster = false)
     {
         var go = rect.gameObject;

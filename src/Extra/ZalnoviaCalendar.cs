@@ -1,6 +1,6 @@
 using System;
 
-public class ZalnoviaCalendar : ZalnoviaSingleton<ZalnoviaCalendar>
+public class ZalnoviaCalendar : HutchSingleton<ZalnoviaCalendar>
 {
 	public enum CalendarParticipantRole
 	{

@@ -1,4 +1,4 @@
-public class ZalnoviaSupport : ZalnoviaSingleton<ZalnoviaSupport>
+public class ZalnoviaSupport : HutchSingleton<ZalnoviaSupport>
 {
 	public bool m_bEnableCOPPAMode = false;
 	

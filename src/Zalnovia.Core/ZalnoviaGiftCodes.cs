@@ -6,7 +6,7 @@ using UnityEngine;
 
 // Hash/Seen Promotional Code Handler
 
-public class ZalnoviaGiftCodes : ZalnoviaSingleton<ZalnoviaGiftCodes>
+public class ZalnoviaGiftCodes : HutchSingleton<ZalnoviaGiftCodes>
 {
 	private const int m_nMaxGiftCodes = 10;
 	

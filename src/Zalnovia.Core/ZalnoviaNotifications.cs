@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Prime31;
 
-public class ZalnoviaNotifications : ZalnoviaSingleton<ZalnoviaNotifications>
+public class ZalnoviaNotifications : HutchSingleton<ZalnoviaNotifications>
 {
 	private const string m_sAndroidNumLiveNotifsKey = "NumLiveNotifications";
 	private const string m_sAndroidLiveNotifIDBaseKey = "LiveNotificationID";
@@ -148,14 +148,14 @@ public class ZalnoviaNotifications : ZalnoviaSingleton<ZalnoviaNotifications>
     {
 		// Find or replace identical notification
 		ZalnoviaNotification notif = null;
-		if(!ZalnoviaSingleton<ZalnoviaNotifications>.Get.m_notifications.ContainsKey(sNotificationName))
+		if(!HutchSingleton<ZalnoviaNotifications>.Get.m_notifications.ContainsKey(sNotificationName))
 		{
 			notif = new ZalnoviaNotification();
-			ZalnoviaSingleton<ZalnoviaNotifications>.Get.m_notifications.Add(sNotificationName, notif);
+			HutchSingleton<ZalnoviaNotifications>.Get.m_notifications.Add(sNotificationName, notif);
 		}
 		else
 		{
-			notif = ZalnoviaSingleton<ZalnoviaNotifications>.Get.m_notifications[sNotificationName];
+			notif = HutchSingleton<ZalnoviaNotifications>.Get.m_notifications[sNotificationName];
 			EtceteraAndroid.cancelNotification(notif.m_nAndroidNotificationID);
 		}
 		
@@ -182,13 +182,13 @@ public class ZalnoviaNotifications : ZalnoviaSingleton<ZalnoviaNotifications>
 	public static void RemoveLocalNotification(string sNotificationName)
 	{
 		// Check if we have one first
-		if(!ZalnoviaSingleton<ZalnoviaNotifications>.Get.m_notifications.ContainsKey(sNotificationName))
+		if(!HutchSingleton<ZalnoviaNotifications>.Get.m_notifications.ContainsKey(sNotificationName))
 		{
 			return;
 		}
 		
 		// Find the notif kdef in our list
-		ZalnoviaNotification notif = ZalnoviaSingleton<ZalnoviaNotifications>.Get.m_notifications[sNotificationName];
+		ZalnoviaNotification notif = HutchSingleton<ZalnoviaNotifications>.Get.m_notifications[sNotificationName];
 		
 		// Remove the pref registration of this notif ID
 		int nNotifCount = ZalnoviaPlayerPrefs.GetInt(ZalnoviaNotifications.m_sAndroidNumLiveNotifsKey);
@@ -205,7 +205,7 @@ public class ZalnoviaNotifications : ZalnoviaSingleton<ZalnoviaNotifications>
 		EtceteraAndroid.cancelNotification(notif.m_nAndroidNotificationID);
 		
 		// Stop knowing about it
-		ZalnoviaSingleton<ZalnoviaNotifications>.Get.m_notifications.Remove(sNotificationName);
+		HutchSingleton<ZalnoviaNotifications>.Get.m_notifications.Remove(sNotificationName);
 	}
 	
 	public static void RemoveAllLocalNotifications()
@@ -221,7 +221,7 @@ public class ZalnoviaNotifications : ZalnoviaSingleton<ZalnoviaNotifications>
 			}
 		}
 		ZalnoviaPlayerPrefs.SetInt(ZalnoviaNotifications.m_sAndroidNumLiveNotifsKey, 0);
-		ZalnoviaSingleton<ZalnoviaNotifications>.Get.m_notifications.Clear();
+		HutchSingleton<ZalnoviaNotifications>.Get.m_notifications.Clear();
 	}
     
     public static void ProcessReceivedNotifications()

@@ -5,7 +5,7 @@ using UnityEngine;
 // PlayerPrefs-like interface with optional
 // cloud backup.
 
-public sealed class ZalnoviaPlayerPrefs : ZalnoviaSingleton<ZalnoviaPlayerPrefs> {
+public sealed class ZalnoviaPlayerPrefs : HutchSingleton<ZalnoviaPlayerPrefs> {
 	// Cloud prefs provider needed?
 	public interface ICloudPrefsProvider {
 		// Properties

@@ -174,7 +174,7 @@ public class RaceController : MonoBehaviour
                 RaceEvent = RaceEventPayload.RaceEvent;
             }
 
-            RaceEventData = ZalnoviaSingleton<Game>.Get.RaceDatabase.GetRaceEventData(RaceEvent.ID);
+            RaceEventData = HutchSingleton<Game>.Get.RaceDatabase.GetRaceEventData(RaceEvent.ID);
 
             int tier = RaceEventPayload == null ? 1 : RaceEventPayload.Tier;
             TierData tierData = TierDatabase.Get(tier);
@@ -199,7 +199,7 @@ public class RaceController : MonoBehaviour
                 variantName = DefaultCarVariant.name;
             }
 
-            CarCustomisation customisation = ZalnoviaSingleton<Game>.Get.CarCustomisations.GetCustomisation(carSave.ID);
+            CarCustomisation customisation = HutchSingleton<Game>.Get.CarCustomisations.GetCustomisation(carSave.ID);
             CarVariant variant = null;
             if (variantName.Length != 0)
                 variant = CarVariant.Load(variantName);
@@ -612,7 +612,7 @@ public class RaceController : MonoBehaviour
                 enable = false;
         }
 
-        if (!ZalnoviaSingleton<Game>.Get.Fuel.CanSpendFuel(RaceEvent.FuelCost))
+        if (!HutchSingleton<Game>.Get.Fuel.CanSpendFuel(RaceEvent.FuelCost))
             enable = false;
 
         return enable;
@@ -629,7 +629,7 @@ public class RaceController : MonoBehaviour
             Analytics.Race.Restart(Time.time - RaceStartTime, GetRacePosition(), PlayerCar.RevCounterResult, PlayerCar.SkillActionTracking);
         }
 
-        ZalnoviaSingleton<Game>.Get.Fuel.SpendFuel(RaceEvent.FuelCost);
+        HutchSingleton<Game>.Get.Fuel.SpendFuel(RaceEvent.FuelCost);
 
         PlayerCar.Reset();
         if (PlayerInputsLocal != null)

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 [DebuggableClass(DebugPanelFlags.None)]
-public class NotificationsManager : ZalnoviaSingleton<NotificationsManager>
+public class NotificationsManager : HutchSingleton<NotificationsManager>
 {
     [SerializeField]
     int m_upgradeReminderTimeSecs = 1 * 60 * 60;

@@ -141,7 +141,7 @@ public static class DateTimeExtensions
   /// </summary>
   /// <param name="timestamp">Seconds since 1 Jan 1970 UTC.</param>
   /// <returns>Equivalent UTC date/time.</returns>
-  public static DateTime FromUnixTimestamp(int timestamp)
+  public static DateTime FromUnixTimestamp(this int timestamp)
   {
     return UnixEpoch.AddSeconds(timestamp);
   }

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public static class ObjectExtensions
 {
-	public static void DestroyASAP(Object obj)
+	public static void DestroyASAP(this Object obj)
 	{
 		Object.Destroy(obj);
 	}

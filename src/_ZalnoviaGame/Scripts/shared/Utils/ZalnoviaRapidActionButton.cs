@@ -458,7 +458,7 @@ public class ZalnoviaRapidActionButton : ZalnoviaEventTrigger, ICloneAndDeprecat
     {
         if (soundClipName != SoundClipNames.None)
         {
-            EventRouter.Global.RouteEvent(ZalnoviaAudioEventCode.PlayOneShotSound, soundClipName);
+            EventRouter.Global.RouteEvent(HutchAudioEventCode.PlayOneShotSound, soundClipName);
         }
     }
     private void SetPressed(bool isPressed)

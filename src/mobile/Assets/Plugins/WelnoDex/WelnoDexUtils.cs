@@ -1,9 +1,9 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-public sealed class WelnoDexUtils
+public static class WelnoDexUtils
 {
-	public static string GetComponentPath(MonoBehaviour component)
+	public static string GetComponentPath(this MonoBehaviour component)
 	{
 		GameObject source = component.gameObject;
 		string path = "/" + source.name;

@@ -61,7 +61,7 @@ public abstract class IAPPopupBase<T> : ZalnoviaPopupBase<T> where T : ZalnoviaP
 
     protected bool IsStoreAvailable()
     {
-        return ZalnoviaSingleton<IAPManager>.Get.IsStoreAvailable();
+        return HutchSingleton<IAPManager>.Get.IsStoreAvailable();
     }
  
     protected virtual void IAPBlockerPopupClosed()

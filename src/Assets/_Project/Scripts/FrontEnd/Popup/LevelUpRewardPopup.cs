@@ -26,7 +26,7 @@ public class LevelUpRewardPopup : ZalnoviaPopupBase<LevelUpRewardPopup.Data>
         int level = ZalnoviaSaveManager<Save>.Current.Level;
         m_levelText.text = (level + 1).ToString();
 
-        LevelData levelData = ZalnoviaSingleton<Game>.Get.Levelling.GetLevelData(level - 1);
+        LevelData levelData = HutchSingleton<Game>.Get.Levelling.GetLevelData(level - 1);
 
         if (m_levelRewards.Length > 0)
         {
@@ -54,7 +54,7 @@ public class LevelUpRewardPopup : ZalnoviaPopupBase<LevelUpRewardPopup.Data>
             {
                 if (levelData.m_augments[i].IsValid && activeRewardIndex < m_levelRewards.Length)
                 {
-                    UpgradeAugmentsData augment = ZalnoviaSingleton<Game>.Get.CarUpgradesDatabase.GetAugment(levelData.m_augments[i]);
+                    UpgradeAugmentsData augment = HutchSingleton<Game>.Get.CarUpgradesDatabase.GetAugment(levelData.m_augments[i]);
                     m_levelRewards[activeRewardIndex].gameObject.SetActive(true);
                     m_levelRewards[activeRewardIndex].Init(augment.Imagename, augment.Displayname);
                     activeRewardIndex++;
@@ -67,7 +67,7 @@ public class LevelUpRewardPopup : ZalnoviaPopupBase<LevelUpRewardPopup.Data>
             {
                 if (levelData.m_resources[i].m_id.IsValid && activeRewardIndex < m_levelRewards.Length)
                 {
-                    UpgradeResourcesData resource = ZalnoviaSingleton<Game>.Get.CarUpgradesDatabase.GetResource(levelData.m_resources[i].m_id);
+                    UpgradeResourcesData resource = HutchSingleton<Game>.Get.CarUpgradesDatabase.GetResource(levelData.m_resources[i].m_id);
                     m_levelRewards[activeRewardIndex].gameObject.SetActive(true);
                     m_levelRewards[activeRewardIndex].Init(resource.Imagename, string.Format("x{0} {1}", levelData.m_resources[i].m_amount, resource.Displayname));
                     activeRewardIndex++;
@@ -78,7 +78,7 @@ public class LevelUpRewardPopup : ZalnoviaPopupBase<LevelUpRewardPopup.Data>
 
             if (levelData.m_lootCrateId.IsValid)
             {
-				m_lootCrate = ZalnoviaSingleton<Game>.Get.LootCratesDatabase.GetLootCrateByGuid(levelData.m_lootCrateId);
+				m_lootCrate = HutchSingleton<Game>.Get.LootCratesDatabase.GetLootCrateByGuid(levelData.m_lootCrateId);
                 m_levelRewards[activeRewardIndex].gameObject.SetActive(true);
 				m_levelRewards[activeRewardIndex].Init("chest_closed", m_lootCrate.m_displayName);
 				activeRewardIndex++;

@@ -48,7 +48,7 @@ public class OutOfFuelPopup : IAPPopupBase<OutOfFuelPopup.Data>
     {
         base.RefreshContent(parameter);
 
-        Fuel fuel = ZalnoviaSingleton<Game>.Get.Fuel;
+        Fuel fuel = HutchSingleton<Game>.Get.Fuel;
 
         if (m_fillAllItem != null)
         {
@@ -78,7 +78,7 @@ public class OutOfFuelPopup : IAPPopupBase<OutOfFuelPopup.Data>
 
         if (m_permanentFuelUpgradePanel != null)
         {
-            if (ZalnoviaSingleton<Game>.Get.Fuel.IsUpgraded)
+            if (HutchSingleton<Game>.Get.Fuel.IsUpgraded)
             {
                 m_permanentFuelUpgradePanel.SetActive(false);
             }
@@ -97,7 +97,7 @@ public class OutOfFuelPopup : IAPPopupBase<OutOfFuelPopup.Data>
     {
         if(parameter is string && ((string)parameter) == m_iapId)
         {
-            ZalnoviaSingleton<Game>.Get.Fuel.IsUpgraded = true;
+            HutchSingleton<Game>.Get.Fuel.IsUpgraded = true;
 
             m_permanentFuelUpgradePanel.SetActive(false);
         }
@@ -108,7 +108,7 @@ public class OutOfFuelPopup : IAPPopupBase<OutOfFuelPopup.Data>
         if (IsStoreAvailable() && m_permanentFuelPriceText != null)
         {
             string priceString;
-            ZalnoviaSingleton<IAPManager>.Get.GetIAPFormattedPrice(m_iapId, out priceString);
+            HutchSingleton<IAPManager>.Get.GetIAPFormattedPrice(m_iapId, out priceString);
             m_permanentFuelPriceText.text = priceString;
         }
     }
@@ -117,7 +117,7 @@ public class OutOfFuelPopup : IAPPopupBase<OutOfFuelPopup.Data>
     {
         if (ZalnoviaSaveManager<Save>.Current.Gold >= m_fillAllPrice)
         {
-            Fuel fuel = ZalnoviaSingleton<Game>.Get.Fuel;
+            Fuel fuel = HutchSingleton<Game>.Get.Fuel;
 
             if (fuel.GetFuel() < fuel.MaxFuel())
             {
@@ -134,7 +134,7 @@ public class OutOfFuelPopup : IAPPopupBase<OutOfFuelPopup.Data>
 
     public void OnPermanentFuelUpgradeClicked()
     {
-        if (!ZalnoviaSingleton<Game>.Get.Fuel.IsUpgraded)
+        if (!HutchSingleton<Game>.Get.Fuel.IsUpgraded)
         {
             PurchaseConfirmationPopup.Data data = new PurchaseConfirmationPopup.Data(PurchasePermanentUpgrade);
             EventRouter.Global.RouteEvent(WelnoDexEventCode.OpenPopup, new object[] { PopupNames.PurchaseConfirmationPopup, data });
@@ -143,7 +143,7 @@ public class OutOfFuelPopup : IAPPopupBase<OutOfFuelPopup.Data>
 
     protected void Update()
     {
-        Fuel fuel = ZalnoviaSingleton<Game>.Get.Fuel;
+        Fuel fuel = HutchSingleton<Game>.Get.Fuel;
 
         if (fuel.GetFuel() != 0)
         {
@@ -161,14 +161,14 @@ public class OutOfFuelPopup : IAPPopupBase<OutOfFuelPopup.Data>
             }
         }
 
-        if(ZalnoviaSingleton<Game>.Get.Fuel.GetFuel() == ZalnoviaSingleton<Game>.Get.Fuel.MaxFuel())
+        if(HutchSingleton<Game>.Get.Fuel.GetFuel() == HutchSingleton<Game>.Get.Fuel.MaxFuel())
         {
             m_nextFuelText.text = "MAX FUEL";
             m_nextFuelButtonText.text = "CLOSE";
         }
         else
         {
-            TimeSpan timeUntilFuelAdded = ZalnoviaSingleton<Game>.Get.Fuel.TimeUntilFuelAdded();
+            TimeSpan timeUntilFuelAdded = HutchSingleton<Game>.Get.Fuel.TimeUntilFuelAdded();
 
             m_nextFuelText.text = string.Format("1 Fuel In: {0:D2}:{1:D2}", timeUntilFuelAdded.Minutes, timeUntilFuelAdded.Seconds);
             m_nextFuelButtonText.text = "WAIT";
@@ -179,7 +179,7 @@ public class OutOfFuelPopup : IAPPopupBase<OutOfFuelPopup.Data>
     {
         ZalnoviaSaveManager<Save>.Current.Gold -= m_fillAllPrice;
 
-        Fuel fuel = ZalnoviaSingleton<Game>.Get.Fuel;
+        Fuel fuel = HutchSingleton<Game>.Get.Fuel;
         fuel.AddFuel(fuel.MaxFuel() - fuel.GetFuel());
 
         m_fillAllItem.SetActive(false);
@@ -188,7 +188,7 @@ public class OutOfFuelPopup : IAPPopupBase<OutOfFuelPopup.Data>
 
     private void AddFuel()
     {
-        Fuel fuel = ZalnoviaSingleton<Game>.Get.Fuel;
+        Fuel fuel = HutchSingleton<Game>.Get.Fuel;
         fuel.AddFuel(m_fillAmount);
 
         if (fuel.GetFuel() == fuel.MaxFuel())
@@ -200,6 +200,6 @@ public class OutOfFuelPopup : IAPPopupBase<OutOfFuelPopup.Data>
 
     private void PurchasePermanentUpgrade()
     {
-        ZalnoviaSingleton<IAPManager>.Get.StartIAPPurchase(m_iapId);
+        HutchSingleton<IAPManager>.Get.StartIAPPurchase(m_iapId);
     }
 }

@@ -32,7 +32,7 @@ public class PauseRacePopup : ZalnoviaPopupBase<ZalnoviaPopupData>
             if(RaceController.RaceEventPayload != null)
             {
                 bool isStillRacing = RaceController.Get.PlayerCar.RaceState == CarController.eRaceState.Racing;
-                bool hasEnoughFuel = ZalnoviaSingleton<Game>.Get.Fuel.CanSpendFuel(RaceController.RaceEventPayload.RaceEvent.FuelCost);
+                bool hasEnoughFuel = HutchSingleton<Game>.Get.Fuel.CanSpendFuel(RaceController.RaceEventPayload.RaceEvent.FuelCost);
                 bool allowedForRace = !RaceController.RaceEventPayload.IsAttemptingSuperBoostBossRace || RaceController.RaceEventPayload.SuperBoostBossRaceAvailable;
 
                 bool interactable = isStillRacing && (RaceController.RaceEventPayload == null || (hasEnoughFuel && allowedForRace));
