@@ -1,0 +1,209 @@
+// Stand-in for UnityEngine.Animator (Unity engine, not rebuilt): keeps its parameters (triggers stay
+// set until reset, as nothing consumes them), the state last played and the time spent in it. Clips
+// are art that is not rebuilt: a state lasts one second, as an empty state does in Unity, and its
+// time runs with the game clock (or the unscaled one) times speed, plus what Update adds.
+using System.Collections.Generic;
+using System.Text;
+
+namespace UnityEngine
+{
+    public enum AnimatorUpdateMode
+    {
+        Normal,
+        AnimatePhysics,
+        UnscaledTime
+    }
+
+    public class Animator : Behaviour
+    {
+        const string k_baseLayer = "Base Layer.";
+        const float k_stateLength = 1f;
+
+        static uint[] s_crcTable;
+
+        [SerializeField] RuntimeAnimatorController m_controller;
+        [SerializeField] float m_speed = 1f;
+        [SerializeField] AnimatorUpdateMode m_updateMode;
+        readonly Dictionary<int, bool> m_bools = new Dictionary<int, bool>();
+        readonly Dictionary<int, float> m_floats = new Dictionary<int, float>();
+        readonly Dictionary<int, int> m_ints = new Dictionary<int, int>();
+        int m_stateHash;
+        int m_statePathHash;
+        float m_stateTime;
+        float m_clockMark;
+
+        public RuntimeAnimatorController runtimeAnimatorController
+        {
+            get { return m_controller; }
+            set
+            {
+                m_controller = value;
+                Rebind();
+            }
+        }
+
+        public float speed
+        {
+            get { return m_speed; }
+            set
+            {
+                Advance();
+                m_speed = value;
+            }
+        }
+
+        public AnimatorUpdateMode updateMode
+        {
+            get { return m_updateMode; }
+            set
+            {
+                Advance();
+                m_updateMode = value;
+                m_clockMark = Clock;
+            }
+        }
+
+        float Clock { get { return m_updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledTime : Time.time; } }
+
+        // Unity's name hash: the CRC-32 of the UTF-8 name.
+        public static int StringToHash(string name)
+        {
+            if (s_crcTable == null)
+            {
+                uint[] table = new uint[256];
+                for (uint n = 0; n < 256; n++)
+                {
+                    uint c = n;
+                    for (int k = 0; k < 8; k++)
+                    {
+                        c = (c & 1) != 0 ? 0xEDB88320u ^ (c >> 1) : c >> 1;
+                    }
+                    table[n] = c;
+                }
+                s_crcTable = table;
+            }
+            uint crc = 0xFFFFFFFFu;
+            foreach (byte b in Encoding.UTF8.GetBytes(name ?? ""))
+            {
+                crc = s_crcTable[(crc ^ b) & 0xFF] ^ (crc >> 8);
+            }
+            return (int)(crc ^ 0xFFFFFFFFu);
+        }
+
+        #region Parameters
+
+        public void SetTrigger(string name) { m_bools[StringToHash(name)] = true; }
+        public void SetTrigger(int id) { m_bools[id] = true; }
+        public void ResetTrigger(string name) { m_bools[StringToHash(name)] = false; }
+        public void ResetTrigger(int id) { m_bools[id] = false; }
+        public void SetBool(string name, bool value) { m_bools[StringToHash(name)] = value; }
+        public void SetBool(int id, bool value) { m_bools[id] = value; }
+        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
+
+        public bool GetBool(int id)
+        {
+            bool value;
+            return m_bools.TryGetValue(id, out value) && value;
+        }
+
+        public void SetFloat(string name, float value) { m_floats[StringToHash(name)] = value; }
+        public void SetFloat(int id, float value) { m_floats[id] = value; }
+        public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
+
+        public float GetFloat(int id)
+        {
+            float value;
+            return m_floats.TryGetValue(id, out value) ? value : 0f;
+        }
+
+        public void SetInteger(string name, int value) { m_ints[StringToHash(name)] = value; }
+        public void SetInteger(int id, int value) { m_ints[id] = value; }
+        public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
+
+        public int GetInteger(int id)
+        {
+            int value;
+            return m_ints.TryGetValue(id, out value) ? value : 0;
+        }
+
+        #endregion
+
+        #region States
+
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
+        {
+            string shortName = stateName.StartsWith(k_baseLayer) ? stateName.Substring(k_baseLayer.Length) : stateName;
+            Enter(StringToHash(shortName), StringToHash(k_baseLayer + shortName), normalizedTime);
+        }
+
+        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
+        {
+            Enter(stateNameHash, stateNameHash, normalizedTime);
+        }
+
+        // Without a given time, a state already playing goes on and another starts from its beginning.
+        void Enter(int shortHash, int pathHash, float normalizedTime)
+        {
+            Advance();
+            bool same = m_stateHash == shortHash && m_stateHash != 0;
+            m_stateHash = shortHash;
+            m_statePathHash = pathHash;
+            if (!float.IsNegativeInfinity(normalizedTime))
+            {
+                m_stateTime = normalizedTime * k_stateLength;
+            }
+            else if (!same)
+            {
+                m_stateTime = 0f;
+            }
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            if (m_stateHash == 0)
+            {
+                return new AnimatorStateInfo();
+            }
+            Advance();
+            return new AnimatorStateInfo
+            {
+                m_fullPathHash = m_statePathHash,
+                m_shortNameHash = m_stateHash,
+                m_normalizedTime = m_stateTime / k_stateLength,
+                m_length = k_stateLength,
+                m_speed = m_speed
+            };
+        }
+
+        public void Update(float deltaTime)
+        {
+            Advance();
+            m_stateTime += deltaTime * m_speed;
+        }
+
+        // Back to no state and no parameters set, as the controller starts.
+        public void Rebind()
+        {
+            m_bools.Clear();
+            m_floats.Clear();
+            m_ints.Clear();
+            m_stateHash = 0;
+            m_statePathHash = 0;
+            m_stateTime = 0f;
+            m_clockMark = Clock;
+        }
+
+        // Adds the clock's time since the last look, while the animator runs.
+        void Advance()
+        {
+            float now = Clock;
+            if (isActiveAndEnabled && now > m_clockMark)
+            {
+                m_stateTime += (now - m_clockMark) * m_speed;
+            }
+            m_clockMark = now;
+        }
+
+        #endregion
+    }
+}

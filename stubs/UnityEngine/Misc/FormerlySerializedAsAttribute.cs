@@ -1,0 +1,16 @@
+// Stand-in for UnityEngine.Serialization.FormerlySerializedAsAttribute (Unity engine, not rebuilt):
+// the name a serialized field had before it was renamed.
+using System;
+
+namespace UnityEngine.Serialization
+{
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    public class FormerlySerializedAsAttribute : Attribute
+    {
+        readonly string m_oldName;
+
+        public FormerlySerializedAsAttribute(string oldName) { m_oldName = oldName; }
+
+        public string oldName { get { return m_oldName; } }
+    }
+}
