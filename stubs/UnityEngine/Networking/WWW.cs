@@ -34,7 +34,11 @@ namespace UnityEngine
             {
                 if (m_texture == null)
                 {
-                    m_texture = TextureLoader.Load(m_bytes);
+                    m_texture = new Texture2D(2, 2);
+                    if (m_bytes != null)
+                    {
+                        m_texture.LoadImage(m_bytes);
+                    }
                 }
                 return m_texture;
             }
