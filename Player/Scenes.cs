@@ -4,13 +4,10 @@ using UnityEngine.SceneManagement;
 
 public static class Scenes
 {
-    public const string k_boot = "Boot";
-    public const string k_frontend = "Frontend";
-
     public static void AddToBuild()
     {
-        SceneManager.AddToBuild(k_boot, Boot);
-        SceneManager.AddToBuild(k_frontend, null);
+        SceneManager.AddToBuild("Assets/Scenes/Boot.unity", Boot);
+        SceneManager.AddToBuild("Assets/Scenes/Frontend.unity", null);
     }
 
     // The first scene: the boot loader, once it is in the build.

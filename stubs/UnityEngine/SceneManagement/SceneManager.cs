@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.SceneManagement (Unity engine, not rebuilt). Scenes are not files here: the
-// host (the Player, a test) fills a table of scene names, each with the code that creates its root
-// objects. LoadScene takes effect at the start of the next frame, as in Unity: what is not
+// host (the Player, a test) fills a table of scenes by their path in the project, each with the code
+// that creates its root objects; a scene's name is the file name of its path. LoadScene takes effect at the start of the next frame, as in Unity: what is not
 // DontDestroyOnLoad is destroyed, the scene's roots are created and sceneLoaded is raised.
 using System;
 using System.Collections.Generic;
@@ -51,11 +51,19 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() { return s_active; }
 
-        // Host: a scene of the build, in build order, and what it holds.
-        public static void AddToBuild(string name, Action createRoots)
+        // Host: a scene of the build, in build order, by its path (e.g. "Assets/Scenes/Boot.unity"), and
+        // what it holds.
+        public static void AddToBuild(string path, Action createRoots)
         {
-            s_table.RemoveAll(p => p.Key == name);
-            s_table.Add(new KeyValuePair<string, Action>(name, createRoots));
+            s_table.RemoveAll(p => p.Key == path);
+            s_table.Add(new KeyValuePair<string, Action>(path, createRoots));
+        }
+
+        internal static string PathOf(int buildIndex) { return s_table[buildIndex].Key; }
+
+        static int IndexOf(string sceneName)
+        {
+            return s_table.FindIndex(p => p.Key == sceneName || System.IO.Path.GetFileNameWithoutExtension(p.Key) == sceneName);
         }
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
@@ -63,7 +71,7 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
-            if (s_table.FindIndex(p => p.Key == sceneName) < 0)
+            if (IndexOf(sceneName) < 0)
             {
                 Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings");
                 return;
@@ -97,8 +105,8 @@ namespace UnityEngine.SceneManagement
                     Object.DestroyImmediate(root);
                 }
             }
-            int index = s_table.FindIndex(p => p.Key == name);
-            s_active = new Scene { m_name = name, m_buildIndex = index };
+            int index = IndexOf(name);
+            s_active = new Scene { m_name = System.IO.Path.GetFileNameWithoutExtension(s_table[index].Key), m_buildIndex = index };
             Time.LevelLoadTime = Time.time;
             s_table[index].Value?.Invoke();
             sceneLoaded?.Invoke(s_active, s_pendingMode);
@@ -111,5 +119,10 @@ namespace UnityEngine.SceneManagement
             s_pending = null;
             sceneLoaded = null;
         }
+    }
+
+    public static class SceneUtility
+    {
+        public static string GetScenePathByBuildIndex(int buildIndex) { return SceneManager.PathOf(buildIndex); }
     }
 }
