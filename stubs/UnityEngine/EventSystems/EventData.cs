@@ -1,0 +1,32 @@
+// Stand-in for UnityEngine.EventSystems.BaseEventData and PointerEventData (Unity engine, not rebuilt):
+// what an event carries to its handlers (pointer id, button, positions, press, click count).
+namespace UnityEngine.EventSystems
+{
+    public class BaseEventData
+    {
+        public BaseEventData(EventSystem eventSystem) { }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public enum InputButton
+        {
+            Left = 0,
+            Right = 1,
+            Middle = 2
+        }
+
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+
+        public int pointerId { get; set; }
+        public InputButton button { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 delta { get; set; }
+        public Vector2 pressPosition { get; set; }
+        public int clickCount { get; set; }
+        public GameObject pointerPress { get; set; }
+        public RaycastResult pointerPressRaycast { get; set; }
+
+        public Camera pressEventCamera { get { return pointerPressRaycast.module != null ? pointerPressRaycast.module.eventCamera : null; } }
+    }
+}
