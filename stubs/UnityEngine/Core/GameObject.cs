@@ -168,6 +168,7 @@ namespace UnityEngine
                 }
             }
             Component c = (Component)Activator.CreateInstance(componentType, true);
+            FillDefaults(c, 0);
             c.m_gameObject = this;
             m_components.Add(c);
             if (!m_isAsset)

@@ -214,7 +214,7 @@ namespace UnityEngine
             {
                 return true;
             }
-            if (t.IsInterface || t.IsAbstract || t.IsGenericTypeDefinition || typeof(Delegate).IsAssignableFrom(t))
+            if (t.IsInterface || t.IsAbstract || t.IsGenericType || typeof(Delegate).IsAssignableFrom(t) || (t.Namespace ?? "").StartsWith("System"))
             {
                 return false;
             }
@@ -273,5 +273,32 @@ namespace UnityEngine
         }
 
         #endregion
+
+        // Unity never leaves a serialized array, string or plain class null in an object it makes.
+        internal static void FillDefaults(object target, int depth)
+        {
+            foreach (FieldInfo f in Object.SerializedFields(target.GetType()))
+            {
+                if (f.GetValue(target) != null)
+                {
+                    continue;
+                }
+                Type t = f.FieldType;
+                if (t.IsArray)
+                {
+                    f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
+                }
+                else if (t == typeof(string))
+                {
+                    f.SetValue(target, "");
+                }
+                else if (!typeof(Object).IsAssignableFrom(t) && !t.IsValueType && depth < 7)
+                {
+                    object value = Activator.CreateInstance(t, true);
+                    FillDefaults(value, depth + 1);
+                    f.SetValue(target, value);
+                }
+            }
+        }
     }
 }

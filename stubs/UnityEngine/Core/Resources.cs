@@ -172,7 +172,7 @@ namespace UnityEngine
                 ScriptableObject so = ScriptableObject.CreateUnloaded(soType);
                 so.name = last;
                 JsonUtility.FromJsonOverwrite(File.ReadAllText(file), so);
-                FillDefaults(so, 0);
+                Object.FillDefaults(so, 0);
                 so.RunOnEnable();
                 return so;
             }
@@ -209,36 +209,8 @@ namespace UnityEngine
             return prefab;
         }
 
-        // Unity never leaves a serialized array, list, string or plain class null in a loaded asset.
-        static void FillDefaults(object target, int depth)
-        {
-            foreach (FieldInfo f in Object.SerializedFields(target.GetType()))
-            {
-                if (f.GetValue(target) != null)
-                {
-                    continue;
-                }
-                Type t = f.FieldType;
-                if (t.IsArray)
-                {
-                    f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
-                }
-                else if (t == typeof(string))
-                {
-                    f.SetValue(target, "");
-                }
-                else if (!typeof(Object).IsAssignableFrom(t) && !t.IsValueType && depth < 7)
-                {
-                    object value = Activator.CreateInstance(t, true);
-                    FillDefaults(value, depth + 1);
-                    f.SetValue(target, value);
-                }
-            }
-        }
-
         static void FillPlaceholders(Component component, int depth)
         {
-            FillDefaults(component, 0);
             if (depth >= k_placeholderDepth)
             {
                 return;

@@ -11,6 +11,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+            FillDefaults(so, 0);
             so.name = "";
             PlayerLoop.CallMessageOnObject(so, "Awake");
             so.RunOnEnable();
