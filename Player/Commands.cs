@@ -38,6 +38,17 @@ public static class Commands
                 Input.ReleaseKey(key);
                 PlayerLoop.RunFrames(1);
                 return true;
+            case "show":
+                PhoneScreen.Show(output);
+                return true;
+            case "tap":
+                if (!PhoneScreen.Tap(argument))
+                {
+                    output.WriteLine("tap: nothing to tap at " + argument);
+                    return true;
+                }
+                PlayerLoop.RunFrames(1);
+                return true;
             case "quit":
                 PlayerLoop.Quit();
                 return false;

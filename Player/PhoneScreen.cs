@@ -1,0 +1,119 @@
+// What the Player shows of the phone's screen and how it touches it: the visible texts and buttons of
+// the active UI (uGUI and IMGUI), and a tap on a button by its hierarchy path.
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static class PhoneScreen
+{
+    public static string PathOf(Transform t)
+    {
+        return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+    }
+
+    static List<Transform> Roots()
+    {
+        List<Transform> roots = new List<Transform>();
+        foreach (Transform t in Object.FindObjectsOfType<Transform>())
+        {
+            if (t.parent == null)
+            {
+                roots.Add(t);
+            }
+        }
+        roots.Sort((a, b) => a.GetInstanceID().CompareTo(b.GetInstanceID()));
+        return roots;
+    }
+
+    // The open screens, popups and overlays (the objects of a class named so), their visible texts
+    // and buttons, and what IMGUI drew in the last frame.
+    public static void Show(TextWriter output)
+    {
+        foreach (Transform root in Roots())
+        {
+            ShowTree(root, output);
+        }
+        foreach (GUIItem item in GUIRecord.Items)
+        {
+            if (item.Kind == GUIItemKind.Button || item.Kind == GUIItemKind.Toggle || item.Text.Length > 0)
+            {
+                output.WriteLine("  gui " + item.Kind.ToString().ToLower() + " \"" + item.Text + "\"");
+            }
+        }
+    }
+
+    static void ShowTree(Transform t, TextWriter output)
+    {
+        if (!t.gameObject.activeInHierarchy)
+        {
+            return;
+        }
+        foreach (MonoBehaviour behaviour in t.GetComponents<MonoBehaviour>())
+        {
+            string type = behaviour.GetType().Name;
+            if (type.EndsWith("Screen") || type.EndsWith("Popup") || type.EndsWith("Overlay"))
+            {
+                output.WriteLine(type + " (" + PathOf(t) + ")");
+                break;
+            }
+        }
+        Text text = t.GetComponent<Text>();
+        if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
+        {
+            output.WriteLine("  \"" + text.text.Replace("\n", " ") + "\"");
+        }
+        Selectable selectable = t.GetComponent<Selectable>();
+        if (selectable != null && selectable.enabled)
+        {
+            output.WriteLine("  [" + (selectable.interactable ? "button" : "disabled") + "] " + PathOf(t));
+        }
+        foreach (Transform child in t)
+        {
+            ShowTree(child, output);
+        }
+    }
+
+    // The active object at this hierarchy path, or at the only path that ends so.
+    public static GameObject Find(string path)
+    {
+        GameObject found = null;
+        foreach (Transform t in Object.FindObjectsOfType<Transform>())
+        {
+            string full = PathOf(t);
+            if (full == path)
+            {
+                return t.gameObject;
+            }
+            if (full.EndsWith("/" + path))
+            {
+                found = found == null ? t.gameObject : null;
+            }
+        }
+        return found;
+    }
+
+    // Presses and releases a finger on the object, as the event system sends it to the first handler
+    // up the hierarchy; else clicks the IMGUI button showing that text.
+    public static bool Tap(string path)
+    {
+        GameObject target = Find(path);
+        if (target != null)
+        {
+            PointerEventData data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerUpHandler);
+            ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
+            return true;
+        }
+        GUIItem item = GUIRecord.Find(path);
+        if (item != null)
+        {
+            GUIRecord.Click(item.Rect.center);
+            PlayerLoop.RunFrames(2);
+            return true;
+        }
+        return false;
+    }
+}

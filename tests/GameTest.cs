@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Each test starts on an empty engine with its own save folder, and hears what the game logs.
+public abstract class GameTest : IDisposable
+{
+    protected readonly List<string> m_logs = new List<string>();
+    protected readonly List<string> m_errors = new List<string>();
+
+    protected GameTest()
+    {
+        PlayerLoop.Reset();
+        PlayerLoop.PersistentDataPath = Path.Combine(Path.GetTempPath(), "racing-game-tests", Guid.NewGuid().ToString("N"));
+        Application.logMessageReceived += OnLog;
+    }
+
+    void OnLog(string condition, string stackTrace, LogType type)
+    {
+        (type == LogType.Log || type == LogType.Warning ? m_logs : m_errors).Add(condition);
+    }
+
+    public virtual void Dispose()
+    {
+        Application.logMessageReceived -= OnLog;
+        PlayerLoop.Reset();
+    }
+}

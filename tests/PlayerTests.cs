@@ -1,0 +1,23 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// The start: the Player loads the first scene and answers its commands.
+public class PlayerTests : GameTest
+{
+    [Fact]
+    public void ThePlayerStartsOnTheFirstSceneRunsFramesAndQuits()
+    {
+        Program.Start();
+        Assert.Equal("Boot", SceneManager.GetActiveScene().name);
+
+        StringWriter output = new StringWriter();
+        Assert.True(Commands.Execute("frames 10", output));
+        Assert.Equal(11, Time.frameCount);
+        Assert.True(Commands.Execute("jump", output));
+        Assert.Contains("unknown command: jump", output.ToString());
+        Assert.False(Commands.Execute("quit", output));
+        Assert.True(PlayerLoop.QuitRequested);
+    }
+}
