@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
 /// The game's log, called instead of UnityEngine.Debug: messages with an optional topic, format
@@ -12,65 +13,47 @@ public static class Debug
 
     public static void Log(string format, params object[] args)
     {
-        UnityEngine.Debug.Log(Format(format, args));
+        Write(LogType.Log, null, null, format, args);
     }
 
     public static void Log(Topic topic, string format, params object[] args)
     {
-        if (LogTopics.Enabled(topic))
-        {
-            UnityEngine.Debug.Log(Format(topic, format, args));
-        }
+        Write(LogType.Log, topic, null, format, args);
     }
 
     public static void Log(Topic topic, UnityEngine.Object context, string format, params object[] args)
     {
-        if (LogTopics.Enabled(topic))
-        {
-            UnityEngine.Debug.Log(Format(topic, format, args), context);
-        }
+        Write(LogType.Log, topic, context, format, args);
     }
 
     public static void LogWarning(string format, params object[] args)
     {
-        UnityEngine.Debug.LogWarning(Format(format, args));
+        Write(LogType.Warning, null, null, format, args);
     }
 
     public static void LogWarning(Topic topic, string format, params object[] args)
     {
-        if (LogTopics.Enabled(topic))
-        {
-            UnityEngine.Debug.LogWarning(Format(topic, format, args));
-        }
+        Write(LogType.Warning, topic, null, format, args);
     }
 
     public static void LogWarning(Topic topic, UnityEngine.Object context, string format, params object[] args)
     {
-        if (LogTopics.Enabled(topic))
-        {
-            UnityEngine.Debug.LogWarning(Format(topic, format, args), context);
-        }
+        Write(LogType.Warning, topic, context, format, args);
     }
 
     public static void LogError(string format, params object[] args)
     {
-        UnityEngine.Debug.LogError(Format(format, args));
+        Write(LogType.Error, null, null, format, args);
     }
 
     public static void LogError(Topic topic, string format, params object[] args)
     {
-        if (LogTopics.Enabled(topic))
-        {
-            UnityEngine.Debug.LogError(Format(topic, format, args));
-        }
+        Write(LogType.Error, topic, null, format, args);
     }
 
     public static void LogError(Topic topic, UnityEngine.Object context, string format, params object[] args)
     {
-        if (LogTopics.Enabled(topic))
-        {
-            UnityEngine.Debug.LogError(Format(topic, format, args), context);
-        }
+        Write(LogType.Error, topic, context, format, args);
     }
 
     public static void LogException(Exception exception)
@@ -80,7 +63,7 @@ public static class Debug
 
     public static void LogException(Exception exception, string format, params object[] args)
     {
-        UnityEngine.Debug.LogError(Format(format, args));
+        Write(LogType.Error, null, null, format, args);
         UnityEngine.Debug.LogException(exception);
     }
 
@@ -88,10 +71,9 @@ public static class Debug
     {
         if (LogTopics.Enabled(topic))
         {
-            string message = Format(format, args);
-            if (message.Length > 0)
+            if (!string.IsNullOrEmpty(format))
             {
-                UnityEngine.Debug.LogError(Format(topic, message));
+                Write(LogType.Error, topic, null, format, args);
             }
             UnityEngine.Debug.LogException(exception);
         }
@@ -102,14 +84,29 @@ public static class Debug
         UnityEngine.Debug.Break();
     }
 
-    private static string Format(string format, object[] args)
+    private static void Write(LogType type, Topic? topic, UnityEngine.Object context, string format, object[] args)
     {
-        return args == null || args.Length == 0 ? format ?? "" : string.Format(format, args);
-    }
-
-    private static string Format(Topic topic, string format, params object[] args)
-    {
-        return "[" + topic + "] " + Format(format, args);
+        if (topic.HasValue && !LogTopics.Enabled(topic.Value))
+        {
+            return;
+        }
+        string message = args == null || args.Length == 0 ? format ?? "" : string.Format(format, args);
+        if (topic.HasValue)
+        {
+            message = "[" + topic.Value + "] " + message;
+        }
+        if (type == LogType.Error)
+        {
+            UnityEngine.Debug.LogError(message, context);
+        }
+        else if (type == LogType.Warning)
+        {
+            UnityEngine.Debug.LogWarning(message, context);
+        }
+        else
+        {
+            UnityEngine.Debug.Log(message, context);
+        }
     }
 
     #endregion

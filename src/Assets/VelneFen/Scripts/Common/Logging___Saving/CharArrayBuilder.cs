@@ -84,29 +84,25 @@ public class CharArrayBuilder
 
     public void Append(int value, string format)
     {
-        Span<char> number = stackalloc char[k_maxNumberChars];
-        int written;
-        if (value.TryFormat(number, out written, format))
-        {
-            Append(number.Slice(0, written), 0);
-        }
-        else
-        {
-            Append(value.ToString(format), 0);
-        }
+        AppendNumber(value, format);
     }
 
     public void Append(float value, string format)
     {
+        AppendNumber(value, format);
+    }
+
+    private void AppendNumber<T>(T value, string format) where T : ISpanFormattable
+    {
         Span<char> number = stackalloc char[k_maxNumberChars];
         int written;
-        if (value.TryFormat(number, out written, format))
+        if (value.TryFormat(number, out written, format, null))
         {
             Append(number.Slice(0, written), 0);
         }
         else
         {
-            Append(value.ToString(format), 0);
+            Append(value.ToString(format, null), 0);
         }
     }
 
