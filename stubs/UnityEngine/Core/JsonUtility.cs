@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.JsonUtility (Unity engine, not rebuilt): JSON of the fields Unity serializes
 // (public and [SerializeField]), handed on to Json.NET. A reference to an engine object is written as
-// its instance id; in the game's data files it may be given as a Resources path, which is loaded.
+// its instance id; in the game's data files it may be given as a Resources path, which is loaded, or as
+// "#Name", a component or object in the prefab being loaded.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -43,7 +44,12 @@ namespace UnityEngine
             public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
             {
                 JToken token = JToken.Load(reader);
-                return token.Type == JTokenType.String ? Resources.Load((string)token, objectType) : null;
+                if (token.Type != JTokenType.String)
+                {
+                    return null;
+                }
+                string reference = (string)token;
+                return reference.StartsWith("#") ? Resources.FindInLoadingPrefab(reference.Substring(1), objectType) : Resources.Load(reference, objectType);
             }
         }
 

@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
 {
@@ -195,52 +196,107 @@ namespace UnityEngine
             return art;
         }
 
+        static GameObject s_loadingPrefab;
+
         static GameObject MakePrefab(string path, string name, Type componentType)
         {
             GameObject prefab = new GameObject(name, true);
             prefab.m_isAsset = true;
             Component component = prefab.AddComponent(componentType);
             string file = FileFor(path, ".json");
-            if (file != null)
+            GameObject outer = s_loadingPrefab;
+            s_loadingPrefab = prefab;
+            try
             {
-                JsonUtility.FromJsonOverwrite(File.ReadAllText(file), component);
+                Fill(component, file == null ? null : JObject.Parse(File.ReadAllText(file)), 0);
             }
-            FillPlaceholders(component, 0);
+            finally
+            {
+                s_loadingPrefab = outer;
+            }
             return prefab;
         }
 
-        static void FillPlaceholders(Component component, int depth)
+        // Fills a prefab's component from its settings, then its null Component or GameObject fields with
+        // blank placeholder children. A placeholder's own settings may be given as the field's value: an
+        // object (for a GameObject: m_IsActive), or an array of objects for an array field.
+        static void Fill(Component component, JObject settings, int depth)
         {
-            if (depth >= k_placeholderDepth)
+            if (settings != null)
             {
-                return;
+                JsonUtility.FromJsonOverwrite(settings.ToString(), component);
             }
             foreach (FieldInfo f in Object.SerializedFields(component.GetType()))
             {
                 Type t = f.FieldType;
-                bool isComponent = typeof(Component).IsAssignableFrom(t) && !t.IsAbstract;
-                if ((!isComponent && t != typeof(GameObject)) || f.GetValue(component) as Object != null)
+                JToken value = settings?[f.Name];
+                if (t.IsArray && Placeable(t.GetElementType()) && value is JArray items)
                 {
-                    continue;
+                    Array array = (Array)f.GetValue(component);
+                    for (int i = 0; i < array.Length && i < items.Count; i++)
+                    {
+                        if (array.GetValue(i) as Object == null && items[i] is JObject item)
+                        {
+                            array.SetValue(Placeholder(component, f.Name + i, t.GetElementType(), item, depth), i);
+                        }
+                    }
                 }
-                GameObject child = new GameObject(f.Name.StartsWith("m_") ? f.Name.Substring(2) : f.Name, component.transform is RectTransform);
-                child.m_isAsset = true;
-                child.transform.SetParent(component.transform, false);
-                if (t == typeof(GameObject))
+                else if (Placeable(t) && f.GetValue(component) as Object == null && (depth < k_placeholderDepth || value is JObject))
                 {
-                    f.SetValue(component, child);
-                }
-                else if (typeof(Transform).IsAssignableFrom(t))
-                {
-                    f.SetValue(component, t == typeof(RectTransform) ? child.AddComponent(t) : child.transform);
-                }
-                else
-                {
-                    Component placeholder = child.AddComponent(t);
-                    f.SetValue(component, placeholder);
-                    FillPlaceholders(placeholder, depth + 1);
+                    f.SetValue(component, Placeholder(component, f.Name, t, value as JObject, depth));
                 }
             }
+        }
+
+        static bool Placeable(Type t)
+        {
+            return t == typeof(GameObject) || (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract);
+        }
+
+        static Object Placeholder(Component owner, string fieldName, Type t, JObject settings, int depth)
+        {
+            GameObject child = new GameObject(fieldName.StartsWith("m_") ? fieldName.Substring(2) : fieldName, owner.transform is RectTransform);
+            child.m_isAsset = true;
+            child.transform.SetParent(owner.transform, false);
+            if (t == typeof(GameObject))
+            {
+                child.m_activeSelf = settings?["m_IsActive"]?.Value<bool>() ?? true;
+                return child;
+            }
+            if (typeof(Transform).IsAssignableFrom(t))
+            {
+                return t == typeof(RectTransform) ? child.AddComponent(t) : child.transform;
+            }
+            Component placeholder = child.AddComponent(t);
+            Fill(placeholder, settings, depth + 1);
+            return placeholder;
+        }
+
+        // A reference written "#Name" in a prefab's settings: the component of that class, or the object of
+        // that name (or its component of the asked type), in the prefab being loaded.
+        internal static Object FindInLoadingPrefab(string name, Type type)
+        {
+            if (s_loadingPrefab == null)
+            {
+                return null;
+            }
+            List<GameObject> tree = new List<GameObject>();
+            s_loadingPrefab.CollectTree(tree);
+            foreach (GameObject go in tree)
+            {
+                foreach (Component c in go.m_components)
+                {
+                    if (c.GetType().Name == name && type.IsInstanceOfType(c))
+                    {
+                        return c;
+                    }
+                }
+                if (go.name == name)
+                {
+                    return type.IsInstanceOfType(go) ? go : (Object)go.GetComponent(type);
+                }
+            }
+            return null;
         }
     }
 }

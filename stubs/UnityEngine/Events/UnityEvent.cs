@@ -1,8 +1,10 @@
-// Stand-in for UnityEngine.Events.UnityEvent and UnityAction (Unity engine, not rebuilt): runtime
-// listeners called in the order they were added; they are not serialized, so a copy made by
-// Object.Instantiate starts without them.
+// Stand-in for UnityEngine.Events.UnityEvent and UnityAction (Unity engine, not rebuilt): the calls
+// saved with the object (persistent calls, as a prefab's settings give them: a target object and a
+// method name, with an argument) and then the runtime listeners, in the order they were added; runtime
+// listeners are not serialized, so a copy made by Object.Instantiate starts without them.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -11,10 +13,91 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     [Serializable]
+    public class PersistentCall
+    {
+        public Object m_Target;
+        public string m_MethodName;
+        public Object m_ObjectArgument;
+        public string m_StringArgument;
+        public int m_IntArgument;
+        public float m_FloatArgument;
+        public bool m_BoolArgument;
+
+        // Calls the target's method with the event's own argument where the method takes it, else with
+        // the saved argument of the method's parameter type.
+        internal void Invoke(object[] eventArgs)
+        {
+            if (m_Target == null || string.IsNullOrEmpty(m_MethodName))
+            {
+                return;
+            }
+            foreach (MethodInfo method in m_Target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
+            {
+                ParameterInfo[] parameters = method.GetParameters();
+                if (method.Name != m_MethodName || parameters.Length > 1)
+                {
+                    continue;
+                }
+                object[] args = parameters.Length == 0 ? null : new[] { Argument(parameters[0].ParameterType, eventArgs) };
+                try
+                {
+                    method.Invoke(m_Target, args);
+                }
+                catch (TargetInvocationException e)
+                {
+                    System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                }
+                return;
+            }
+            Debug.LogError("Method " + m_MethodName + " not found on " + m_Target);
+        }
+
+        object Argument(Type type, object[] eventArgs)
+        {
+            if (eventArgs.Length == 1 && type.IsInstanceOfType(eventArgs[0]))
+            {
+                return eventArgs[0];
+            }
+            if (type == typeof(string))
+            {
+                return m_StringArgument;
+            }
+            if (type == typeof(int))
+            {
+                return m_IntArgument;
+            }
+            if (type == typeof(float))
+            {
+                return m_FloatArgument;
+            }
+            if (type == typeof(bool))
+            {
+                return m_BoolArgument;
+            }
+            if (type.IsEnum)
+            {
+                return Enum.Parse(type, m_StringArgument);
+            }
+            return type.IsInstanceOfType(m_ObjectArgument) ? m_ObjectArgument : null;
+        }
+    }
+
+    [Serializable]
     public abstract class UnityEventBase
     {
+        [SerializeField]
+        List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
         [NonSerialized]
         readonly List<Delegate> m_listeners = new List<Delegate>();
+
+        protected void InvokePersistent(params object[] args)
+        {
+            foreach (PersistentCall call in m_PersistentCalls.ToArray())
+            {
+                call.Invoke(args);
+            }
+        }
 
         protected void AddDelegate(Delegate call)
         {
@@ -45,6 +128,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            InvokePersistent();
             foreach (Delegate d in Listeners())
             {
                 ((UnityAction)d)();
@@ -60,6 +144,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0)
         {
+            InvokePersistent(arg0);
             foreach (Delegate d in Listeners())
             {
                 ((UnityAction<T0>)d)(arg0);
@@ -75,6 +160,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0, T1 arg1)
         {
+            InvokePersistent(arg0, arg1);
             foreach (Delegate d in Listeners())
             {
                 ((UnityAction<T0, T1>)d)(arg0, arg1);
