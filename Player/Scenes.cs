@@ -10,8 +10,11 @@ public static class Scenes
         SceneManager.AddToBuild("Assets/Scenes/Frontend.unity", null);
     }
 
-    // The first scene: the boot loader, once it is in the build.
+    // The first scene: the boot loader, once it is in the build. A development build's tools start with
+    // the game; the game's own start (Game.Create) is not in the build yet, so the boot scene creates them.
     static void Boot()
     {
+        DebugPanel.Create();
+        DebuggableClassRenderer.Create();
     }
 }

@@ -58,7 +58,7 @@ public class GuiScrollContainer : GuiScrollBaseContainer {
     }
 
     public Vector2 Begin(bool alwaysShowHorizontal, bool alwaysShowVertical, params GUILayoutOption[] options) {
-        Begin(alwaysShowHorizontal, alwaysShowVertical);
+        base.Begin(alwaysShowHorizontal, alwaysShowVertical);
 
         return UpdatePosition(
             GUILayout.BeginScrollView(Position, alwaysShowHorizontal, alwaysShowVertical, options)

@@ -19,6 +19,14 @@ public static class ListExtensions
   }
 
   /// <summary>
+  /// Returns the last item.
+  /// </summary>
+  public static T Last<T>(this List<T> list)
+  {
+    return list[list.Count - 1];
+  }
+
+  /// <summary>
   /// Sorts the list in place by a key of each item; items with equal keys keep their order.
   /// </summary>
   public static void SortOn<T, TKey>(this List<T> list, Func<T, TKey> key)

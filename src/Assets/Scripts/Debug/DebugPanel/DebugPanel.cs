@@ -132,7 +132,9 @@ public class DebugPanel : PersistentSingleton<DebugPanel, DebugPanelSettings>
         BlockedRegions = new Dictionary<DebugSection, EventBlocker.Region>();
 
         enabled = false;
+#if !DEBUG_PANEL
         Destroy(gameObject);
+#endif
     }
 
     private GameObject CreateOpenButton()
@@ -174,6 +176,10 @@ public class DebugPanel : PersistentSingleton<DebugPanel, DebugPanelSettings>
         if (SingletonBehaviour<DebugPanel>.Instance.State.PinnedSections.Count > 0)
         {
             SetMode(eDisplayMode.ShowingPinned);
+        }
+        else
+        {
+            Open();
         }
     }
 
@@ -860,7 +866,7 @@ public class DebugPanel : PersistentSingleton<DebugPanel, DebugPanelSettings>
     private List<string> LoadPinnedSections()
     {
         var result = Settings.GetStringList("PinnedSections");
-        Info("Loaded {0}", "pinned section".Item(result.Count));
+        Info("Loaded {0}", result.Count.Item("pinned section"));
         return result;
     }
 
@@ -876,7 +882,7 @@ public class DebugPanel : PersistentSingleton<DebugPanel, DebugPanelSettings>
         }
 
         Settings.SetStringList("PinnedSections", sectionNames);
-        Info("Saved {0}", "pinned section".Item(sectionNames.Count));
+        Info("Saved {0}", sectionNames.Count.Item("pinned section"));
     }
 
     private static void Info(string format, params object[] args)

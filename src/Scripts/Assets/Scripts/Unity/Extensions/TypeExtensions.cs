@@ -114,4 +114,14 @@ public static class TypeExtensions
 
 		return null;
 	}
+
+	/// <summary>
+	/// The declaration of a type, e.g. "public static class Outer.Inner".
+	/// </summary>
+	public static string Signature(this Type type, bool full)
+	{
+		string access = type.IsPublic || type.IsNestedPublic ? "public" : type.IsNestedFamily ? "protected" : type.IsNestedPrivate ? "private" : "internal";
+		string kind = type.IsInterface ? "interface" : type.IsEnum ? "enum" : type.IsValueType ? "struct" : typeof(Delegate).IsAssignableFrom(type) ? "delegate" : type.IsAbstract && type.IsSealed ? "static class" : "class";
+		return "{0} {1} {2}".Args(access, kind, type.Name(full));
+	}
 }

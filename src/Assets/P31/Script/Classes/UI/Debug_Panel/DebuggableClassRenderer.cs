@@ -126,6 +126,7 @@ public class DebuggableClassRenderer : PersistentSingleton<DebuggableClassRender
 
 	void Start ()
     {
+        InitialiseDebugPanel();
 	}
 
     [System.Diagnostics.Conditional("DEBUG_PANEL")]
@@ -279,6 +280,21 @@ public class DebuggableClassRenderer : PersistentSingleton<DebuggableClassRender
                 {
                     Warn("Nothing to display for instances of debuggable class {0} - should be marked static-only", type);
                 }
+            }
+
+            if (valid)
+            {
+                DebugPanel.RegisterSection(new DebugPanel.DebugSection
+                {
+                    Name = type.Name(true),
+                    GetInfo = classInfo.GetInfo,
+                    FindInstancesAction = classInfo.FindInstances,
+                    OnOpenDescription = classInfo.OnSectionOpenDescription,
+                    OnOpen = classInfo.OnSectionOpen,
+                    Render = () => RenderClassInfo(classInfo),
+                    OnCloseDescription = classInfo.OnSectionCloseDescription,
+                    OnClose = classInfo.OnSectionClose,
+                });
             }
         }
 

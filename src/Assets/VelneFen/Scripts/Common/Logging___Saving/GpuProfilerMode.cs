@@ -1,0 +1,8 @@
+/// <summary>
+/// How the GPU profiler reads the GPU's busy time: not at all, or through the Adreno driver.
+/// </summary>
+public enum GpuProfilerMode
+{
+    None,
+    Adreno,
+}
