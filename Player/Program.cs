@@ -26,9 +26,18 @@ public static class Program
         return 0;
     }
 
-    // Fills the scene table and loads the first scene, as the player does when the app opens.
+    // Applies the scripts' execution order (the project settings), fills the scene table and loads the
+    // first scene, as the player does when the app opens.
     public static void Start()
     {
+        foreach (Type type in typeof(ScriptOrderAttribute).Assembly.GetTypes())
+        {
+            ScriptOrderAttribute order = (ScriptOrderAttribute)Attribute.GetCustomAttribute(type, typeof(ScriptOrderAttribute));
+            if (order != null)
+            {
+                PlayerLoop.SetExecutionOrder(type, order.Order);
+            }
+        }
         Scenes.AddToBuild();
         SceneManager.LoadScene(0);
         PlayerLoop.RunFrames(1);

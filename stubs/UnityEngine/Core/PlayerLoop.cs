@@ -1,7 +1,8 @@
 // The frame driver of the Unity engine stand-in (Unity engine, not rebuilt): the Player and the tests
 // call RunFrames. It keeps the scene's objects and calls the lifecycle methods as Unity calls them
 // (Awake, OnEnable, Start, FixedUpdate, Update, coroutines, Invoke, LateUpdate, camera callbacks,
-// OnGUI, end of frame, OnDisable, OnDestroy), with a fixed time step so that runs repeat.
+// OnGUI, end of frame, OnDisable, OnDestroy) in the script execution order the host sets, with a fixed
+// time step so that runs repeat.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -28,6 +29,7 @@ namespace UnityEngine
         static readonly List<Object> s_pendingDestroy = new List<Object>();
         static readonly List<KeyValuePair<Object, float>> s_delayedDestroy = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<Type, int> s_executionOrder = new Dictionary<Type, int>();
         static float s_fixedAccumulator;
 
         public static bool QuitRequested { get; internal set; }
@@ -57,6 +59,10 @@ namespace UnityEngine
                 PlayerPrefs.Forget();
             }
         }
+
+        // The script execution order of a behaviour class, as Unity's project settings hold it: in each
+        // phase lower orders are called first, equal orders in the order they were made.
+        public static void SetExecutionOrder(Type type, int order) { s_executionOrder[type] = order; }
 
         public static void SetPaused(bool paused) { CallAll("OnApplicationPause", paused); }
         public static void SetFocus(bool focus) { CallAll("OnApplicationFocus", focus); }
@@ -118,13 +124,14 @@ namespace UnityEngine
             CallActive("LateUpdate");
             UpdateUI();
 
-            foreach (MonoBehaviour mb in s_behaviours.ToArray())
+            foreach (string message in new[] { "OnPreCull", "OnPreRender", "OnPostRender" })
             {
-                if (Live(mb) && mb.isActiveAndEnabled && mb.gameObject.GetComponent<Camera>() != null)
+                foreach (MonoBehaviour mb in s_behaviours.ToArray())
                 {
-                    Call(mb, "OnPreCull");
-                    Call(mb, "OnPreRender");
-                    Call(mb, "OnPostRender");
+                    if (Live(mb) && mb.isActiveAndEnabled && mb.gameObject.GetComponent<Camera>() != null)
+                    {
+                        Call(mb, message);
+                    }
                 }
             }
             Camera.RaiseFrameCallbacks();
@@ -207,7 +214,7 @@ namespace UnityEngine
                 {
                     if (c is MonoBehaviour mb)
                     {
-                        s_behaviours.Add(mb);
+                        AddBehaviour(mb);
                     }
                 }
             }
@@ -224,7 +231,7 @@ namespace UnityEngine
         {
             if (c is MonoBehaviour mb)
             {
-                s_behaviours.Add(mb);
+                AddBehaviour(mb);
                 if (mb.gameObject.activeInHierarchy)
                 {
                     Awake(mb);
@@ -235,6 +242,19 @@ namespace UnityEngine
                     }
                 }
             }
+        }
+
+        static void AddBehaviour(MonoBehaviour mb)
+        {
+            int order = OrderOf(mb);
+            int index = s_behaviours.FindIndex(b => OrderOf(b) > order);
+            s_behaviours.Insert(index < 0 ? s_behaviours.Count : index, mb);
+        }
+
+        static int OrderOf(MonoBehaviour mb)
+        {
+            int order;
+            return s_executionOrder.TryGetValue(mb.GetType(), out order) ? order : 0;
         }
 
         static void Awake(MonoBehaviour mb)
