@@ -162,11 +162,10 @@ public class FrameTimerReport : ProfilerReporter<FrameTiming, long>
         };
 
         long start = frameTimes.Start;
-        foreach (FramePhase phase in System.Enum.GetValues(typeof(FramePhase)))
+        for (int i = 0; i < frameTimes.PhaseCount && i < FrameTiming.MaxPhaseTimings; i++)
         {
-            if (phase == FramePhase.Count) break;
-
-            PhaseTiming timing = frameTimes.Phases[(int) phase];
+            PhaseTiming timing = frameTimes.Phases[i];
+            FramePhase phase = timing.Phase;
 
             if (timing.Start == 0 && timing.End == 0) continue;
 
