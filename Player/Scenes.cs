@@ -16,5 +16,6 @@ public static class Scenes
     {
         DebugPanel.Create();
         DebuggableClassRenderer.Create();
+        DebugOverlay.Create();
     }
 }

@@ -134,4 +134,115 @@ public class DeveloperToolsTests : GameTest
             Assert.InRange(frame.Custom[0].End, update.Start, update.End);
         }
     }
+
+    // A script that takes 10ms of each frame's Update.
+    class BusyScript : MonoBehaviour
+    {
+        void Update()
+        {
+            System.Threading.Thread.Sleep(10);
+        }
+    }
+
+    [Fact]
+    public void TheProfilerOverlayDrawsItsGraphEachFrameAndItsTimingsEachHalfSecond()
+    {
+        Program.Start();
+        new GameObject("Script").AddComponent<BusyScript>();
+        MainCamera();
+        FrameTimerReport.Create().ReportOnScreen = true;
+        PlayerLoop.RunFrames(60);
+
+        FrameTiming frame = FrameTimer.History.Last();
+        Assert.Equal(1, frame.CustomCount);
+        Assert.InRange(frame.Custom[0].End, frame.Custom[0].Start, frame.End);
+        Assert.Empty(m_errors);
+    }
+
+    [Fact]
+    public void TinyFontGlyphsAreCellsOfItsFontTextureAndTextIsDrawnOneCellAChar()
+    {
+        Assert.Equal(4, TinyFont.CharWidth);
+        Assert.Equal(6, TinyFont.CharHeight);
+
+        PixelDrawer drawer = new PixelDrawer(12, 8, Color.blue);
+        PixelRegion region = drawer.GetRegion(1, 1, 10, 6);
+        region.Text("ab", 1, 0, Color.white, Color.red);
+        Texture2D texture = drawer.GetTexture();
+
+        Assert.Equal(Color.clear, texture.GetPixel(1, 1));
+        Assert.Equal(Color.red, texture.GetPixel(2, 1));
+        Assert.Equal(Color.red, texture.GetPixel(9, 6));
+        Assert.Equal(Color.clear, texture.GetPixel(10, 6));
+        Assert.Equal(Color.blue, texture.GetPixel(11, 7));
+    }
+
+    [Fact]
+    public void TheGpuProfilerOnTheStandInPhonesAdrenoReportsThatItCannotReadTheGpuCounters()
+    {
+        Program.Start();
+        MainCamera();
+        FrameTimerReport.Create();
+        GpuProfiler.Create().ReportOnScreen = true;
+        PlayerLoop.RunFrames(30);
+
+        Assert.Equal(GpuProfilerMode.Adreno, GpuProfiler.CurrentMode);
+        Assert.StartsWith("Can't read /sys/class/kgsl/kgsl-3d0/gpubusy", AdrenoGpuProfiler.Error);
+        Assert.Empty(AdrenoGpuProfiler.History);
+        Assert.Empty(m_errors);
+    }
+
+    // What a graphic's mesh spells: each quad's glyph, from its atlas cell.
+    class Glyphs : BaseMeshEffect
+    {
+        public string Text;
+
+        public override void ModifyMesh(VertexHelper vh)
+        {
+            StringBuilder text = new StringBuilder();
+            UIVertex vertex = new UIVertex();
+            for (int i = 0; i < vh.currentVertCount; i += 4)
+            {
+                vh.PopulateUIVertex(ref vertex, i);
+                text.Append((char)vertex.uv0.x);
+            }
+            Text = text.ToString();
+        }
+    }
+
+    [Fact]
+    public void TheCountersShowTheFrameRateOfTheFixedTimeStepAndTheirCounts()
+    {
+        Program.Start();
+        new GameObject("FPS Counter").AddComponent<HutchFPSCounter>();
+        OnCanvas("Frame Rate").gameObject.AddComponent<UiFps>();
+        Glyphs fps = PhoneScreen.Find("Frame Rate/FPS").AddComponent<Glyphs>();
+        Glyphs ms = PhoneScreen.Find("Frame Rate/MS").AddComponent<Glyphs>();
+        OnCanvas("Count").gameObject.AddComponent<UiCounter>().GetCount = () => 42;
+        PlayerLoop.RunFrames(200);
+
+        Assert.NotNull(GUIRecord.Find("FPS: 60", GUIItemKind.Label));
+        Assert.Equal("60.0 fps -", fps.Text);
+        Assert.Equal("16.7 ms/frame", ms.Text);
+        Assert.Equal("Count: 42", PhoneScreen.Find("Count/Text").GetComponent<Text>().text);
+    }
+
+    [Fact]
+    public void TheClockOffsetSetInTheDebugPanelShowsOnTheDebugOverlayUntilItIsZeroAgain()
+    {
+        Program.Start();
+        Tap("Open Button");
+        PlayerLoop.RunFrames(30);
+        Tap("TimeUtils - static");
+        Assert.Null(PhoneScreen.Find("Time Offset"));
+
+        Tap("+h");
+        PlayerLoop.RunFrames(1);
+        Assert.Equal(TimeSpan.FromHours(1), TimeUtils.Offset);
+        Assert.Equal("Offset: 01:00:00", PhoneScreen.Find("Time Offset/Offset").GetComponent<Text>().text);
+
+        Tap("zero");
+        Assert.Null(PhoneScreen.Find("Time Offset"));
+        Assert.Empty(m_errors);
+    }
 }

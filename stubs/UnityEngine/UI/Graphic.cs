@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.UI.Graphic and MaskableGraphic (Unity engine, not rebuilt): the colour and
 // raycast target of a UI element, its canvas, its colour fades, and the mesh it would build
-// (OnPopulateMesh into a VertexHelper); nothing is drawn.
+// (OnPopulateMesh into a VertexHelper), built again before drawing when its vertices changed; nothing is
+// drawn.
 using System.Collections;
 using UnityEngine.EventSystems;
 
@@ -14,6 +15,7 @@ namespace UnityEngine.UI
         [SerializeField] bool m_RaycastTarget = true;
 
         Coroutine m_tween;
+        bool m_vertsDirty = true;
 
         public virtual Color color
         {
@@ -57,7 +59,7 @@ namespace UnityEngine.UI
             }
         }
 
-        // Nothing is laid out or drawn, so there is nothing to mark for a rebuild.
+        // Nothing is laid out, so only the vertices are marked for a rebuild.
         public virtual void SetAllDirty()
         {
             SetLayoutDirty();
@@ -65,7 +67,17 @@ namespace UnityEngine.UI
         }
 
         public virtual void SetLayoutDirty() { }
-        public virtual void SetVerticesDirty() { }
+        public virtual void SetVerticesDirty() { m_vertsDirty = true; }
+
+        // The canvas's rebuild before it draws (PlayerLoop's UI part): the mesh is built again if needed.
+        internal void Rebuild()
+        {
+            if (m_vertsDirty)
+            {
+                m_vertsDirty = false;
+                UpdateGeometry();
+            }
+        }
 
         // Builds the mesh as the canvas would before drawing it (the mesh modifiers run over it too);
         // the result is thrown away, as nothing is drawn.

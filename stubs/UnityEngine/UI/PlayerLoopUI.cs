@@ -1,7 +1,7 @@
 // The uGUI part of the stand-in's frame (Unity engine, not rebuilt): after LateUpdate, the messages
 // Unity's canvases send when a RectTransform's size or parent changed, or a canvas was switched on or
-// off (OnRectTransformDimensionsChange, OnTransformParentChanged, OnCanvasHierarchyChanged); and the
-// reset of the UI registries between runs.
+// off (OnRectTransformDimensionsChange, OnTransformParentChanged, OnCanvasHierarchyChanged), then the
+// rebuild of the changed graphics on canvases; and the reset of the UI registries between runs.
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
@@ -32,6 +32,24 @@ namespace UnityEngine
             }
             s_uiStatesNext = s_uiStates;
             s_uiStates = states;
+
+            UI.CanvasUpdateRegistry.s_rebuildingGraphics = true;
+            foreach (Object o in LiveObjects(typeof(UI.Graphic), false))
+            {
+                UI.Graphic graphic = (UI.Graphic)o;
+                if (graphic.isActiveAndEnabled && graphic.canvas != null)
+                {
+                    try
+                    {
+                        graphic.Rebuild();
+                    }
+                    catch (System.Exception e)
+                    {
+                        Debug.LogException(e);
+                    }
+                }
+            }
+            UI.CanvasUpdateRegistry.s_rebuildingGraphics = false;
         }
 
         // One pass down the hierarchy: each RectTransform's size comes from its parent's, as

@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.TextGenerator and its settings (Unity engine, not rebuilt): fonts are not
 // rasterised, so text is laid out with a plain estimate (each character half the font size wide, a
 // line 1.15 font sizes high), wrapped at spaces, aligned in the given extents. As Unity's generator
-// gives them, there is one quad per character (rich-text tags are zero wide) plus an end quad.
+// gives them, there is one quad per character (rich-text tags are zero wide) plus an end quad; a quad's
+// uvs are its character's glyph cell in the font's atlas, one unit wide per character code.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -222,17 +223,17 @@ namespace UnityEngine
                 m_lines.Add(new UILineInfo { startCharIdx = line.Count > 0 ? line[0] : str.Length });
                 foreach (int i in line)
                 {
-                    AddQuad(x, lineTop, m_advance[i], lineHeight, color);
+                    AddQuad(str[i], x, lineTop, m_advance[i], lineHeight, color);
                     x += m_advance[i];
                 }
                 endX = x;
                 endY = lineTop;
             }
-            AddQuad(endX, endY, 0f, lineHeight, color);
+            AddQuad('\0', endX, endY, 0f, lineHeight, color);
         }
 
         // The character's place, and its quad: top-left, top-right, bottom-right, bottom-left.
-        void AddQuad(float x, float top, float width, float height, Color32 color)
+        void AddQuad(char glyph, float x, float top, float width, float height, Color32 color)
         {
             m_characters.Add(new UICharInfo { cursorPos = new Vector2(x, top), charWidth = width });
             Vector3[] corners =
@@ -240,7 +241,7 @@ namespace UnityEngine
                 new Vector3(x, top, 0f), new Vector3(x + width, top, 0f),
                 new Vector3(x + width, top - height, 0f), new Vector3(x, top - height, 0f)
             };
-            Vector2[] uvs = { new Vector2(0f, 1f), new Vector2(1f, 1f), new Vector2(1f, 0f), new Vector2(0f, 0f) };
+            Vector2[] uvs = { new Vector2(glyph, 1f), new Vector2(glyph + 1f, 1f), new Vector2(glyph + 1f, 0f), new Vector2(glyph, 0f) };
             for (int i = 0; i < 4; i++)
             {
                 UIVertex v = UIVertex.simpleVert;
