@@ -6,7 +6,7 @@ namespace UnityEngine
     [Serializable]
     public class AnimationCurve
     {
-        Keyframe[] m_Curve;
+        [SerializeField] Keyframe[] m_Curve;
 
         public AnimationCurve() { m_Curve = new Keyframe[0]; }
 

@@ -6,10 +6,10 @@ namespace UnityEngine
     [Serializable]
     public struct Keyframe
     {
-        float m_Time;
-        float m_Value;
-        float m_InTangent;
-        float m_OutTangent;
+        [SerializeField] float m_Time;
+        [SerializeField] float m_Value;
+        [SerializeField] float m_InTangent;
+        [SerializeField] float m_OutTangent;
 
         public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
 

@@ -31,7 +31,7 @@ public class NonUpsellEntryCriteriaElement : MonoBehaviour
 
         if( m_operatorAB != null )
         {
-            if( entryCriteria.m_operatorAB != BinaryOperation.None )
+            if( entryCriteria.m_operatorAB != RaceEventEntryCriteria.EntryCriteriaOperator.None )
             {
                 m_operatorAB.gameObject.SetActive( true );
                 m_operatorAB.text = entryCriteria.m_operatorAB.ToString();
@@ -57,7 +57,7 @@ public class NonUpsellEntryCriteriaElement : MonoBehaviour
 
         if( m_operatorBC != null )
         {
-            if( entryCriteria.m_operatorBC != BinaryOperation.None )
+            if( entryCriteria.m_operatorBC != RaceEventEntryCriteria.EntryCriteriaOperator.None )
             {
                 m_operatorBC.gameObject.SetActive( true );
                 m_operatorBC.text = entryCriteria.m_operatorBC.ToString();

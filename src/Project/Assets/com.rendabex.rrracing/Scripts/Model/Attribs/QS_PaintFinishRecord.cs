@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using CarPaintLibrary;
+using static CarPaintLibrary;
 
 [System.Serializable]
 public class PaintFinishRecord : QuickSheetRecord<PaintFinishRecord>

@@ -1,0 +1,11 @@
+/// <summary>
+/// The kinds of paint, in the order the paint panel lists them.
+/// </summary>
+public enum PaintCategory
+{
+	Solid,
+	Pearlescent,
+	Matt,
+	Metallic,
+	Special
+}
