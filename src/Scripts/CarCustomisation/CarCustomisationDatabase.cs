@@ -25,9 +25,7 @@ public class CarCustomisationDatabase : MonoBehaviour
 	[SerializeField] private CarWheels m_car_wheels;
 	[SerializeField] private CarWindowColours m_car_window_colours;
 
-	private PaintsTable m_paints_table;
 	private ColoursTable m_colours_table;
-	private DecalsTable m_decals_table;
 
 	private CarPaintsTable m_car_paints_table;
 	private CarCaliperColoursTable m_car_caliper_colours_table;
@@ -41,11 +39,8 @@ public class CarCustomisationDatabase : MonoBehaviour
 
 	public CarPaintsTable CarPaintsTable()
 	{
-		if (m_paints_table == null)
-		{
-			m_paints_table = new PaintsTable(m_paints, new PaintColoursTable(m_paint_colours), new PaintFinishesTable(m_paint_finishes));
-		}
-		return m_car_paints_table ?? (m_car_paints_table = new CarPaintsTable(m_car_paints, m_paints_table));
+		return m_car_paints_table ?? (m_car_paints_table = new CarPaintsTable(m_car_paints,
+			new PaintsTable(m_paints, new PaintColoursTable(m_paint_colours), new PaintFinishesTable(m_paint_finishes))));
 	}
 
 	public CarCaliperColoursTable CarCaliperColoursTable()
@@ -60,7 +55,7 @@ public class CarCustomisationDatabase : MonoBehaviour
 
 	public CarDecalsTable CarDecalsTable()
 	{
-		return m_car_decals_table ?? (m_car_decals_table = new CarDecalsTable(m_car_decals, m_decals_table ?? (m_decals_table = new DecalsTable(m_decals))));
+		return m_car_decals_table ?? (m_car_decals_table = new CarDecalsTable(m_car_decals, new DecalsTable(m_decals)));
 	}
 
 	public CarRideHeightsTable CarRideHeightsTable()
