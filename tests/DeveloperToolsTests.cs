@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -60,6 +59,45 @@ public class DeveloperToolsTests : GameTest
         Assert.Empty(GUIRecord.Items);
         Assert.True(PhoneScreen.Find("Open Button").activeInHierarchy);
         Assert.Empty(m_errors);
+    }
+
+    // A debuggable singleton: the panel finds its instance and shows its members and buttons.
+    [DebuggableClass(DebugPanelFlags.None)]
+    class Tuning : PersistentSingleton<Tuning>
+    {
+        [DebugEdit(null)]
+        public int Laps = 3;
+
+        [DebugView]
+        public string Track = "Docks";
+
+        [DebugButton("Double")]
+        void Double()
+        {
+            Laps *= 2;
+        }
+    }
+
+    [Fact]
+    public void TheDebugPanelShowsTheInstancesOfADebuggableSingletonAndCallsItsButtons()
+    {
+        Program.Start();
+        Tap("Open Button");
+        PlayerLoop.RunFrames(30);
+        Assert.False(GUIRecord.Find("DeveloperToolsTests.Tuning - 0 instances").Enabled);
+        Tap("Close Debug");
+        PlayerLoop.RunFrames(30);
+
+        PersistentSingleton<Tuning>.Create();
+        Tap("Open Button");
+        PlayerLoop.RunFrames(30);
+        Tap("DeveloperToolsTests.Tuning - 1 instance");
+        Assert.NotNull(GUIRecord.Find("\"Docks\"", GUIItemKind.Label));
+        GUIRecord.Click(GUIRecord.Find("  +  ").Rect.center);
+        PlayerLoop.RunFrames(2);
+        Tap("Double");
+        Assert.Equal(8, SingletonBehaviour<Tuning>.Instance.Laps);
+        Assert.Equal("8", GUIRecord.Items.SkipWhile(i => i.Text != "Laps").ElementAt(2).Text);
     }
 
     [Fact]
