@@ -48,6 +48,11 @@ public static class Path {
 		return System.IO.Path.GetTempFileName();
 	}
 	
+	public static string GetRandomFileName()
+	{
+		return System.IO.Path.GetRandomFileName();
+	}
+	
 	public static string GetTempPath()
 	{
 		return System.IO.Path.GetTempPath();

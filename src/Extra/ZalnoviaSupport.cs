@@ -14,7 +14,7 @@ public class ZalnoviaSupport : HutchSingleton<ZalnoviaSupport>
 
     private void Awake()
     {
-		this.m_sSupportEmailBody = ZalnoviaCore.Localise("EMAIL_INTRODUCTION");
+		this.m_sSupportEmailBody = HutchCore.Localise("EMAIL_INTRODUCTION");
     }
 	
     private void Start()

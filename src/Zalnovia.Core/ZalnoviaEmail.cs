@@ -66,8 +66,8 @@ public static class ZalnoviaEmail
 	private static string GetDeviceDetailsMetadata()
 	{
 		Hashtable ht = new Hashtable();
-		ht.Add("manufacturer", ZalnoviaCore.g_sManufacturer);
-		ht.Add("model", ZalnoviaCore.g_sModel);
+		ht.Add("manufacturer", HutchCore.g_sManufacturer);
+		ht.Add("model", HutchCore.g_sModel);
 		ht.Add("device", SystemInfo.deviceModel);
 		ht.Add("os", SystemInfo.operatingSystem);
 		ht.Add("cpu", SystemInfo.processorType + "(x" + SystemInfo.processorCount + ")");
@@ -75,7 +75,7 @@ public static class ZalnoviaEmail
 		ht.Add("sysmem", SystemInfo.systemMemorySize.ToString());
 		ht.Add("graphicsmem", SystemInfo.graphicsMemorySize.ToString());
 		ht.Add("shaderlevel", SystemInfo.graphicsShaderLevel.ToString());
-		ht.Add("version", ZalnoviaCore.GetBundleVersion());
+		ht.Add("version", HutchCore.GetBundleVersion());
 		
 		return Json.jsonEncode(ht);
 	}

@@ -68,7 +68,7 @@ public class ZalnoviaGiftCodes : HutchSingleton<ZalnoviaGiftCodes>
 		}
 		gift.m_bUsed = true;
 		ZalnoviaPlayerPrefs.SetInt(ZalnoviaGiftCodes.m_sCodeUsedKey + sCode, 1);
-		ZalnoviaCore.DebugLog("ZalnoviaGiftCodes: gift code redeemed: " + sCode + " => " + gift.m_sGift);
+		HutchCore.DebugLog("ZalnoviaGiftCodes: gift code redeemed: " + sCode + " => " + gift.m_sGift);
 		return true;
 	}
 	
@@ -96,7 +96,7 @@ public class ZalnoviaGiftCodes : HutchSingleton<ZalnoviaGiftCodes>
 			gift.m_bUsed = true;
 		}
 		
-		ZalnoviaCore.DebugLog("ZalnoviaGiftCodes: gift code added: " + sCode + " => " + sGift + " " + (!bActive ? "[inactive]" : "[active]") + " " + (!gift.m_bUsed ? "[unused]" : "[used]"));
+		HutchCore.DebugLog("ZalnoviaGiftCodes: gift code added: " + sCode + " => " + sGift + " " + (!bActive ? "[inactive]" : "[active]") + " " + (!gift.m_bUsed ? "[unused]" : "[used]"));
 		return true;
 	}
 	

@@ -176,7 +176,7 @@ public class ZalnoviaNotifications : HutchSingleton<ZalnoviaNotifications>
 		ZalnoviaPlayerPrefs.SetInt(ZalnoviaNotifications.m_sAndroidLiveNotifIDBaseKey + nNotifCount, notif.m_nAndroidNotificationID);
 		ZalnoviaPlayerPrefs.SetInt(ZalnoviaNotifications.m_sAndroidNumLiveNotifsKey, ++nNotifCount);
 		
-		ZalnoviaCore.Log("ZalnoviaNotifications: Scheduled local notification: " + sTitle + " : " + sBody + " in " + nFireSecondsFromNow + " seconds.");
+		HutchCore.Log("ZalnoviaNotifications: Scheduled local notification: " + sTitle + " : " + sBody + " in " + nFireSecondsFromNow + " seconds.");
 	}
 	
 	public static void RemoveLocalNotification(string sNotificationName)
@@ -237,7 +237,7 @@ public class ZalnoviaNotifications : HutchSingleton<ZalnoviaNotifications>
 	{
 		if(!string.IsNullOrEmpty(sExtraData))
 		{
-			ZalnoviaCore.Log("ZalnoviaNotifications: Local notification was received: " + sExtraData);
+			HutchCore.Log("ZalnoviaNotifications: Local notification was received: " + sExtraData);
 			
 			Dictionary<string, string> extraData = (Dictionary<string, string>)Json.jsonDecode(sExtraData);
 			if(ZalnoviaNotifications.NotificationReceived != null)

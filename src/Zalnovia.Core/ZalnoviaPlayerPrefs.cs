@@ -21,7 +21,7 @@ public sealed class Prefs : IEnumerable<KeyValuePair<string, object>>
 
     public Prefs(string sPrefsName, bool bSaveEverySet = true)
     {
-        m_sFilename = Path.Combine(ZalnoviaCore.GetGameStorageDirectory(), sPrefsName + ".dat");
+        m_sFilename = Path.Combine(HutchCore.GetGameStorageDirectory(), sPrefsName + ".dat");
 
         m_dirty = false;
         m_autoSave = bSaveEverySet;
@@ -38,7 +38,7 @@ public sealed class Prefs : IEnumerable<KeyValuePair<string, object>>
         // Generate String Check Value from Key + Value + HDID + Salt
         // There is nothing wrong to Send/Store key+hdid pairs -
         //      they can be proven correct and become trusted values
-        string s = key + val + ZalnoviaCore.DeviceIdentifier() + k_salt;
+        string s = key + val + HutchCore.DeviceIdentifier() + k_salt;
         return FNV1aHash32(s);
 
         // NOTE: this algo is semi-trivial and can be calculated backwards
@@ -155,7 +155,7 @@ public sealed class Prefs : IEnumerable<KeyValuePair<string, object>>
     {
         if (!File.Exists(m_sFilename))
         { // Exists Check prevents FileNotFound Exceptions (making debugging easier)
-            ZalnoviaCore.Log("Prefs: database '" + Path.GetFileName(m_sFilename) + "' does not yet exist so nothing to load.");
+            HutchCore.Log("Prefs: database '" + Path.GetFileName(m_sFilename) + "' does not yet exist so nothing to load.");
             m_dict.Clear();
             m_dirty = false;
             return;
@@ -223,12 +223,12 @@ public sealed class Prefs : IEnumerable<KeyValuePair<string, object>>
                 sr.Close();
 
                 // Success
-                ZalnoviaCore.Log("Prefs: successfully loaded prefs database '" + Path.GetFileName(m_sFilename) + "' with " + m_dict.Count + " entries.");
+                HutchCore.Log("Prefs: successfully loaded prefs database '" + Path.GetFileName(m_sFilename) + "' with " + m_dict.Count + " entries.");
             }
         }
         catch (Exception ex)
         {   // Probably parse error
-            ZalnoviaCore.Log("Prefs: '" + Path.GetFileName(m_sFilename) + "' parse error! " + ex.Message);
+            HutchCore.Log("Prefs: '" + Path.GetFileName(m_sFilename) + "' parse error! " + ex.Message);
             // Make a new dict after any parse errors!
             m_dict.Clear();
         }

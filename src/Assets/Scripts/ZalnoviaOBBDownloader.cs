@@ -61,7 +61,7 @@ public class ZalnoviaOBBDownloader : MonoBehaviour {
 
 		m_expansionPath = GooglePlayDownloader.GetExpansionFilePath();
 		if ( m_expansionPath == null ) {
-			ZalnoviaCore.LogError( "ZalnoviaOBBDownloader: No external storage!" );
+			HutchCore.LogError( "ZalnoviaOBBDownloader: No external storage!" );
 			return;
 		}
 
@@ -79,7 +79,7 @@ public class ZalnoviaOBBDownloader : MonoBehaviour {
 	}
 
 	void Start() {
-		if ( m_bDownloadLogging ) ZalnoviaCore.Log( "ZalnoviaOBBDownloader: Performing split binary check" );
+		if ( m_bDownloadLogging ) HutchCore.Log( "ZalnoviaOBBDownloader: Performing split binary check" );
 
 		g_bIsSplitBinaryBuild = true;
 
@@ -87,7 +87,7 @@ public class ZalnoviaOBBDownloader : MonoBehaviour {
 		foreach ( string file in files ) {
 			if ( file.EndsWith( "apk" ) ) {
 				FileInfo info = new FileInfo( file );
-				if ( m_bDownloadLogging ) ZalnoviaCore.Log( "APK file " + file + " size: " + info.Length );
+				if ( m_bDownloadLogging ) HutchCore.Log( "APK file " + file + " size: " + info.Length );
 				if ( info.Length > 50 * 1024 * 1024 ) {
 					g_bIsSplitBinaryBuild = false;
 					StartGame();
@@ -96,13 +96,13 @@ public class ZalnoviaOBBDownloader : MonoBehaviour {
 			}
 		}
 
-		if ( m_bDownloadLogging ) ZalnoviaCore.Log( "ZalnoviaOBBDownloader: Split binary build so performing download check" );
+		if ( m_bDownloadLogging ) HutchCore.Log( "ZalnoviaOBBDownloader: Split binary build so performing download check" );
 
 		string sOBBPath = GooglePlayDownloader.GetMainOBBPath( m_expansionPath );
 		if ( sOBBPath != null ) {
 			ExtractOBBStreamingAssets();
 		} else {
-			if ( m_bDownloadLogging ) ZalnoviaCore.Log( "ZalnoviaOBBDownloader: Starting OBB download..." );
+			if ( m_bDownloadLogging ) HutchCore.Log( "ZalnoviaOBBDownloader: Starting OBB download..." );
 
 			StartCoroutine( DownloadOBB() );
 		}
@@ -114,8 +114,8 @@ public class ZalnoviaOBBDownloader : MonoBehaviour {
 		m_bDownloading = true;
 
 		if ( m_bDownloadLogging ) {
-			ZalnoviaCore.Log( "ZalnoviaOBBDownloader: Downloading OBB..." );
-			ZalnoviaCore.Log( "ZalnoviaOBBDownloader: expansionPath=" + m_expansionPath );
+			HutchCore.Log( "ZalnoviaOBBDownloader: Downloading OBB..." );
+			HutchCore.Log( "ZalnoviaOBBDownloader: expansionPath=" + m_expansionPath );
 		}
 
 		GooglePlayDownloader.PrintOBBData();
@@ -130,7 +130,7 @@ public class ZalnoviaOBBDownloader : MonoBehaviour {
 
 		m_bDownloading = false;
 
-		if ( m_bDownloadLogging ) ZalnoviaCore.Log( "ZalnoviaOBBDownloader: OBB download complete." );
+		if ( m_bDownloadLogging ) HutchCore.Log( "ZalnoviaOBBDownloader: OBB download complete." );
 
 		ExtractOBBStreamingAssets();
 	}
@@ -184,13 +184,13 @@ public class ZalnoviaOBBDownloader : MonoBehaviour {
 	}
 
 	void ExtractOBBStreamingAssets() {
-		if ( m_bExtractLogging ) ZalnoviaCore.Log( "ZalnoviaOBBDownloader: Extracting streaming assets...");
+		if ( m_bExtractLogging ) HutchCore.Log( "ZalnoviaOBBDownloader: Extracting streaming assets...");
 		StartCoroutine( ExtractFileList( k_sExtractListFile ) );
 	}
 
 	private IEnumerator ExtractFileList( string sFile ) {
 		string sURL = Application.streamingAssetsPath + "/" + sFile;
-		if ( m_bExtractLogging ) ZalnoviaCore.Log( "ZalnoviaOBBDownloader: Looking for extract list file " + sURL );
+		if ( m_bExtractLogging ) HutchCore.Log( "ZalnoviaOBBDownloader: Looking for extract list file " + sURL );
 		WWW www = new WWW( sURL );
 		yield return www;
 		if ( string.IsNullOrEmpty( www.error ) && www.text != null ) {
@@ -208,7 +208,7 @@ public class ZalnoviaOBBDownloader : MonoBehaviour {
 						string firstLine = oldfile.ReadLine();
 
 						DateTime localFileDateTime = Convert.ToDateTime(firstLine);
-						if( m_bExtractLogging ) ZalnoviaCore.Log( "ZalnoviaOBBDownloader: comparing obb extract list date " + serverFileDateTime + " vs local file date " + localFileDateTime );
+						if( m_bExtractLogging ) HutchCore.Log( "ZalnoviaOBBDownloader: comparing obb extract list date " + serverFileDateTime + " vs local file date " + localFileDateTime );
 
 						if( serverFileDateTime.ToUniversalTime() <= localFileDateTime.ToUniversalTime() )
 							bOBBExtractFileIsNew = false;
@@ -241,7 +241,7 @@ public class ZalnoviaOBBDownloader : MonoBehaviour {
 	private IEnumerator ExtractFile( string sFile ) {
 		string sURL = Application.streamingAssetsPath + "/" + sFile;
 
-		if ( m_bExtractLogging ) ZalnoviaCore.Log( "ZalnoviaOBBDownloader: extracting file " + sURL + "..." );
+		if ( m_bExtractLogging ) HutchCore.Log( "ZalnoviaOBBDownloader: extracting file " + sURL + "..." );
 
 		WWW www = new WWW( sURL );
 		yield return www;
@@ -249,23 +249,23 @@ public class ZalnoviaOBBDownloader : MonoBehaviour {
 			string savePath = Application.persistentDataPath + "/StreamingAssets/" + sFile;
 			string sDirPath = Path.GetDirectoryName( savePath );
 
-			if ( m_bExtractLogging ) ZalnoviaCore.Log( "ZalnoviaOBBDownloader: saving file " + savePath + "..." );
+			if ( m_bExtractLogging ) HutchCore.Log( "ZalnoviaOBBDownloader: saving file " + savePath + "..." );
 
 			if( !Directory.Exists( sDirPath ) ) {
 				Directory.CreateDirectory( sDirPath );
 			}
 			File.WriteAllBytes( savePath, www.bytes );
-			if ( m_bExtractLogging ) ZalnoviaCore.Log( "ZalnoviaOBBDownloader: " + sFile + " successfully extracted." );
+			if ( m_bExtractLogging ) HutchCore.Log( "ZalnoviaOBBDownloader: " + sFile + " successfully extracted." );
 		} else {
-			if ( m_bExtractLogging ) ZalnoviaCore.Log( "ZalnoviaOBBDownloader: " + sFile + " extraction failed." );
+			if ( m_bExtractLogging ) HutchCore.Log( "ZalnoviaOBBDownloader: " + sFile + " extraction failed." );
 		}
 		www.Dispose();
 	}
 
 	void StartGame() {
-		ZalnoviaCore.Log( Time.realtimeSinceStartup + ": ZalnoviaOBBDownloader - Sys memory size = " + SystemInfo.systemMemorySize ); 
+		HutchCore.Log( Time.realtimeSinceStartup + ": ZalnoviaOBBDownloader - Sys memory size = " + SystemInfo.systemMemorySize ); 
 		if ( SystemInfo.systemMemorySize <= 640 ) {
-			ZalnoviaCore.SetLibGCFreeSpaceDivisor( 16 );
+			HutchCore.SetLibGCFreeSpaceDivisor( 16 );
 		}
 
 		if ( !string.IsNullOrEmpty( m_startSceneName ) ) SceneManager.LoadScene( m_startSceneName );

@@ -235,7 +235,7 @@ public sealed class ZalnoviaPlayerPrefs : HutchSingleton<ZalnoviaPlayerPrefs> {
 	public static void CloudSync() {
 		if ( ZalnoviaPlayerPrefs.Get == null ) return;
 
-		ZalnoviaCore.Log( "ZalnoviaPlayerPrefs: CloudSync called", k_sPlayerPrefsChannel );
+		HutchCore.Log( "ZalnoviaPlayerPrefs: CloudSync called", k_sPlayerPrefsChannel );
 
 		g_localPrefs.Save( false );
 
@@ -248,7 +248,7 @@ public sealed class ZalnoviaPlayerPrefs : HutchSingleton<ZalnoviaPlayerPrefs> {
 	public static void MarkUnresolved() {
 		if ( ZalnoviaPlayerPrefs.Get == null ) return;
 
-		ZalnoviaCore.Log( "ZalnoviaPlayerPrefs: cloud-local prefs conflict - disabling cloud until resolved.", k_sPlayerPrefsChannel );
+		HutchCore.Log( "ZalnoviaPlayerPrefs: cloud-local prefs conflict - disabling cloud until resolved.", k_sPlayerPrefsChannel );
 
 		UseCloud = false;
 		ConflictInProgress = true;
@@ -258,7 +258,7 @@ public sealed class ZalnoviaPlayerPrefs : HutchSingleton<ZalnoviaPlayerPrefs> {
 	public static void MarkResolved() {
 		if ( ZalnoviaPlayerPrefs.Get == null ) return;
 
-		ZalnoviaCore.Log( "ZalnoviaPlayerPrefs: conflict resolved - re-enabling cloud.", k_sPlayerPrefsChannel );
+		HutchCore.Log( "ZalnoviaPlayerPrefs: conflict resolved - re-enabling cloud.", k_sPlayerPrefsChannel );
 
 		UseCloud = true;
 		ConflictInProgress = false;
@@ -268,7 +268,7 @@ public sealed class ZalnoviaPlayerPrefs : HutchSingleton<ZalnoviaPlayerPrefs> {
 	public static void ResolveConflictTakeCloudPrefs() {
 		if ( ZalnoviaPlayerPrefs.Get == null ) return;
 
-		ZalnoviaCore.Log( "ZalnoviaPlayerPrefs: resolving conflict by taking CLOUD prefs.", k_sPlayerPrefsChannel );
+		HutchCore.Log( "ZalnoviaPlayerPrefs: resolving conflict by taking CLOUD prefs.", k_sPlayerPrefsChannel );
 		MarkResolved();
 
 		if ( g_cloudProvider != null && g_cloudProvider.IsAvailable ) g_cloudProvider.ResolveConflictTakeCloudPrefs();
@@ -278,7 +278,7 @@ public sealed class ZalnoviaPlayerPrefs : HutchSingleton<ZalnoviaPlayerPrefs> {
 	public static void ResolveConflictTakeLocalPrefs() {
 		if ( ZalnoviaPlayerPrefs.Get == null ) return;
 
-		ZalnoviaCore.Log( "ZalnoviaPlayerPrefs: resolving conflict by taking LOCAL prefs.", k_sPlayerPrefsChannel );
+		HutchCore.Log( "ZalnoviaPlayerPrefs: resolving conflict by taking LOCAL prefs.", k_sPlayerPrefsChannel );
 		MarkResolved();
 
 		if ( g_cloudProvider != null && g_cloudProvider.IsAvailable ) g_cloudProvider.ResolveConflictTakeLocalPrefs();
@@ -307,7 +307,7 @@ public sealed class ZalnoviaPlayerPrefs : HutchSingleton<ZalnoviaPlayerPrefs> {
 		if ( g_cloudProvider == null ) {
 		}
 
-		ZalnoviaCore.Log( "ZalnoviaPlayerPrefs: Cloud storage is " + ( g_cloudProvider == null || !g_cloudProvider.IsAvailable ? "UNAVAILABLE" : "AVAILABLE" ), k_sPlayerPrefsChannel );
+		HutchCore.Log( "ZalnoviaPlayerPrefs: Cloud storage is " + ( g_cloudProvider == null || !g_cloudProvider.IsAvailable ? "UNAVAILABLE" : "AVAILABLE" ), k_sPlayerPrefsChannel );
 	}
 
 	// Periodically save device prefs if dirty

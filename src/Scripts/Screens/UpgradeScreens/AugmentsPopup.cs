@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class AugmentsPopup : HutchPopupBase<AugmentsPopup.Data>
+public class AugmentsPopup : ZalnoviaPopupBase<AugmentsPopup.Data>
 {
-    public class Data : HutchPopupData
+    public class Data : ZalnoviaPopupData
     {
         public Data(CarUpgradeType carUgradeType, int stage, GUID augment, System.Action<Save.CarAugmentSaveData> applyCallback, System.Action<Save.CarAugmentSaveData> removeCallback)
             : base(LocalisationKeys.CAR_UPGRADE_AUGMENTS, LocalisationKeys.None)

@@ -1,9 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public class CarInfoPopup : HutchPopupBase<CarInfoPopup.Data>
+public class CarInfoPopup : ZalnoviaPopupBase<CarInfoPopup.Data>
 {
-    public class Data : HutchPopupData
+    public class Data : ZalnoviaPopupData
     {
         public Data(GUID savedCarID, GUID carDataGuid)
             : base(LocalisationKeys.None, LocalisationKeys.None)

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class CarInventoryPopup : HutchPopupBase<CarInventoryPopup.Data>
+public class CarInventoryPopup : ZalnoviaPopupBase<CarInventoryPopup.Data>
 {
     public enum SubscreenName
     {
@@ -13,7 +13,7 @@ public class CarInventoryPopup : HutchPopupBase<CarInventoryPopup.Data>
         ResourceSubscreen = 2,
     }
 
-    public class Data : HutchPopupData
+    public class Data : ZalnoviaPopupData
     {
         public Data(CarInventoryPopup.SubscreenName defaultSubscreen = SubscreenName.CarSubscreen)
             : base(LocalisationKeys.None, LocalisationKeys.None)

@@ -108,25 +108,25 @@ public class CarData
 	{
 		if ( Grippyness <= 0.2f )
 		{
-			var key = UILabelLocaliser.LocalisationKeys.CAR_STAT_GRIP_DRIFT_VERY_DRIFTY;
+			var key = LocalisationKeys.CAR_STAT_GRIP_DRIFT_VERY_DRIFTY;
             return HutchCore.LocaliseFormat(key.ToString());
 		}
 		if ( Grippyness <= 0.4f )
 		{
-			var key = UILabelLocaliser.LocalisationKeys.CAR_STAT_GRIP_DRIFT_DRIFTY;
+			var key = LocalisationKeys.CAR_STAT_GRIP_DRIFT_DRIFTY;
             return HutchCore.LocaliseFormat(key.ToString());
 		}
 		if ( Grippyness <= 0.6f )
 		{
-			var key = UILabelLocaliser.LocalisationKeys.CAR_STAT_GRIP_DRIFT_BALANCED;
+			var key = LocalisationKeys.CAR_STAT_GRIP_DRIFT_BALANCED;
             return HutchCore.LocaliseFormat(key.ToString());
         }
 		if ( Grippyness <= 0.8f )
         {
-			var key = UILabelLocaliser.LocalisationKeys.CAR_STAT_GRIP_DRIFT_GRIPY;
+			var key = LocalisationKeys.CAR_STAT_GRIP_DRIFT_GRIPY;
             return HutchCore.LocaliseFormat(key.ToString());
         }
-		var grip_key_max = UILabelLocaliser.LocalisationKeys.CAR_STAT_GRIP_DRIFT_VERY_GRIPY;
+		var grip_key_max = LocalisationKeys.CAR_STAT_GRIP_DRIFT_VERY_GRIPY;
         return HutchCore.LocaliseFormat(grip_key_max.ToString());
     }
 }

@@ -59,7 +59,7 @@ public class ZalnoviaRapidActionButton : ZalnoviaEventTrigger, ICloneAndDeprecat
     private bool m_isKeyPressed;
 
     private RectTransform m_rectTransform;
-    private ZalnoviaAnimatedUI m_animManager;
+    private HutchAnimatedUI m_animManager;
     private Canvas m_parentCanvas;
 
     [HideInInspector][SerializeField]
@@ -155,7 +155,7 @@ public class ZalnoviaRapidActionButton : ZalnoviaEventTrigger, ICloneAndDeprecat
     {
         m_rectTransform = GetComponent<RectTransform>();
         m_hasParentScreen = m_parentScreen != null;
-        m_animManager = GetComponent<ZalnoviaAnimatedUI>();
+        m_animManager = GetComponent<HutchAnimatedUI>();
         m_hasAnim = m_animManager != null;
         m_hasGauge = m_cooldownGauge != null;
         m_parentCanvas = GetComponentInParent<Canvas>();
@@ -472,7 +472,7 @@ public class ZalnoviaRapidActionButton : ZalnoviaEventTrigger, ICloneAndDeprecat
             {
                 case RapidActionType.GoToScreen:
                     {
-                        if (m_targetScreen.Value != ScreenNames.NONE)
+                        if (m_targetScreen.Value != ScreenNames.None)
                         {
                             EventRouter.Global.RouteEvent(WelnoDexEventCode.GoToScreen, m_targetScreen.Value);
                             m_noStateChangeUntil = Time.unscaledTime + 0.25f;

@@ -8,7 +8,7 @@ public class ScreenResource
 	[System.Serializable]
 	public class ScreenResourceAB
 	{
-		public ZalnoviaScreenBase m_prefab;
+		public HutchScreenBase m_prefab;
 		public string m_prefabPath;
 		public ABGroup m_abGroup = ABGroup.A;
 		[HideInInspector]
@@ -49,7 +49,7 @@ public class ScreenResource
 		} 
 		set { m_prefabPath = value; }
 	}
-	public ZalnoviaScreenBase Instance { get { return m_instance; } set { m_instance = value; } }
+	public HutchScreenBase Instance { get { return m_instance; } set { m_instance = value; } }
 	public int ResourceIndex{ get { return m_resourceIndex; } set { m_resourceIndex = value; } }
 	public bool LoadRequested { get { return m_loadRequested; } set { m_loadRequested = value; } }
 	public ScreenResourceAB[] ABTests { get { return m_abTests; } set { m_abTests = value; } }
@@ -59,12 +59,12 @@ public class ScreenResource
 	[SerializeField] string m_id = "New Screen";
 	[HideInInspector][SerializeField] string m_guid = string.Empty;
 	[SerializeField] string m_prefabPath = string.Empty;
-	[SerializeField] ZalnoviaScreenBase m_prefab;
+	[SerializeField] HutchScreenBase m_prefab;
 	[SerializeField] int m_resourceIndex = -1;
 	[SerializeField] bool m_prewarm = false;
 	[SerializeField] bool m_enableABTesting = false;
 	[SerializeField] ScreenResourceAB[] m_abTests;
-	ZalnoviaScreenBase m_instance;
+	HutchScreenBase m_instance;
 	bool m_loadRequested = false;
 	static ABGroup m_abGroup = ABGroup.None;
 

@@ -101,7 +101,7 @@ public class CarSelectPopup : ZalnoviaPopupBase<CarSelectPopup.Data>
     }
 
     [SerializeField]
-    private ZalnoviaText m_carCountLabel;
+    private HutchText m_carCountLabel;
 
     [SerializeField]
     private CarSelectScrollRect m_carSelectScrollRect;

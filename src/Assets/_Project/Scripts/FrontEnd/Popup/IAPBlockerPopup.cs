@@ -13,7 +13,7 @@ public class IAPBlockerPopup : ZalnoviaPopupBase<IAPBlockerPopup.Data>
     }
 
     [SerializeField]
-    private ZalnoviaText m_blockerPanelText;
+    private HutchText m_blockerPanelText;
 
     private bool m_open = false;
     private float m_blockerPanelDismissTimer = -1.0f;

@@ -45,9 +45,9 @@ public abstract class IAPPopupBase<T> : ZalnoviaPopupBase<T> where T : ZalnoviaP
 
     protected void OnPopupClosed(System.Enum enum_value, object parameter)
     {
-        if (parameter is ZalnoviaScreenBase)
+        if (parameter is HutchScreenBase)
         {
-            ZalnoviaScreenBase popup = (ZalnoviaScreenBase)parameter;
+            HutchScreenBase popup = (HutchScreenBase)parameter;
 
             if (popup.IsPopup)
             {

@@ -12,7 +12,7 @@ public class LevelUpRewardPopup : ZalnoviaPopupBase<LevelUpRewardPopup.Data>
     }
 
     [SerializeField]
-    private ZalnoviaText m_levelText;
+    private HutchText m_levelText;
 
     [SerializeField]
     private LevelUpRewardItem[] m_levelRewards;

@@ -18,29 +18,29 @@ public class OutOfFuelPopup : IAPPopupBase<OutOfFuelPopup.Data>
     [SerializeField]
     private GameObject m_nextFuelItem;
     [SerializeField]
-    private ZalnoviaText m_nextFuelText;
+    private HutchText m_nextFuelText;
     [SerializeField]
-    private ZalnoviaText m_nextFuelButtonText;
+    private HutchText m_nextFuelButtonText;
 
     [SerializeField]
     private GameObject m_fillItem;
     [SerializeField]
     private int m_fillAmount;
     [SerializeField]
-    private ZalnoviaText m_fillAmountText;
+    private HutchText m_fillAmountText;
 
     [SerializeField]
     private GameObject m_fillAllItem;
     [SerializeField]
     private int m_fillAllPrice;
     [SerializeField]
-    private ZalnoviaText m_fillAllPriceText;
+    private HutchText m_fillAllPriceText;
 
     [SerializeField]
-    private ZalnoviaText m_fillAllAmountText;
+    private HutchText m_fillAllAmountText;
 
     [SerializeField]
-    private ZalnoviaText m_permanentFuelPriceText;
+    private HutchText m_permanentFuelPriceText;
 
     private string m_iapId = "rebel_racing_permanent_fuel";
 

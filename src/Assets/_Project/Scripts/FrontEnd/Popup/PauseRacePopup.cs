@@ -4,10 +4,10 @@ using UnityEngine;
 public class PauseRacePopup : ZalnoviaPopupBase<ZalnoviaPopupData>
 {
     [SerializeField]
-    private ZalnoviaButton m_quitButton;
+    private HutchButton m_quitButton;
 
     [SerializeField]
-    private ZalnoviaButton m_restartButton;
+    private HutchButton m_restartButton;
 
     public override void RefreshContent(object parameter)
     {

@@ -101,7 +101,7 @@ public class HutchScreenBase : MonoBehaviour, IScreenEventListener, IRapidAction
 	/// </summary>
 	private int m_defaultSorting;
 
-	private HutchRectMask2D[] m_rectMasks;
+	private ZalnoviaRectMask2D[] m_rectMasks;
 
 	/// <summary>
 	/// For directional transitions.
@@ -225,7 +225,7 @@ public class HutchScreenBase : MonoBehaviour, IScreenEventListener, IRapidAction
 			FindCanvases();
 		}
 
-		m_rectMasks = GetComponentsInChildren<HutchRectMask2D>();
+		m_rectMasks = GetComponentsInChildren<ZalnoviaRectMask2D>();
 	}
 	
 	protected virtual void Start() 

@@ -5,38 +5,38 @@ using System.Collections.Generic;
 using UnityEngine.Profiling;
 using UnityEngine.UI;
 
-public class HUD : ZalnoviaScreenBase
+public class HUD : HutchScreenBase
 {    
 	private const int kFlashSteerDelay = 10;
 
-	public ZalnoviaText m_message;
-	public ZalnoviaText m_pos;
-	public ZalnoviaText m_posTitle;
-	public ZalnoviaText m_speed;
+	public HutchText m_message;
+	public HutchText m_pos;
+	public HutchText m_posTitle;
+	public HutchText m_speed;
 	public CanvasGroup m_steer;
-	public ZalnoviaButton m_boostButton;
-	public ZalnoviaImage m_boostFill;
-	public ZalnoviaText m_superBoostText;
+	public HutchButton m_boostButton;
+	public HutchImage m_boostFill;
+	public HutchText m_superBoostText;
 	
 	// sub-huds
 	public GameObject m_tach;
 	public GameObject m_gas;
 	
 	// tach start game mechanic
-	public ZalnoviaImage m_tach_needle_image;
+	public HutchImage m_tach_needle_image;
 	public RectTransform m_tach_needle_transform;
-	public ZalnoviaImage m_tach_centre_image;
+	public HutchImage m_tach_centre_image;
 	
-	public ZalnoviaImage m_redline_zone_image;
+	public HutchImage m_redline_zone_image;
 	public RectTransform m_redline_zone_image_transform;
 	
-	public ZalnoviaImage m_red_zone_image;
+	public HutchImage m_red_zone_image;
 	public RectTransform m_red_zone_image_transform;
 	
-	public ZalnoviaImage m_green_zone_image;
+	public HutchImage m_green_zone_image;
 	public RectTransform m_green_zone_image_transform;
 	
-	public ZalnoviaImage m_tach_background_image;
+	public HutchImage m_tach_background_image;
 	public RectTransform m_tach_background_image_transform;
 	
 	public float m_tach_max_revs;								// max revs of the tach dial
@@ -383,7 +383,7 @@ public class HUD : ZalnoviaScreenBase
 		return angle_offset - m_tach_zero_to_max_separation_angle * ( revs / m_tach_max_revs );
 	}
 	
-	void UpdateRevZone( RectTransform transform, ZalnoviaImage image, float high_revs, float low_revs, float offset )
+	void UpdateRevZone( RectTransform transform, HutchImage image, float high_revs, float low_revs, float offset )
 	{
 		// move around the zone to the lower rev range
 		transform.localRotation = Quaternion.Euler( 0.0f, 0.0f, RevsToAngle( low_revs, offset ) );

@@ -1,18 +1,18 @@
 using UnityEngine;
-public class ResultScreen : ZalnoviaScreenBase
+public class ResultScreen : HutchScreenBase
 {
-	public ZalnoviaButton m_resultsRestartButton;
-	public ZalnoviaText m_resultsPos;
-	public ZalnoviaText m_resultsOvertakes;
-	public ZalnoviaText m_cashFirstPlaceTitle;
-	public ZalnoviaText m_cashFirstPlacePrize;
-	public ZalnoviaText m_goldFirstPlacePrize;
-	public ZalnoviaText m_goldFirstPlacePrizeLabel;
-	public ZalnoviaText m_cashOvertakeTitle;
-	public ZalnoviaText m_cashOvertakePrize;
-	public ZalnoviaText m_carUnlockPrize;
-	public ZalnoviaText m_tierUnlockPrize;
-	public ZalnoviaImage m_upgradesNotification;
+	public HutchButton m_resultsRestartButton;
+	public HutchText m_resultsPos;
+	public HutchText m_resultsOvertakes;
+	public HutchText m_cashFirstPlaceTitle;
+	public HutchText m_cashFirstPlacePrize;
+	public HutchText m_goldFirstPlacePrize;
+	public HutchText m_goldFirstPlacePrizeLabel;
+	public HutchText m_cashOvertakeTitle;
+	public HutchText m_cashOvertakePrize;
+	public HutchText m_carUnlockPrize;
+	public HutchText m_tierUnlockPrize;
+	public HutchImage m_upgradesNotification;
 
 	public override void RefreshContent(object payload)
 	{

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 //has a list of AugmentsScrollerItem and populates with data
-public class AugmentsScrollRect : ZalnoviaScrollRect
+public class AugmentsScrollRect : HutchScrollRect
 {
     [SerializeField]
     private int m_columnAugments = 2;
@@ -29,7 +29,7 @@ public class AugmentsScrollRect : ZalnoviaScrollRect
         ItemCount = m_augments.Count / 2 + m_augments.Count % 2;
     }
 
-    protected override void OnItemInstantiated(ZalnoviaScrollerItem item)
+    protected override void OnItemInstantiated(HutchScrollerItem item)
     {
         if (item is AugmentsScrollerItem)
         {

@@ -2,30 +2,30 @@ using System;
 using UnityEngine;
 
 //contains the controls for CarBar prefab
-public class CarBar : ZalnoviaScreenBase
+public class CarBar : HutchScreenBase
 {	
 	[SerializeField]
 	public GameObject	m_carPanel;
 	[SerializeField]
-	public ZalnoviaText	m_carName;
+	public HutchText	m_carName;
 	[SerializeField]
 	public GameObject	m_carPPHolder;
 	[SerializeField]
-	public ZalnoviaText	m_carPP;
+	public HutchText	m_carPP;
 	[SerializeField]
-	public ZalnoviaImage[] m_carStars;
+	public HutchImage[] m_carStars;
 	[SerializeField]
 	public Color		m_onStarColor;
 	[SerializeField]
 	public Color		m_offStarColor;
 	[SerializeField]
-	public ZalnoviaImage	m_carTier;
+	public HutchImage	m_carTier;
 	[SerializeField]
 	public Sprite[]		m_tierIcons;
     [SerializeField]
-    public ZalnoviaText    m_gripDriftBalanceLabel;
+    public HutchText    m_gripDriftBalanceLabel;
     [SerializeField]
-    public ZalnoviaImage m_backgroundImage;
+    public HutchImage m_backgroundImage;
 
     private Color m_backgroundImageBaseColour;
 

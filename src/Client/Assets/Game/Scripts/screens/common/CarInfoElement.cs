@@ -7,19 +7,19 @@ public class CarInfoElement : MonoBehaviour
 	[SerializeField]
 	public GameObject	m_carPanel;
 	[SerializeField]
-	public ZalnoviaText	m_carName;
+	public HutchText	m_carName;
 	[SerializeField]
 	public GameObject	m_carPPHolder;
 	[SerializeField]
-	public ZalnoviaText	m_carPP;
+	public HutchText	m_carPP;
 	[SerializeField]
-	public ZalnoviaImage[] m_carStars;
+	public HutchImage[] m_carStars;
 	[SerializeField]
 	public Color		m_onStarColor;
 	[SerializeField]
 	public Color		m_offStarColor;
 	[SerializeField]
-	public ZalnoviaImage	m_carTier;
+	public HutchImage	m_carTier;
 	[SerializeField]
 	public Sprite[]		m_tierIcons;
 

@@ -3,18 +3,18 @@ using System;
 using UnityEngine;
 
 //contains the controls for CarSelectItem prefab
-public class CarSelectScrollItem : ZalnoviaScrollerItem
+public class CarSelectScrollItem : HutchScrollerItem
 {
 	[SerializeField] 
-	private ZalnoviaText					m_carName;
+	private HutchText					m_carName;
 	[SerializeField] 
-	private ZalnoviaImage					m_carImage;
+	private HutchImage					m_carImage;
 	[SerializeField] 
-	private ZalnoviaImage[]				m_emptyStars;
+	private HutchImage[]				m_emptyStars;
 	[SerializeField] 
-	private ZalnoviaImage[]				m_fullStars;
+	private HutchImage[]				m_fullStars;
 	[SerializeField] 
-	private ZalnoviaImage					m_tierImage;
+	private HutchImage					m_tierImage;
 	[SerializeField] 
 	private Sprite[]					m_tierSprites;
 	[SerializeField]

@@ -1,14 +1,14 @@
 using System.Collections.Generic;
 
 //has a List of CarSelectScrollItem and populates with CarData, updates values
-public class CarSelectScrollRect : ZalnoviaScrollRect
+public class CarSelectScrollRect : HutchScrollRect
 {
 	private List<CarSelectScrollItem>	m_scrollItems;
 	
 	private List<Save.CarSaveData>		m_savedCarList;
 	private List<CarData>				m_carDataList;
 	
-	protected override	void OnItemInstantiated(ZalnoviaScrollerItem item)
+	protected override	void OnItemInstantiated(HutchScrollerItem item)
 	{
 		if (item is CarSelectScrollItem)
 		{

@@ -9,13 +9,13 @@ public class CarSkillActionTrackingHUD : MonoBehaviour
     [SerializeField]
     ZalnoviaAnimatedValueText m_score_streak_text;
     [SerializeField]
-    ZalnoviaText m_multiplier_text;
+    HutchText m_multiplier_text;
     [SerializeField]
     GameObject m_total_points_panel;
     [SerializeField]
     GameObject m_score_streak_panel;
     [SerializeField]
-    ZalnoviaText m_description_text;
+    HutchText m_description_text;
   
     [SerializeField]
     float m_total_points_panel_dismiss_time = 1f;
@@ -38,11 +38,11 @@ public class CarSkillActionTrackingHUD : MonoBehaviour
 
     void Awake()
     {
-        m_description_localisation[(int)CarSkillActionTracking.TrackedAction.Drafting] = ZalnoviaCore.Localise(LocalisationKeys.SKILL_ACTION_DRAFTING.ToString());
-        m_description_localisation[(int)CarSkillActionTracking.TrackedAction.Drifting] = ZalnoviaCore.Localise(LocalisationKeys.SKILL_ACTION_DRIFTING.ToString());
-        m_description_localisation[(int)CarSkillActionTracking.TrackedAction.Jumping] = ZalnoviaCore.Localise(LocalisationKeys.SKILL_ACTION_JUMPING.ToString());
-        m_description_localisation[(int)CarSkillActionTracking.TrackedAction.Overtaking] = ZalnoviaCore.Localise(LocalisationKeys.SKILL_ACTION_OVERTAKING.ToString());
-        m_description_localisation[(int)CarSkillActionTracking.TrackedAction.RaceStart] = ZalnoviaCore.Localise(LocalisationKeys.SKILL_ACTION_RACE_START.ToString());
+        m_description_localisation[(int)CarSkillActionTracking.TrackedAction.Drafting] = HutchCore.Localise(LocalisationKeys.SKILL_ACTION_DRAFTING.ToString());
+        m_description_localisation[(int)CarSkillActionTracking.TrackedAction.Drifting] = HutchCore.Localise(LocalisationKeys.SKILL_ACTION_DRIFTING.ToString());
+        m_description_localisation[(int)CarSkillActionTracking.TrackedAction.Jumping] = HutchCore.Localise(LocalisationKeys.SKILL_ACTION_JUMPING.ToString());
+        m_description_localisation[(int)CarSkillActionTracking.TrackedAction.Overtaking] = HutchCore.Localise(LocalisationKeys.SKILL_ACTION_OVERTAKING.ToString());
+        m_description_localisation[(int)CarSkillActionTracking.TrackedAction.RaceStart] = HutchCore.Localise(LocalisationKeys.SKILL_ACTION_RACE_START.ToString());
 	}
 	
 	// Update is called once per frame

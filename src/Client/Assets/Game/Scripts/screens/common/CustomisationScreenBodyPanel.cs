@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public class CustomisationScreenBodyPanel : CustomisationScreenPanelBase
 {
     [SerializeField]
-    private ZalnoviaSlider m_height_slider;
+    private HutchSlider m_height_slider;
 
     [SerializeField]
     private LayoutElement m_low_background_layout;
@@ -16,16 +16,16 @@ public class CustomisationScreenBodyPanel : CustomisationScreenPanelBase
     private RectTransform m_parent;
 
     [SerializeField]
-    private ZalnoviaText m_high_value;
+    private HutchText m_high_value;
 
     [SerializeField]
-    private ZalnoviaImage m_high_cash_image;
+    private HutchImage m_high_cash_image;
 
     [SerializeField]
-    private ZalnoviaText m_low_value;
+    private HutchText m_low_value;
 
     [SerializeField]
-    private ZalnoviaImage m_low_cash_image;
+    private HutchImage m_low_cash_image;
 
     #region CustomisationPanelBase
 

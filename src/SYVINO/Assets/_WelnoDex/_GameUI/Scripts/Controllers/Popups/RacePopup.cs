@@ -4,7 +4,7 @@ using UnityEngine;
 public class RacePopup : IAPPopupBase<RacePopup.Data>
 {
     //------------------------------------------------------------------------
-    public class Data : HutchPopupData
+    public class Data : ZalnoviaPopupData
     {
         private RaceEventPayload m_raceEventPayload;
 

@@ -2,9 +2,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class SuperBoostRaceChallengePopup : HutchPopupBase<SuperBoostRaceChallengePopup.Data>
+public class SuperBoostRaceChallengePopup : ZalnoviaPopupBase<SuperBoostRaceChallengePopup.Data>
 {
-    public class Data : HutchPopupData
+    public class Data : ZalnoviaPopupData
     {
         private RaceEventPayload m_race_event_payload;
 

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class SuperBoostRaceFreeRetryPopup : HutchPopupBase<SuperBoostRaceFreeRetryPopup.Data>
+public class SuperBoostRaceFreeRetryPopup : ZalnoviaPopupBase<SuperBoostRaceFreeRetryPopup.Data>
 {
-    public class Data : HutchPopupData
+    public class Data : ZalnoviaPopupData
     {
         private RaceEventPayload m_race_event_payload;
 

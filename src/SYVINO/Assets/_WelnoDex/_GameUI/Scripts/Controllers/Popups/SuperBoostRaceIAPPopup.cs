@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 public class SuperBoostRaceIAPPopup : IAPPopupBase<SuperBoostRaceIAPPopup.Data>
 {
-    public class Data : HutchPopupData
+    public class Data : ZalnoviaPopupData
     {
         private RaceEventPayload m_race_event_payload;
 

@@ -1,0 +1,8 @@
+using UnityEngine.UI;
+
+/// <summary>
+/// The UI framework's dropdown.
+/// </summary>
+public class HutchDropdown : Dropdown
+{
+}

@@ -1,0 +1,13 @@
+using System;
+
+[Serializable]
+public class BackActionTypeClass : EnumClass<BackActionType>
+{
+	public BackActionTypeClass()
+	{
+	}
+
+	public BackActionTypeClass(BackActionType value) : base(value)
+	{
+	}
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// A button's animation: the default one, or the button's own controller.
+/// </summary>
+public enum ButtonAnimationNames
+{
+	Default,
+	Custom
+}

@@ -1,0 +1,13 @@
+using System;
+
+[Serializable]
+public class ScreenAnimationNamesClass : EnumClass<ScreenAnimationNames>
+{
+	public ScreenAnimationNamesClass()
+	{
+	}
+
+	public ScreenAnimationNamesClass(ScreenAnimationNames value) : base(value)
+	{
+	}
+}

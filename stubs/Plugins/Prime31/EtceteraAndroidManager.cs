@@ -1,0 +1,12 @@
+// Stand-in for Prime31's EtceteraAndroidManager (third-party plug-in, not here): the events by which the
+// phone's alerts answer. There is no phone UI to press an alert's buttons, so nothing raises them here.
+using System;
+
+namespace Prime31
+{
+    public static class EtceteraAndroidManager
+    {
+        public static event Action<string> alertButtonClickedEvent;
+        public static event Action alertCancelledEvent;
+    }
+}

@@ -1,0 +1,47 @@
+// Stand-in for Prime31's Json (third-party plug-in, not here): decodes JSON text into dictionaries
+// (string to object), lists and plain values, with Json.NET doing the parsing.
+using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
+
+namespace Prime31
+{
+    public static class Json
+    {
+        public static bool useSimpleJson = false;
+
+        public static object decode(string json)
+        {
+            try
+            {
+                return Value(JToken.Parse(json));
+            }
+            catch (Newtonsoft.Json.JsonReaderException)
+            {
+                return null;
+            }
+        }
+
+        static object Value(JToken token)
+        {
+            if (token is JObject obj)
+            {
+                Dictionary<string, object> dict = new Dictionary<string, object>();
+                foreach (JProperty p in obj.Properties())
+                {
+                    dict[p.Name] = Value(p.Value);
+                }
+                return dict;
+            }
+            if (token is JArray array)
+            {
+                List<object> list = new List<object>();
+                foreach (JToken item in array)
+                {
+                    list.Add(Value(item));
+                }
+                return list;
+            }
+            return ((JValue)token).Value;
+        }
+    }
+}
