@@ -27,8 +27,8 @@ public static class PhoneScreen
         return roots;
     }
 
-    // The open screens, popups and overlays (the objects of a class named so), their visible texts
-    // and buttons, and what IMGUI drew in the last frame.
+    // The open screen, popups and overlays (as the screen manager marks them), their visible texts and
+    // buttons, and what IMGUI drew in the last frame. A closed screen shows nothing.
     public static void Show(TextWriter output)
     {
         foreach (Transform root in Roots())
@@ -50,14 +50,15 @@ public static class PhoneScreen
         {
             return;
         }
-        foreach (MonoBehaviour behaviour in t.GetComponents<MonoBehaviour>())
+        HutchScreenBase screen = t.GetComponent<HutchScreenBase>();
+        if (screen != null)
         {
-            string type = behaviour.GetType().Name;
-            if (type.EndsWith("Screen") || type.EndsWith("Popup") || type.EndsWith("Overlay"))
+            if (!screen.IsOpen)
             {
-                output.WriteLine(type + " (" + PathOf(t) + ")");
-                break;
+                return;
             }
+            string kind = screen.IsPopup ? "popup " : screen.IsOverlay ? "overlay " : "screen ";
+            output.WriteLine(kind + screen.GetType().Name + " (" + PathOf(t) + ")");
         }
         Text text = t.GetComponent<Text>();
         if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))

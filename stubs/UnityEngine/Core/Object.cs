@@ -279,11 +279,25 @@ namespace UnityEngine
         {
             foreach (FieldInfo f in Object.SerializedFields(target.GetType()))
             {
-                if (f.GetValue(target) != null)
+                Type t = f.FieldType;
+                object current = f.GetValue(target);
+                if (current is Array items && Boxed(t.GetElementType()) && depth < 7)
+                {
+                    // Unity keeps no null element in an array of serializable classes.
+                    for (int i = 0; i < items.Length; i++)
+                    {
+                        if (items.GetValue(i) == null)
+                        {
+                            object item = Activator.CreateInstance(t.GetElementType(), true);
+                            FillDefaults(item, depth + 1);
+                            items.SetValue(item, i);
+                        }
+                    }
+                }
+                if (current != null)
                 {
                     continue;
                 }
-                Type t = f.FieldType;
                 if (t.IsArray)
                 {
                     f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
@@ -292,7 +306,7 @@ namespace UnityEngine
                 {
                     f.SetValue(target, "");
                 }
-                else if (!typeof(Object).IsAssignableFrom(t) && !t.IsValueType && depth < 7)
+                else if (Boxed(t) && depth < 7)
                 {
                     object value = Activator.CreateInstance(t, true);
                     FillDefaults(value, depth + 1);
@@ -300,5 +314,8 @@ namespace UnityEngine
                 }
             }
         }
+
+        // A serializable class that Unity serializes by value inside its owner.
+        static bool Boxed(Type t) { return t != typeof(string) && !typeof(Object).IsAssignableFrom(t) && !t.IsValueType; }
     }
 }

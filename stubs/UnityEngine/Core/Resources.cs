@@ -222,6 +222,7 @@ namespace UnityEngine
         // object (for a GameObject: m_IsActive), or an array of objects for an array field.
         static void Fill(Component component, JObject settings, int depth)
         {
+            AddParts(component.gameObject, settings, depth);
             if (settings != null)
             {
                 JsonUtility.FromJsonOverwrite(settings.ToString(), component);
@@ -244,6 +245,36 @@ namespace UnityEngine
                 else if (Placeable(t) && f.GetValue(component) as Object == null && (depth < k_placeholderDepth || value is JObject))
                 {
                     f.SetValue(component, Placeholder(component, f.Name, t, value as JObject, depth));
+                }
+            }
+        }
+
+        // The parts of a prefab that no field holds (a canvas, a button wired only by its click), made
+        // before the fields are filled so that "#Name" finds them: the settings' "m_Components" adds
+        // components by class name, each with its settings, to the object; "m_Children" adds child objects,
+        // each {"m_Name", "m_IsActive", "m_Components", "m_Children"}.
+        static void AddParts(GameObject go, JObject settings, int depth)
+        {
+            if (settings?["m_Components"] is JObject components)
+            {
+                foreach (JProperty part in components.Properties())
+                {
+                    Type t = TypeNamed(part.Name);
+                    if (t != null && typeof(Component).IsAssignableFrom(t))
+                    {
+                        Fill(go.GetComponent(t) ?? go.AddComponent(t), part.Value as JObject, depth + 1);
+                    }
+                }
+            }
+            if (settings?["m_Children"] is JArray children)
+            {
+                foreach (JObject description in children)
+                {
+                    GameObject child = new GameObject((string)description["m_Name"] ?? "GameObject", go.transform is RectTransform);
+                    child.m_isAsset = true;
+                    child.transform.SetParent(go.transform, false);
+                    child.m_activeSelf = description["m_IsActive"]?.Value<bool>() ?? true;
+                    AddParts(child, description, depth + 1);
                 }
             }
         }

@@ -32,7 +32,9 @@ public class EventRouter
 
     public void RouteEvent(Enum eventType, params object[] parameters)
     {
-        object payload = parameters == null || parameters.Length == 0 ? null : parameters.Length == 1 ? parameters[0] : parameters;
+        // A typed array (such as OverlayNamesClass[]) stands for the params array itself: it is one payload.
+        object payload = parameters != null && parameters.GetType() != typeof(object[]) ? parameters
+            : parameters == null || parameters.Length == 0 ? null : parameters.Length == 1 ? parameters[0] : parameters;
         Route(eventType, eventType, payload);
     }
 
