@@ -76,12 +76,17 @@ public static class PhoneScreen
         }
     }
 
-    // The active object at this hierarchy path, or at the only path that ends so.
+    // The active object at this hierarchy path, or at the only path that ends so, on no closed screen.
     public static GameObject Find(string path)
     {
         GameObject found = null;
         foreach (Transform t in Object.FindObjectsOfType<Transform>())
         {
+            HutchScreenBase screen = t.GetComponentInParent<HutchScreenBase>();
+            if (screen != null && !screen.IsOpen)
+            {
+                continue;
+            }
             string full = PathOf(t);
             if (full == path)
             {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -15,6 +16,12 @@ public abstract class GameTest : IDisposable
     protected GameTest()
     {
         PlayerLoop.Reset();
+        // The game's static input debounce outlives a test, but the engine's clock starts again: so does it.
+        GestureController.WaitingForScreens = false;
+        foreach (string timer in new[] { "m_nextButtonPress", "m_nextFrameTimer" })
+        {
+            typeof(GestureController).GetField(timer, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0f);
+        }
         PlayerLoop.PersistentDataPath = Path.Combine(Path.GetTempPath(), "racing-game-tests", Guid.NewGuid().ToString("N"));
         Application.logMessageReceived += OnLog;
     }

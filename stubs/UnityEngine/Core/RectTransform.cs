@@ -1,16 +1,17 @@
 // Stand-in for UnityEngine.RectTransform (Unity engine, not rebuilt): anchors, pivot, size and the
-// rectangle they give inside the parent's rectangle, as Unity's layout rules compute them.
+// rectangle they give inside the parent's rectangle, as Unity's layout rules compute them. Anchors, pivot
+// and size are serialized, as a prefab keeps them.
 using System;
 
 namespace UnityEngine
 {
     public sealed class RectTransform : Transform
     {
-        Vector2 m_anchorMin = new Vector2(0.5f, 0.5f);
-        Vector2 m_anchorMax = new Vector2(0.5f, 0.5f);
-        Vector2 m_anchoredPosition = Vector2.zero;
-        Vector2 m_sizeDelta = new Vector2(100f, 100f);
-        Vector2 m_pivot = new Vector2(0.5f, 0.5f);
+        [SerializeField] Vector2 m_anchorMin = new Vector2(0.5f, 0.5f);
+        [SerializeField] Vector2 m_anchorMax = new Vector2(0.5f, 0.5f);
+        [SerializeField] Vector2 m_anchoredPosition = Vector2.zero;
+        [SerializeField] Vector2 m_sizeDelta = new Vector2(100f, 100f);
+        [SerializeField] Vector2 m_pivot = new Vector2(0.5f, 0.5f);
 
         internal override void CopyLocalTo(Transform other)
         {

@@ -1,0 +1,160 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The screen flow from the Player's start: screens, popups and overlays through the screen manager, the back
+// button, the shared popups, the splash transition and the tooltip.
+public class ScreenFlowTests : GameTest
+{
+    // Stands for the garage (CarScreen), which waits for the game core: a screen whose overlay is the tooltip,
+    // placed beside one of its buttons.
+    public class TestGarageScreen : HutchScreenBase
+    {
+        protected override void Awake()
+        {
+            DoesSetOverlays = true;
+            Overlays = new[] { new OverlayNamesClass(OverlayNames.UITooltipOverlay) };
+            base.Awake();
+        }
+
+        protected override object CreateOverlayPayload(OverlayNames target, GameObject source)
+        {
+            return new object[] { new Rect(900f, 500f, 120f, 40f), "RACE", "Tap to race", false, 60f };
+        }
+    }
+
+    // The Player's start, up to the Frontend showing the SplashScreen; the garage's place in the screen
+    // manager's list goes to the test garage.
+    static HutchScreenManager StartFrontend()
+    {
+        Program.Start();
+        PlayerLoop.RunFrames(30);
+        HutchScreenManager manager = Object.FindObjectOfType<HutchScreenManager>();
+        JsonUtility.FromJsonOverwrite("{ \"m_screens\": [ { \"m_id\": \"CarScreen\", \"m_prefabPath\": \"TestGarageScreen\", \"m_resourceIndex\": 1 } ] }", manager);
+        return manager;
+    }
+
+    static void Route(WelnoDexEventCode code, object parameter)
+    {
+        EventRouter.Global.RouteEvent(code, parameter);
+        PlayerLoop.RunFrames(10);
+    }
+
+    static void Execute(string command)
+    {
+        Assert.True(Commands.Execute(command, TextWriter.Null));
+        PlayerLoop.RunFrames(2);
+    }
+
+    static string Show()
+    {
+        StringWriter output = new StringWriter();
+        Commands.Execute("show", output);
+        return output.ToString();
+    }
+
+    [Fact]
+    public void GoingToAScreenOpensItsOverlayAndTheBackButtonReturnsToTheScreenBefore()
+    {
+        HutchScreenManager manager = StartFrontend();
+        Assert.StartsWith("screen SplashScreen", Show());
+
+        Route(WelnoDexEventCode.GoToScreen, ScreenNames.CarScreen);
+        Assert.IsType<TestGarageScreen>(manager.CurrentScreen);
+        Assert.Equal(ScreenNames.SplashScreen, manager.CurrentScreen.Source);
+        Assert.False(manager.IsScreenOpen(ScreenNames.SplashScreen));
+        Assert.True(manager.IsOverlayOpen(OverlayNames.UITooltipOverlay));
+
+        Execute("key Escape");
+        Assert.IsType<SplashScreen>(manager.CurrentScreen);
+        Assert.False(manager.IsScreenOpen(ScreenNames.CarScreen));
+        Assert.False(manager.IsOverlayOpen(OverlayNames.UITooltipOverlay));
+        Assert.Equal("screen SplashScreen (ScreenManager/SplashScreen)", Show().Trim());
+    }
+
+    [Fact]
+    public void APopupOpensOverTheScreenWithItsDataAndItsButtonClosesIt()
+    {
+        HutchScreenManager manager = StartFrontend();
+        Route(WelnoDexEventCode.OpenPopup, new object[] { PopupNames.MessagePopup, new MessagePopup.Data("CAR INVENTORY", "You need a hero car!") });
+        string shown = Show();
+        Assert.Contains("popup MessagePopup", shown);
+        Assert.Contains("\"CAR INVENTORY\"", shown);
+        Assert.Contains("\"You need a hero car!\"", shown);
+        Assert.IsType<SplashScreen>(manager.CurrentScreen);
+
+        Execute("tap MessagePopup/CloseButton");
+        Assert.False(manager.IsPopupOpen(PopupNames.MessagePopup));
+        Assert.DoesNotContain("MessagePopup", Show());
+        Assert.True(manager.IsScreenOpen(ScreenNames.SplashScreen));
+    }
+
+    [Fact]
+    public void TheBackButtonClosesTheTopPopupOnly()
+    {
+        HutchScreenManager manager = StartFrontend();
+        Route(WelnoDexEventCode.OpenPopup, new object[] { PopupNames.MessagePopup, new MessagePopup.Data("SHOP", "Not enough cash.") });
+        Route(WelnoDexEventCode.OpenPopup, new object[] { PopupNames.ConfirmationPopup, new ConfirmationPopup.Data("SHOP", "Buy it?", () => { }) });
+
+        Execute("key Escape");
+        Assert.False(manager.IsPopupOpen(PopupNames.ConfirmationPopup));
+        Assert.True(manager.IsPopupOpen(PopupNames.MessagePopup));
+        Assert.True(manager.IsScreenOpen(ScreenNames.SplashScreen));
+    }
+
+    [Fact]
+    public void TheConfirmationPopupRunsItsConfirmCallbackOnConfirmAndItsCancelCallbackOnClose()
+    {
+        HutchScreenManager manager = StartFrontend();
+        int quits = 0, declinedRefills = 0, refills = 0;
+        Route(WelnoDexEventCode.OpenPopup, new object[] { PopupNames.ConfirmationPopup, new ConfirmationPopup.Data("REBEL RACING", "Quit the game?", () => quits++) });
+        Execute("tap ConfirmationPopup/ConfirmButton");
+        Assert.Equal(1, quits);
+        Assert.False(manager.IsPopupOpen(PopupNames.ConfirmationPopup));
+
+        Route(WelnoDexEventCode.OpenPopup, new object[] { PopupNames.ConfirmationPopup, new ConfirmationPopup.Data("FUEL", "Notify you?", () => refills++, () => declinedRefills++) });
+        Assert.Contains("\"Notify you?\"", Show());
+        Execute("tap ConfirmationPopup/CloseButton");
+        Assert.Equal(1, declinedRefills);
+        Assert.Equal(0, refills);
+        Assert.False(manager.IsPopupOpen(PopupNames.ConfirmationPopup));
+    }
+
+    [Fact]
+    public void TheSplashScreenFadesInThenOpensTheScreenThatFollows()
+    {
+        HutchScreenManager manager = StartFrontend();
+        Route(WelnoDexEventCode.GoToScreen, ScreenNames.CarScreen);
+
+        EventRouter.Global.RouteEvent(WelnoDexEventCode.GoToScreen, new object[] { ScreenNames.SplashScreen, new SplashScreen.Data(SplashScreen.Data.RevealType.FadeIn, ScreenNames.CarScreen) });
+        PlayerLoop.RunFrames(3);
+        SplashScreen splash = Assert.IsType<SplashScreen>(manager.CurrentScreen);
+        Assert.InRange(splash.m_splashImage.color.a, 0.01f, 0.99f);
+
+        PlayerLoop.RunFrames(30);
+        Assert.Equal(1f, splash.m_splashImage.color.a);
+        Assert.IsType<TestGarageScreen>(manager.CurrentScreen);
+        Assert.False(manager.IsScreenOpen(ScreenNames.SplashScreen));
+    }
+
+    [Fact]
+    public void TheTooltipBesideARectAtTheScreensCornerFlipsAndMovesOnScreenThenHides()
+    {
+        HutchScreenManager manager = StartFrontend();
+        Rect button = new Rect(0f, 20f, 120f, 40f);
+        EventRouter.Global.RouteEvent(WelnoDexEventCode.OpenOverlay, new object[] { OverlayNames.UITooltipOverlay, new object[] { button, "BOOST", "Hold to boost", false, 1f } });
+        PlayerLoop.RunFrames(3);
+        Assert.Contains("\"BOOST\"", Show());
+
+        Vector3[] corners = new Vector3[4];
+        ((RectTransform)Object.FindObjectOfType<UITooltipOverlay>().transform.Find("TipAnchor/Frame")).GetWorldCorners(corners);
+        float left = Mathf.Min(corners[0].x, corners[2].x), bottom = Mathf.Min(corners[0].y, corners[2].y);
+        Assert.True(bottom >= button.yMax, "the bubble goes above the rect, as below it is off screen: " + bottom);
+        Assert.True(left >= 10f, "the bubble moves in from the screen's left edge: " + left);
+
+        PlayerLoop.RunFrames(60);
+        Assert.True(manager.IsOverlayOpen(OverlayNames.UITooltipOverlay));
+        PlayerLoop.RunFrames(60);
+        Assert.False(manager.IsOverlayOpen(OverlayNames.UITooltipOverlay));
+    }
+}
