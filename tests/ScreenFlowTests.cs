@@ -1,9 +1,10 @@
 using System.IO;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 // The screen flow from the Player's start: screens, popups and overlays through the screen manager, the back
-// button, the shared popups, the splash transition and the tooltip.
+// button, the shared popups, the splash transition and the tooltip; and the widgets the screens are built from.
 public class ScreenFlowTests : GameTest
 {
     // Stands for the garage (CarScreen), which waits for the game core: a screen whose overlay is the tooltip,
@@ -20,6 +21,17 @@ public class ScreenFlowTests : GameTest
         protected override object CreateOverlayPayload(OverlayNames target, GameObject source)
         {
             return new object[] { new Rect(900f, 500f, 120f, 40f), "RACE", "Tap to race", false, 60f };
+        }
+    }
+
+    // A screen that counts the actions its held buttons send.
+    public class TestHudScreen : HutchScreenBase
+    {
+        public int m_boosts;
+
+        public override void RapidAction(RapidActionType action, string custom, GameObject source)
+        {
+            m_boosts++;
         }
     }
 
@@ -156,5 +168,40 @@ public class ScreenFlowTests : GameTest
         Assert.True(manager.IsOverlayOpen(OverlayNames.UITooltipOverlay));
         PlayerLoop.RunFrames(60);
         Assert.False(manager.IsOverlayOpen(OverlayNames.UITooltipOverlay));
+    }
+
+    // A screen built as a prefab holds them: its components are all there before the first Awake.
+    [Fact]
+    public void ATabShowsItsPanelWhenTappedAndAHeldButtonRepeatsItsAction()
+    {
+        GameObject screen = new GameObject("Hud", typeof(RectTransform));
+        screen.SetActive(false);
+        TestHudScreen hud = screen.AddComponent<TestHudScreen>();
+        HutchTab tab = new GameObject("Tab", typeof(RectTransform)).AddComponent<HutchTab>();
+        tab.transform.SetParent(screen.transform);
+        tab.m_panel = new GameObject("Panel");
+        tab.m_panel.SetActive(false);
+        screen.SetActive(true);
+        GameObject boost = new GameObject("Boost", typeof(RectTransform));
+        boost.SetActive(false);
+        boost.transform.SetParent(screen.transform);
+        ZalnoviaRapidActionButton button = boost.AddComponent<ZalnoviaRapidActionButton>();
+        button.ActionType = RapidActionType.Primary;
+        button.FindParentScreen();
+        boost.SetActive(true);
+        PlayerLoop.RunFrames(30);
+
+        Execute("tap Hud/Tab");
+        Assert.True(tab.isOn);
+        Assert.True(tab.m_panel.activeSelf);
+        PlayerLoop.RunFrames(15);
+
+        Input.PressKey(KeyCode.Mouse0);
+        ExecuteEvents.Execute(boost, new PointerEventData(EventSystem.current), ExecuteEvents.pointerDownHandler);
+        PlayerLoop.RunFrames(50);
+        Assert.Equal(2, hud.m_boosts);
+        Input.ReleaseKey(KeyCode.Mouse0);
+        PlayerLoop.RunFrames(60);
+        Assert.Equal(2, hud.m_boosts);
     }
 }
