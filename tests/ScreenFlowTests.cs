@@ -1,6 +1,7 @@
 using System.IO;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 // The screen flow from the Player's start: screens, popups and overlays through the screen manager, the back
@@ -69,6 +70,7 @@ public class ScreenFlowTests : GameTest
     public void GoingToAScreenOpensItsOverlayAndTheBackButtonReturnsToTheScreenBefore()
     {
         HutchScreenManager manager = StartFrontend();
+        Assert.Equal("Frontend", SceneManager.GetActiveScene().name);
         Assert.StartsWith("screen SplashScreen", Show());
 
         Route(WelnoDexEventCode.GoToScreen, ScreenNames.CarScreen);
