@@ -2,7 +2,7 @@
 // table, loads the first scene and runs frames on command; what the game logs goes to the console.
 // Commands, one a line on standard input, stand for the phone's screen and touch:
 //   frames N    run N frames
-//   show        print the open screens and popups with their visible texts and buttons
+//   show        print the open screen, popups and overlays with their visible texts and buttons
 //   tap PATH    click the button at that hierarchy path
 //   key NAME    press a key (Escape is the back button)
 //   quit
