@@ -40,7 +40,7 @@ public class DeveloperToolsTests : GameTest
     [Fact]
     public void TheDebugPanelOpensFromItsButtonShowsTheDebuggableClassesAndEditsTheirMembers()
     {
-        Program.Start();
+        StartPlayer();
         Assert.Empty(GUIRecord.Items);
 
         Tap("Open Button");
@@ -81,7 +81,7 @@ public class DeveloperToolsTests : GameTest
     [Fact]
     public void TheDebugPanelShowsTheInstancesOfADebuggableSingletonAndCallsItsButtons()
     {
-        Program.Start();
+        StartPlayer();
         Tap("Open Button");
         PlayerLoop.RunFrames(30);
         Assert.False(GUIRecord.Find("DeveloperToolsTests.Tuning - 0 instances").Enabled);
@@ -103,7 +103,7 @@ public class DeveloperToolsTests : GameTest
     [Fact]
     public void TheDebugPanelKeepsItsPinnedSectionsAndWidthForTheNextStart()
     {
-        Program.Start();
+        StartPlayer();
         Tap("Open Button");
         PlayerLoop.RunFrames(30);
         Tap("Pin");
@@ -114,7 +114,7 @@ public class DeveloperToolsTests : GameTest
         string folder = PlayerLoop.PersistentDataPath;
         PlayerLoop.Reset();
         PlayerLoop.PersistentDataPath = folder;
-        Program.Start();
+        StartPlayer();
         Assert.Equal(1440, SingletonBehaviour<DebugPanel>.Instance.ScreenWidth);
         Tap("Open Button");
         Assert.NotNull(GUIRecord.Find("DebugPanelOptions - static", GUIItemKind.Button));
@@ -129,7 +129,7 @@ public class DeveloperToolsTests : GameTest
     [Fact]
     public void TheFrameTimerRecordsTheFramesPhasesInOrderAndTheReportDumpsThem()
     {
-        Program.Start();
+        StartPlayer();
         MainCamera();
         FrameTimerReport.Create().ReportToConsole = true;
         PlayerLoop.RunFrames(8);
@@ -158,7 +158,7 @@ public class DeveloperToolsTests : GameTest
     [Fact]
     public void OtherScriptsRunWithinTheFramePhasesThatTheFrameTimerRecords()
     {
-        Program.Start();
+        StartPlayer();
         new GameObject("Script").AddComponent<TimedScript>();
         MainCamera();
         FrameTimerReport.Create();
@@ -185,7 +185,7 @@ public class DeveloperToolsTests : GameTest
     [Fact]
     public void TheProfilerOverlayDrawsItsGraphEachFrameAndItsTimingsEachHalfSecond()
     {
-        Program.Start();
+        StartPlayer();
         new GameObject("Script").AddComponent<BusyScript>();
         MainCamera();
         FrameTimerReport.Create().ReportOnScreen = true;
@@ -218,7 +218,7 @@ public class DeveloperToolsTests : GameTest
     [Fact]
     public void TheGpuProfilerOnTheStandInPhonesAdrenoReportsThatItCannotReadTheGpuCounters()
     {
-        Program.Start();
+        StartPlayer();
         MainCamera();
         FrameTimerReport.Create();
         GpuProfiler.Create().ReportOnScreen = true;
@@ -251,7 +251,7 @@ public class DeveloperToolsTests : GameTest
     [Fact]
     public void TheCountersShowTheFrameRateOfTheFixedTimeStepAndTheirCounts()
     {
-        Program.Start();
+        StartPlayer();
         new GameObject("FPS Counter").AddComponent<HutchFPSCounter>();
         OnCanvas("Frame Rate").gameObject.AddComponent<UiFps>();
         Glyphs fps = PhoneScreen.Find("Frame Rate/FPS").AddComponent<Glyphs>();
@@ -268,7 +268,7 @@ public class DeveloperToolsTests : GameTest
     [Fact]
     public void TheClockOffsetSetInTheDebugPanelShowsOnTheDebugOverlayUntilItIsZeroAgain()
     {
-        Program.Start();
+        StartPlayer();
         Tap("Open Button");
         PlayerLoop.RunFrames(30);
         Tap("TimeUtils - static");

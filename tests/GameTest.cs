@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -15,6 +16,12 @@ public abstract class GameTest : IDisposable
     protected GameTest()
     {
         PlayerLoop.Reset();
+        // The game's static input debounce outlives a test, but the engine's clock starts again: so does it.
+        GestureController.WaitingForScreens = false;
+        foreach (string timer in new[] { "m_nextButtonPress", "m_nextFrameTimer" })
+        {
+            typeof(GestureController).GetField(timer, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0f);
+        }
         PlayerLoop.PersistentDataPath = Path.Combine(Path.GetTempPath(), "racing-game-tests", Guid.NewGuid().ToString("N"));
         Application.logMessageReceived += OnLog;
     }
@@ -22,6 +29,16 @@ public abstract class GameTest : IDisposable
     void OnLog(string condition, string stackTrace, LogType type)
     {
         (type == LogType.Log || type == LogType.Warning ? m_logs : m_errors).Add(condition);
+    }
+
+    // The Player's start, up to the Frontend scene that the boot loader loads.
+    protected static void StartPlayer()
+    {
+        Program.Start();
+        for (int i = 0; i < 60 && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "Frontend"; i++)
+        {
+            PlayerLoop.RunFrames(1);
+        }
     }
 
     public virtual void Dispose()
