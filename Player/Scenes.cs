@@ -1,6 +1,5 @@
 // The host's part of the scenes: Unity scenes are not written as files, so this table says which
 // root objects each scene that the code loads holds, in build order.
-using System.IO;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -14,8 +13,8 @@ public static class Scenes
     }
 
     // The first scene: the boot loader, which loads the Frontend once the install's expansion file is there.
-    // A development build's tools start with the game; the game's own start (Game.Create) is not in the
-    // build yet, so the boot scene creates them.
+    // A development build's tools are there from the start; the game's own start (Game) does not create
+    // them, so the boot scene does.
     static void Boot()
     {
         new GameObject("ZalnoviaOBBDownloader").AddComponent<ZalnoviaOBBDownloader>().m_startSceneName = "Frontend";
@@ -24,15 +23,16 @@ public static class Scenes
         DebugOverlay.Create();
     }
 
-    // The Frontend: its event system and the screen manager, which is not kept across scene loads, so it is
-    // spawned here, in the first scene that shows UI. Until ScreenManager is built (it waits for
-    // TutorialManager and the save) and the Game that opens the garage, the screen manager is its base
-    // HutchScreenManager with the ScreenManager prefab's settings, and the Frontend shows the SplashScreen.
+    // The Frontend: its event system, and the garage's start as TestRace starts the test race: the game is
+    // created when it is not there yet (Game.Create initialises it at once; it keeps its screen manager
+    // across scene loads), then the garage screen opens.
     static void Frontend()
     {
         new GameObject("EventSystem").AddComponent<EventSystem>();
-        HutchScreenManager screenManager = new GameObject("ScreenManager").AddComponent<HutchScreenManager>();
-        JsonUtility.FromJsonOverwrite(File.ReadAllText(Path.Combine(Resources.Folder, "ScreenManager.json")), screenManager);
-        EventRouter.Global.RouteEvent(WelnoDexEventCode.GoToScreen, ScreenNames.SplashScreen);
+        if (!Game.Exists)
+        {
+            Game.Create();
+        }
+        EventRouter.Global.RouteEvent(WelnoDexEventCode.GoToScreen, ScreenNames.CarScreen);
     }
 }

@@ -106,7 +106,8 @@ public class DeveloperToolsTests : GameTest
         StartPlayer();
         Tap("Open Button");
         PlayerLoop.RunFrames(30);
-        Tap("Pin");
+        GUIRecord.Click(GUIRecord.Items.SkipWhile(i => i.Text != "DebugPanelOptions - static").First(i => i.Text == "Pin").Rect.center);
+        PlayerLoop.RunFrames(2);
         Tap("Chunkier");
         Assert.Equal(1440, SingletonBehaviour<DebugPanel>.Instance.ScreenWidth);
         Commands.Execute("quit", m_output);

@@ -8,9 +8,9 @@ using Xunit;
 // button, the shared popups, the splash transition and the tooltip; and the widgets the screens are built from.
 public class ScreenFlowTests : GameTest
 {
-    // Stands for the garage (CarScreen), which waits for the game core: a screen whose overlay is the tooltip,
-    // placed beside one of its buttons.
-    public class TestGarageScreen : HutchScreenBase
+    // Stands for the world map (WorldMapScreen), which waits for its own part: a screen whose overlay is the
+    // tooltip, placed beside one of its buttons.
+    public class TestMapScreen : HutchScreenBase
     {
         protected override void Awake()
         {
@@ -36,14 +36,16 @@ public class ScreenFlowTests : GameTest
         }
     }
 
-    // The Player's start, up to the Frontend showing the SplashScreen; the garage's place in the screen
-    // manager's list goes to the test garage.
+    // The Player's start, up to the Frontend showing the garage, with the tutorial done (until then the back
+    // button does nothing); the world map's place in the screen manager's list goes to the test map.
     static HutchScreenManager StartFrontend()
     {
         Program.Start();
         PlayerLoop.RunFrames(30);
+        HutchSaveManager<Save>.Current.SetFlag(Save.Flag.TutorialGoToMap);
         HutchScreenManager manager = Object.FindObjectOfType<HutchScreenManager>();
-        JsonUtility.FromJsonOverwrite("{ \"m_screens\": [ { \"m_id\": \"CarScreen\", \"m_prefabPath\": \"TestGarageScreen\", \"m_resourceIndex\": 1 } ] }", manager);
+        string settings = File.ReadAllText(Path.Combine(Resources.Folder, "ScreenManager.json"));
+        JsonUtility.FromJsonOverwrite(settings.Replace("UI/Screens/WorldMapScreen", "TestMapScreen"), manager);
         return manager;
     }
 
@@ -71,20 +73,20 @@ public class ScreenFlowTests : GameTest
     {
         HutchScreenManager manager = StartFrontend();
         Assert.Equal("Frontend", SceneManager.GetActiveScene().name);
-        Assert.Contains("screen SplashScreen", Show());
+        Assert.Contains("screen CarScreen", Show());
 
-        Route(WelnoDexEventCode.GoToScreen, ScreenNames.CarScreen);
-        Assert.IsType<TestGarageScreen>(manager.CurrentScreen);
-        Assert.Equal(ScreenNames.SplashScreen, manager.CurrentScreen.Source);
-        Assert.False(manager.IsScreenOpen(ScreenNames.SplashScreen));
+        Route(WelnoDexEventCode.GoToScreen, ScreenNames.WorldMapScreen);
+        Assert.IsType<TestMapScreen>(manager.CurrentScreen);
+        Assert.Equal(ScreenNames.CarScreen, manager.CurrentScreen.Source);
+        Assert.False(manager.IsScreenOpen(ScreenNames.CarScreen));
         Assert.True(manager.IsOverlayOpen(OverlayNames.UITooltipOverlay));
 
         Execute("key Escape");
-        Assert.IsType<SplashScreen>(manager.CurrentScreen);
-        Assert.False(manager.IsScreenOpen(ScreenNames.CarScreen));
+        Assert.IsType<CarScreen>(manager.CurrentScreen);
+        Assert.False(manager.IsScreenOpen(ScreenNames.WorldMapScreen));
         Assert.False(manager.IsOverlayOpen(OverlayNames.UITooltipOverlay));
-        Assert.Contains("screen SplashScreen (ScreenManager/SplashScreen)", Show());
-        Assert.DoesNotContain("TestGarageScreen", Show());
+        Assert.Contains("screen CarScreen (Game/ScreenManager/CarScreen)", Show());
+        Assert.DoesNotContain("TestMapScreen", Show());
     }
 
     [Fact]
@@ -96,12 +98,12 @@ public class ScreenFlowTests : GameTest
         Assert.Contains("popup MessagePopup", shown);
         Assert.Contains("\"CAR INVENTORY\"", shown);
         Assert.Contains("\"You need a hero car!\"", shown);
-        Assert.IsType<SplashScreen>(manager.CurrentScreen);
+        Assert.IsType<CarScreen>(manager.CurrentScreen);
 
         Execute("tap MessagePopup/CloseButton");
         Assert.False(manager.IsPopupOpen(PopupNames.MessagePopup));
         Assert.DoesNotContain("MessagePopup", Show());
-        Assert.True(manager.IsScreenOpen(ScreenNames.SplashScreen));
+        Assert.True(manager.IsScreenOpen(ScreenNames.CarScreen));
     }
 
     [Fact]
@@ -114,7 +116,7 @@ public class ScreenFlowTests : GameTest
         Execute("key Escape");
         Assert.False(manager.IsPopupOpen(PopupNames.ConfirmationPopup));
         Assert.True(manager.IsPopupOpen(PopupNames.MessagePopup));
-        Assert.True(manager.IsScreenOpen(ScreenNames.SplashScreen));
+        Assert.True(manager.IsScreenOpen(ScreenNames.CarScreen));
     }
 
     [Fact]
@@ -139,16 +141,15 @@ public class ScreenFlowTests : GameTest
     public void TheSplashScreenFadesInThenOpensTheScreenThatFollows()
     {
         HutchScreenManager manager = StartFrontend();
-        Route(WelnoDexEventCode.GoToScreen, ScreenNames.CarScreen);
 
-        EventRouter.Global.RouteEvent(WelnoDexEventCode.GoToScreen, new object[] { ScreenNames.SplashScreen, new SplashScreen.Data(SplashScreen.Data.RevealType.FadeIn, ScreenNames.CarScreen) });
-        PlayerLoop.RunFrames(3);
+        EventRouter.Global.RouteEvent(WelnoDexEventCode.GoToScreen, new object[] { ScreenNames.SplashScreen, new SplashScreen.Data(SplashScreen.Data.RevealType.FadeIn, ScreenNames.WorldMapScreen) });
+        PlayerLoop.RunFrames(5);
         SplashScreen splash = Assert.IsType<SplashScreen>(manager.CurrentScreen);
         Assert.InRange(splash.m_splashImage.color.a, 0.01f, 0.99f);
 
         PlayerLoop.RunFrames(30);
         Assert.Equal(1f, splash.m_splashImage.color.a);
-        Assert.IsType<TestGarageScreen>(manager.CurrentScreen);
+        Assert.IsType<TestMapScreen>(manager.CurrentScreen);
         Assert.False(manager.IsScreenOpen(ScreenNames.SplashScreen));
     }
 

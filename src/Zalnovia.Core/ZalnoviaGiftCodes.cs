@@ -29,7 +29,7 @@ public class ZalnoviaGiftCodes : HutchSingleton<ZalnoviaGiftCodes>
     {
         m_giftCodes = new Dictionary<string, GiftCode>();
 		
-		ZalnoviaAnalytics.Get.ABTestDataReceived += this.SetupGiftCodes;
+		HutchAnalytics.Get.ABTestDataReceived += this.SetupGiftCodes;
 		this.SetupGiftCodes();
     }
 	
@@ -104,11 +104,11 @@ public class ZalnoviaGiftCodes : HutchSingleton<ZalnoviaGiftCodes>
     {
 		for(int i=0; i<ZalnoviaGiftCodes.m_nMaxGiftCodes; i++)
 		{
-			string code = ZalnoviaAnalytics.GetABTestAttributeString("GiftCode" + i + "_Code", null, ZalnoviaAnalytics.EAnalyticsProvider.k_eNone);
+			string code = HutchAnalytics.GetABTestAttributeString("GiftCode" + i + "_Code", null, HutchAnalytics.EAnalyticsProvider.k_eNone);
 			if(code != null)
 			{
-				string gift = ZalnoviaAnalytics.GetABTestAttributeString("GiftCode" + i + "_Gift", null, ZalnoviaAnalytics.EAnalyticsProvider.k_eNone);
-				bool active = ZalnoviaAnalytics.GetABTestAttributeBool("GiftCode" + i + "_Active", true, ZalnoviaAnalytics.EAnalyticsProvider.k_eNone);
+				string gift = HutchAnalytics.GetABTestAttributeString("GiftCode" + i + "_Gift", null, HutchAnalytics.EAnalyticsProvider.k_eNone);
+				bool active = HutchAnalytics.GetABTestAttributeBool("GiftCode" + i + "_Active", true, HutchAnalytics.EAnalyticsProvider.k_eNone);
 				this.AddGiftCode(code, gift, active);
 			}
 		}

@@ -1,4 +1,4 @@
-public class CarCustomisationData : HutchSave
+public class CarCustomisationData : ZalnoviaSave
 {
 	public static readonly float s_no_ride_height = float.MaxValue;
 

@@ -110,7 +110,7 @@ public class RaceController : MonoBehaviour
 
             if (TestRacePayload.PlayerControlled)
             {
-                string cohort = ZalnoviaSaveManager<Save>.Current.Cohort;
+                string cohort = HutchSaveManager<Save>.Current.Cohort;
                 if (!string.IsNullOrEmpty(cohort))
                 {
                     UseRaceStartMechanic = cohort == "BoostFillMechanicWithRevCounter" || cohort == "BoostAtStartMechanicWithRevCounter";
@@ -179,10 +179,10 @@ public class RaceController : MonoBehaviour
             int tier = RaceEventPayload == null ? 1 : RaceEventPayload.Tier;
             TierData tierData = TierDatabase.Get(tier);
 
-            Save.CarSaveData carSave = ZalnoviaSaveManager<Save>.Current.GetCurrentCar();
+            Save.CarSaveData carSave = HutchSaveManager<Save>.Current.GetCurrentCar();
             CarData carData = CarDatabase.GetByGuid(carSave.CarDataGuid);
-            float torqueUpgradePercent = ZalnoviaSaveManager<Save>.Current.GetUpgradePercent(carSave, false);
-            float boostUpgradePercent = ZalnoviaSaveManager<Save>.Current.GetUpgradePercent(carSave, true);
+            float torqueUpgradePercent = HutchSaveManager<Save>.Current.GetUpgradePercent(carSave, false);
+            float boostUpgradePercent = HutchSaveManager<Save>.Current.GetUpgradePercent(carSave, true);
 
             string variantName = string.Empty;
             if (RaceEvent.PlayerCarVariant != null)
@@ -448,7 +448,7 @@ public class RaceController : MonoBehaviour
 
             if (Won)
             {
-                Save.TierSaveData tierSave = ZalnoviaSaveManager<Save>.Current.GetTier(tier);
+                Save.TierSaveData tierSave = HutchSaveManager<Save>.Current.GetTier(tier);
                 if (eventType == RaceEventType.Boss)
                 {
                     if (RaceEvent.BossIndex == 0)
@@ -467,7 +467,7 @@ public class RaceController : MonoBehaviour
             if (!PlayingFromScene)
             {
                 if (eventType == RaceEventType.EasyMoney || eventType == RaceEventType.DoublePayout || Won)
-                    ZalnoviaSaveManager<Save>.Current.LogRestrictionRaceForTier(tier, eventType.ToString());
+                    HutchSaveManager<Save>.Current.LogRestrictionRaceForTier(tier, eventType.ToString());
             }
         }
 
@@ -527,7 +527,7 @@ public class RaceController : MonoBehaviour
 
         int overtakeCash = overtakes * reward.m_cashPerOvertake;
         awardedCashPrize += overtakeCash;
-        ZalnoviaSaveManager<Save>.Current.Cash += overtakeCash;
+        HutchSaveManager<Save>.Current.Cash += overtakeCash;
 
         switch (winCondition.m_type)
         {
@@ -552,11 +552,11 @@ public class RaceController : MonoBehaviour
         {
             int winCash = reward.m_cashForWin;
             awardedCashPrize += winCash;
-            ZalnoviaSaveManager<Save>.Current.Cash += winCash;
+            HutchSaveManager<Save>.Current.Cash += winCash;
 
             int winGold = reward.m_goldForWin;
             awardedGoldPrize += winGold;
-            ZalnoviaSaveManager<Save>.Current.Gold += winGold;
+            HutchSaveManager<Save>.Current.Gold += winGold;
 
             if (reward.m_additionalRewardType == AdditionalRewardType.Car)
             {
@@ -564,7 +564,7 @@ public class RaceController : MonoBehaviour
                 if (carGuid.IsValid)
                 {
                     if (CarDatabase.GetByGuid(carGuid) != null)
-                        ZalnoviaSaveManager<Save>.Current.UnlockedCar = carGuid;
+                        HutchSaveManager<Save>.Current.UnlockedCar = carGuid;
                     else
                         Debug.LogError("Car with GUID " + carGuid.ToString() + " does not exist in the CarDatabase!");
                 }
@@ -599,7 +599,7 @@ public class RaceController : MonoBehaviour
 
             if (eventType == RaceEventType.DoublePayout)
             {
-                List<int> completedRaces = ZalnoviaSaveManager<Save>.Current.GetCompletedRestrictionRacesForTier(RaceEventPayload.Tier, eventType.ToString());
+                List<int> completedRaces = HutchSaveManager<Save>.Current.GetCompletedRestrictionRacesForTier(RaceEventPayload.Tier, eventType.ToString());
                 if (completedRaces != null)
                 {
                     TimeSpan timeUntilNext = GetTimeUntilNextAvailableRace(completedRaces, RaceEventPayload.TierEvent.TimePeriodMaxRaces, RaceEventPayload.TierEvent.TimePeriodInMins);

@@ -1081,8 +1081,8 @@ public class RaceEventElement : MonoBehaviour
                 // Create the data for the car select popup
                 CarSelectPopup.Data data = new CarSelectPopup.Data(
                     source: CarSelectPopup.Data.Source.SaveGame,
-                    targetDriverTier: raceEventPayload.Tier,
-                    targetCarTier: raceEventPayload.Tier);
+                    minTier: raceEventPayload.Tier,
+                    maxTier: raceEventPayload.Tier);
 
                 // Open the car select popup
                 EventRouter.Global.RouteEvent(

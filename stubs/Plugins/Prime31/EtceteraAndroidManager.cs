@@ -1,5 +1,6 @@
 // Stand-in for Prime31's EtceteraAndroidManager (third-party plug-in, not here): the events by which the
-// phone's alerts answer. There is no phone UI to press an alert's buttons, so nothing raises them here.
+// phone's alerts and notifications answer. There is no phone UI to press an alert's buttons and no
+// notification opens the app, so nothing raises them here.
 using System;
 
 namespace Prime31
@@ -8,5 +9,6 @@ namespace Prime31
     {
         public static event Action<string> alertButtonClickedEvent;
         public static event Action alertCancelledEvent;
+        public static event Action<string> notificationReceivedEvent;
     }
 }

@@ -21,6 +21,8 @@ namespace Prime31
             }
         }
 
+        public static object jsonDecode(string json) { return decode(json); }
+
         static object Value(JToken token)
         {
             if (token is JObject obj)

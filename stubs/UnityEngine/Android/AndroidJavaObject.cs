@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.AndroidJavaObject, AndroidJavaClass and AndroidJNIHelper (Unity engine, not
 // rebuilt): there is no Java side. Calls and fields answer the empty value of the asked type (0,
 // false, "", an empty array, or a blank Java object, so that chained calls go on) unless a field was
-// set through the stand-in; nothing throws.
+// set through the stand-in or is one of the Android constants below; nothing throws.
 using System;
 using System.Collections.Generic;
 
@@ -9,7 +9,10 @@ namespace UnityEngine
 {
     public class AndroidJavaObject : IDisposable
     {
-        static readonly Dictionary<string, object> s_staticFields = new Dictionary<string, object>();
+        static readonly Dictionary<string, object> s_staticFields = new Dictionary<string, object>
+        {
+            { "android.content.res.Configuration.UI_MODE_TYPE_TELEVISION", 4 },
+        };
 
         readonly string m_className;
         readonly Dictionary<string, object> m_fields = new Dictionary<string, object>();

@@ -67,6 +67,7 @@ namespace UnityEngine
         }
 
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
+        public static float Repeat(float t, float length) { return Clamp(t - (float)Math.Floor(t / length) * length, 0f, length); }
         public static float LerpUnclamped(float a, float b, float t) { return a + (b - a) * t; }
 
         public static float SmoothStep(float from, float to, float t)

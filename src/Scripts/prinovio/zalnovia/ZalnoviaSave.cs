@@ -5,7 +5,7 @@ using Newtonsoft.Json;
 /*** Generic Save Manager ***/
 
 [DebuggableClass(DebugPanelFlags.StaticOnly)]
-public class SaveManager : ZalnoviaSaveManager<Save>
+public class SaveManager : HutchSaveManager<Save>
 {
     public static readonly string kName = "rebelracing";
 	private static readonly int kVersion = 9;

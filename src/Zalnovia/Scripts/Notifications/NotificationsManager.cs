@@ -21,7 +21,7 @@ public class NotificationsManager : HutchSingleton<NotificationsManager>
 
     void Awake()
     {
-        if (ZalnoviaSaveManager<Save>.Current.IsFlagSet(Save.Flag.LocalNotificationsEnabled))
+        if (HutchSaveManager<Save>.Current.IsFlagSet(Save.Flag.LocalNotificationsEnabled))
         {
             ZalnoviaNotifications.RegisterForLocalNotifications();
         }
@@ -29,7 +29,7 @@ public class NotificationsManager : HutchSingleton<NotificationsManager>
 
     void OnApplicationFocus(bool isFocused)
     {
-        if (ZalnoviaSaveManager<Save>.Current.IsFlagSet(Save.Flag.LocalNotificationsEnabled))
+        if (HutchSaveManager<Save>.Current.IsFlagSet(Save.Flag.LocalNotificationsEnabled))
         {
             if (!isFocused)
             {
@@ -53,20 +53,20 @@ public class NotificationsManager : HutchSingleton<NotificationsManager>
                     }
                 }
 
-                var carData = ZalnoviaSaveManager<Save>.Current.GetCurrentCar();
-                if (ZalnoviaSaveManager<Save>.Current.CanUpgrade(carData))
+                var carData = HutchSaveManager<Save>.Current.GetCurrentCar();
+                if (HutchSaveManager<Save>.Current.CanUpgrade(carData))
                 {
                     AddLocalNotification("LN_Upgrade", "You've got an upgrade waiting...", m_upgradeReminderTimeSecs);
                 }
 
-                if (ZalnoviaSaveManager<Save>.Current.Cash >= CarDatabase.GetCheapestCarCost())
+                if (HutchSaveManager<Save>.Current.Cash >= CarDatabase.GetCheapestCarCost())
                 {
                     AddLocalNotification("LN_BuyCar", "You've got enough cash for a new ride!", m_buyCarReminderTimeSecs);
                 }
 
-                var currentCarPP = ZalnoviaSaveManager<Save>.Current.GetCurrentCarPP();
-                var currentTierData = ZalnoviaSaveManager<Save>.Current.GetTier(ZalnoviaSaveManager<Save>.Current.GetCurrentTier());
-                var tierDb = TierDatabase.Get(ZalnoviaSaveManager<Save>.Current.GetCurrentTier());
+                var currentCarPP = HutchSaveManager<Save>.Current.GetCurrentCarPP();
+                var currentTierData = HutchSaveManager<Save>.Current.GetTier(HutchSaveManager<Save>.Current.GetCurrentTier());
+                var tierDb = TierDatabase.Get(HutchSaveManager<Save>.Current.GetCurrentTier());
 
                 int bossEventNum = Math.Max(currentTierData.BossesUnlocked, 1);
                 if (bossEventNum < tierDb.BossEvents.Length &&
@@ -119,7 +119,7 @@ public class NotificationsManager : HutchSingleton<NotificationsManager>
     [DebugPanelRender()]
     void RenderDebugPanel()
     {
-        if (ZalnoviaSaveManager<Save>.Current.IsFlagSet(Save.Flag.LocalNotificationsEnabled))
+        if (HutchSaveManager<Save>.Current.IsFlagSet(Save.Flag.LocalNotificationsEnabled))
         {
             if (m_testPending)
             {

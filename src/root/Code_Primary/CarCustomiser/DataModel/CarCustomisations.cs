@@ -22,7 +22,7 @@ public class CarCustomisations
 
 	void InitFromSave(CarCustomisationDatabase database)
 	{
-		var saves = CalreTia<Save>.Current.Cars;
+		var saves = HutchSaveManager<Save>.Current.Cars;
 		
 		for (int i = 0, count = saves.Count; i < count; ++i)
 		{

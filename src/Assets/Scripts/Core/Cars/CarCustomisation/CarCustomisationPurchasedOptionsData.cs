@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-public class CarCustomisationPurchasedOptionsData : HutchSave
+public class CarCustomisationPurchasedOptionsData : ZalnoviaSave
 {
     public HashSet<string>           m_caliper_colours  = new HashSet<string>();
     public HashSet<string>           m_decal_colours    = new HashSet<string>();

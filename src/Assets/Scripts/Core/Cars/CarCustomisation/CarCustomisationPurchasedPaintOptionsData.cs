@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-public class CarCustomisationPurchasedPaintOptionsData : HutchSave
+public class CarCustomisationPurchasedPaintOptionsData : ZalnoviaSave
 {
     public HashSet<string>          m_solid_paints       = new HashSet<string>();
     public HashSet<string>          m_pearlescent_paints = new HashSet<string>();

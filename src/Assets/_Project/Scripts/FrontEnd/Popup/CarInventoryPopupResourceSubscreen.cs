@@ -44,7 +44,7 @@ public class CarInventoryPopupResourceSubscreen : CarInventoryPopupSubscreenBase
     {
         if (m_resourcesScrollRect != null)
         {
-            m_resourcesScrollRect.UpdateValues(ZalnoviaSaveManager<Save>.Current.Resources[carUpgradeType]);           
+            m_resourcesScrollRect.UpdateValues(HutchSaveManager<Save>.Current.Resources[carUpgradeType]);           
         }
     }
 

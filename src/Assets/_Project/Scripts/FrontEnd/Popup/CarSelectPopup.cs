@@ -58,8 +58,8 @@ public class CarSelectPopup : ZalnoviaPopupBase<CarSelectPopup.Data>
                 {
                     m_savedCarList = new List<Save.CarSaveData>();
 
-                    int selectedCarIndex = ZalnoviaSaveManager<Save>.Current.CurrentCarIndex;
-                    List<Save.CarSaveData> cars = ZalnoviaSaveManager<Save>.Current.Cars;
+                    int selectedCarIndex = HutchSaveManager<Save>.Current.CurrentCarIndex;
+                    List<Save.CarSaveData> cars = HutchSaveManager<Save>.Current.Cars;
 
                     for(int i = 0, iEnd = cars.Count; i < iEnd; ++i)
                     {
@@ -146,10 +146,10 @@ public class CarSelectPopup : ZalnoviaPopupBase<CarSelectPopup.Data>
         {
             Save.CarSaveData carSaveData = parameter as Save.CarSaveData;
 
-            int carIndex = ZalnoviaSaveManager<Save>.Current.FindCarIndex(carSaveData);
+            int carIndex = HutchSaveManager<Save>.Current.FindCarIndex(carSaveData);
             if (carIndex != -1)
             {
-                ZalnoviaSaveManager<Save>.Current.CurrentCarIndex = carIndex;
+                HutchSaveManager<Save>.Current.CurrentCarIndex = carIndex;
             }
         }
         else if(parameter is CarData)

@@ -23,7 +23,7 @@ public class LevelUpRewardPopup : ZalnoviaPopupBase<LevelUpRewardPopup.Data>
     {
         base.RefreshContent(payload);
 
-        int level = ZalnoviaSaveManager<Save>.Current.Level;
+        int level = HutchSaveManager<Save>.Current.Level;
         m_levelText.text = (level + 1).ToString();
 
         LevelData levelData = HutchSingleton<Game>.Get.Levelling.GetLevelData(level - 1);
@@ -42,7 +42,7 @@ public class LevelUpRewardPopup : ZalnoviaPopupBase<LevelUpRewardPopup.Data>
                     activeRewardIndex++;
 
                     // Save changed
-                    Save.CarSaveData newCarSaveData = ZalnoviaSaveManager<Save>.Current.AddCar(carData);
+                    Save.CarSaveData newCarSaveData = HutchSaveManager<Save>.Current.AddCar(carData);
                     if(newCarSaveData != null)
                     {
                         EventRouter.Global.RouteEvent(GameEventCode.Car_Added, newCarSaveData);
@@ -59,7 +59,7 @@ public class LevelUpRewardPopup : ZalnoviaPopupBase<LevelUpRewardPopup.Data>
                     m_levelRewards[activeRewardIndex].Init(augment.Imagename, augment.Displayname);
                     activeRewardIndex++;
 
-                    ZalnoviaSaveManager<Save>.Current.AddAugment(augment.CARUPGRADETYPE, augment.ID);
+                    HutchSaveManager<Save>.Current.AddAugment(augment.CARUPGRADETYPE, augment.ID);
                 }
             }
 
@@ -72,7 +72,7 @@ public class LevelUpRewardPopup : ZalnoviaPopupBase<LevelUpRewardPopup.Data>
                     m_levelRewards[activeRewardIndex].Init(resource.Imagename, string.Format("x{0} {1}", levelData.m_resources[i].m_amount, resource.Displayname));
                     activeRewardIndex++;
 
-                    ZalnoviaSaveManager<Save>.Current.AddResource(resource.CARUPGRADETYPE, resource.ID, 1);
+                    HutchSaveManager<Save>.Current.AddResource(resource.CARUPGRADETYPE, resource.ID, 1);
                 }
             }
 
@@ -92,7 +92,7 @@ public class LevelUpRewardPopup : ZalnoviaPopupBase<LevelUpRewardPopup.Data>
                     m_levelRewards[activeRewardIndex].Init("rebel_racing_gold_1", levelData.m_gold.ToString());
                     activeRewardIndex++;
 
-                    ZalnoviaSaveManager<Save>.Current.Gold += levelData.m_gold;
+                    HutchSaveManager<Save>.Current.Gold += levelData.m_gold;
                 }
             }
 
@@ -104,7 +104,7 @@ public class LevelUpRewardPopup : ZalnoviaPopupBase<LevelUpRewardPopup.Data>
                     m_levelRewards[activeRewardIndex].Init("rebel_racing_cash_1", levelData.m_cash.ToString());
                     activeRewardIndex++;
 
-                    ZalnoviaSaveManager<Save>.Current.Cash += levelData.m_cash;
+                    HutchSaveManager<Save>.Current.Cash += levelData.m_cash;
                 }
             }
 
@@ -118,7 +118,7 @@ public class LevelUpRewardPopup : ZalnoviaPopupBase<LevelUpRewardPopup.Data>
                     m_levelRewards[activeRewardIndex].Init("rebel_racing_keys_" + (i + 1).ToString(), string.Format("x{0} {1}", levelData.m_keys[i], lootCrateType));
                     activeRewardIndex++;
 
-                    ZalnoviaSaveManager<Save>.Current.CrateKeys[lootCrateType] += levelData.m_keys[i];
+                    HutchSaveManager<Save>.Current.CrateKeys[lootCrateType] += levelData.m_keys[i];
                 }
             }
 

@@ -115,7 +115,7 @@ public class OutOfFuelPopup : IAPPopupBase<OutOfFuelPopup.Data>
 
     public void OnFillAllButtonClicked()
     {
-        if (ZalnoviaSaveManager<Save>.Current.Gold >= m_fillAllPrice)
+        if (HutchSaveManager<Save>.Current.Gold >= m_fillAllPrice)
         {
             Fuel fuel = HutchSingleton<Game>.Get.Fuel;
 
@@ -177,7 +177,7 @@ public class OutOfFuelPopup : IAPPopupBase<OutOfFuelPopup.Data>
 
     private void FillAllFuel()
     {
-        ZalnoviaSaveManager<Save>.Current.Gold -= m_fillAllPrice;
+        HutchSaveManager<Save>.Current.Gold -= m_fillAllPrice;
 
         Fuel fuel = HutchSingleton<Game>.Get.Fuel;
         fuel.AddFuel(fuel.MaxFuel() - fuel.GetFuel());

@@ -163,7 +163,7 @@ public class HUD : HutchScreenBase
 
 						if (m_steer != null)
 						{
-							int numRacesCompleted = ZalnoviaSaveManager<Save>.Current.GetNumRacesCompleted();
+							int numRacesCompleted = HutchSaveManager<Save>.Current.GetNumRacesCompleted();
 							
 							if (numRacesCompleted == 0)
 							{

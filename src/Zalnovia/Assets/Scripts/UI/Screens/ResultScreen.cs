@@ -181,7 +181,7 @@ public class ResultScreen : HutchScreenBase
 			// upgrades notification
 			int cheapestUpgradeStartCash = int.MaxValue;
 			
-			Save.CarSaveData currentCar					= ZalnoviaSaveManager<Save>.Current.GetCurrentCar();
+			Save.CarSaveData currentCar					= HutchSaveManager<Save>.Current.GetCurrentCar();
 			CarData currentCarData						= CarDatabase.GetByGuid( currentCar.CarDataGuid );
 			CarUpgrades upgradeData						= Game.Get.CarUpgradesDatabase.GetUpgradesForModel( currentCarData.ModelName );
 			
@@ -207,7 +207,7 @@ public class ResultScreen : HutchScreenBase
 		
 			if( m_upgradesNotification != null )
 			{
-				m_upgradesNotification.enabled = (ZalnoviaSaveManager<Save>.Current.Cash >= cheapestUpgradeStartCash);
+				m_upgradesNotification.enabled = (HutchSaveManager<Save>.Current.Cash >= cheapestUpgradeStartCash);
 			}
 
 

@@ -74,7 +74,7 @@ public class CarBar : HutchScreenBase
 
     private	void OnUpgradeLevelUp(Enum eventEnum, object parameter)
 	{
-        m_carPP.text = string.Format("{0} PP", ZalnoviaSaveManager<Save>.Current.GetCurrentCarPP());
+        m_carPP.text = string.Format("{0} PP", HutchSaveManager<Save>.Current.GetCurrentCarPP());
 	}
 
 	private	void OnMoveCar(Enum eventEnum, object parameter)
@@ -102,7 +102,7 @@ public class CarBar : HutchScreenBase
                 CarData carData = heroCarData.CarData;
                 if (carData != null)
                 {
-                    RefreshElements(carData, ZalnoviaSaveManager<Save>.Current.GetCurrentCarPP());
+                    RefreshElements(carData, HutchSaveManager<Save>.Current.GetCurrentCarPP());
 
                     if (m_backgroundImage != null)
                     {

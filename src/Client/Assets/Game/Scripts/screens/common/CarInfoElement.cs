@@ -38,7 +38,7 @@ public class CarInfoElement : MonoBehaviour
 			m_carName.text	= string.Format("{0} (T{1})", carData.DisplayName.ToUpper(), carData.Tier);
 			
 			m_carPPHolder.SetActive(true);
-            m_carPP.text = string.Format("{0} PP", ZalnoviaSaveManager<Save>.Current.GetCurrentCarPP());
+            m_carPP.text = string.Format("{0} PP", HutchSaveManager<Save>.Current.GetCurrentCarPP());
 			
 			m_carTier.enabled = true;
 			m_carTier.sprite  = m_tierIcons[carData.Tier - 1];

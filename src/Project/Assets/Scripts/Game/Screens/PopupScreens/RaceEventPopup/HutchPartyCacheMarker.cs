@@ -1,0 +1,9 @@
+namespace HutchPartyCache
+{
+    /// <summary>
+    /// RaceEventPrizesElement names this namespace, and uses nothing from it: it holds only this marker.
+    /// </summary>
+    internal static class HutchPartyCacheMarker
+    {
+    }
+}
