@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J11 to J13: the spreadsheet tables and the game's settings assets, loaded from the shipped data.
+// J11 to J13: the spreadsheet tables, the game's settings assets and its databases, loaded from the shipped data.
 public class GameDataTests : GameTest
 {
     [Fact]
@@ -56,5 +56,67 @@ public class GameDataTests : GameTest
         Assert.Equal(eFloorMaterial.Reset, global.GetFloorMaterial(ground).Type);
         ground.sharedMaterial = new PhysicMaterial("Ice");
         Assert.Equal(eFloorMaterial.Tarmac, global.GetFloorMaterial(ground).Type);
+    }
+
+    [Fact]
+    public void TheCarDatabaseFindsACarByItsGuidAndListsATiersCars()
+    {
+        CarData gt = CarDatabase.GetByModel("Ford_GT_2017");
+        Assert.Same(gt, CarDatabase.GetByGuid(new GUID(gt.Guid.ToByteArray())));
+        Assert.Null(CarDatabase.GetByGuid(GUID.Generate()));
+        Assert.Equal(new[] { "Chevrolet_Corvette_C7_2014", "Ford_GT_2017" }, CarDatabase.GetAllByTier(2).Select(c => c.ModelName).OrderBy(n => n));
+    }
+
+    [Fact]
+    public void ATiersRaceEventsAreFoundInTheGamesRaceDatabase()
+    {
+        StartPlayer();
+        Assert.Equal(2, TierDatabase.Count);
+        RaceEvent ladder = TierDatabase.Get(1).LadderEvent.RaceEvents[1];
+        Assert.Equal(ladder.ID, Game.Get.RaceDatabase.GetRaceEventData(ladder.ID).RaceID);
+        Assert.Null(Game.Get.RaceDatabase.GetRaceEventData(GUID.Generate()));
+    }
+
+    [Fact]
+    public void ALootCrateRollGivesOneRewardFromItsRollTablesAndTheSameRewardsForTheSameSeed()
+    {
+        StartPlayer();
+        LootCrateData crate = Game.Get.LootCratesDatabase.GetLootCrateByName("Bronze Crate");
+        List<string> Roll(int seed)
+        {
+            Random.InitState(seed);
+            List<string> rewards = new List<string>();
+            for (int i = 0; i < 40; i++)
+            {
+                LootCrateReward reward = crate.Roll();
+                Assert.Empty(reward.m_cars);
+                Assert.All(reward.m_augments, a => Assert.NotNull(Game.Get.CarUpgradesDatabase.GetAugment(a.ID)));
+                Assert.Contains(reward.m_cash, new[] { 0, 250, 1000 });
+                Assert.Contains(reward.m_gold, new[] { 0, 5, 20 });
+                Assert.Contains(reward.m_XP, new[] { 0, 50, 150 });
+                string[] kinds = { reward.m_augments.Count > 0 ? "augment" : null, reward.m_resources.Count > 0 ? "resource" : null,
+                    reward.m_cash > 0 ? "cash" : null, reward.m_gold > 0 ? "gold" : null, reward.m_XP > 0 ? "xp" : null };
+                rewards.Add(Assert.Single(kinds.Where(k => k != null)));
+            }
+            return rewards;
+        }
+
+        List<string> first = Roll(7);
+        Assert.Equal(new[] { "augment", "cash", "gold", "resource", "xp" }, first.Distinct().OrderBy(k => k));
+        Assert.Equal(first, Roll(7));
+        Assert.NotEqual(first, Roll(8));
+    }
+
+    [Fact]
+    public void XPPastTheLevelsNeedRaisesTheLevelAndKeepsTheRest()
+    {
+        StartPlayer();
+        Save save = HutchSaveManager<Save>.Current;
+        Levelling levelling = Game.Get.Levelling;
+        levelling.AddXP(60);
+        Assert.Equal(0, save.Level);
+        levelling.AddXP(levelling.GetXPToNextLevel(0));
+        Assert.Equal(1, save.Level);
+        Assert.Equal(60, save.XP);
     }
 }
