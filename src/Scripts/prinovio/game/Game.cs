@@ -69,6 +69,7 @@ public class Game : HutchSingleton<Game>
 		m_carCustomisations = new CarCustomisations(m_carCustomisationDatabase);
 		m_fuel = new Fuel();
 		gameObject.AddComponent<TutorialManager>();
+		HutchSingleton<ZalnoviaNotifications>.Create();
 		HutchSingleton<NotificationsManager>.Create();
 
 		ScreenManager.Create();
