@@ -3,8 +3,8 @@
 // a TextAsset is <path>.txt, .bytes or .json; a prefab (asked for as a GameObject or a component) is a
 // GameObject carrying the MonoBehaviour named by the last part of the path, its serialized fields
 // filled from <path>.json where that exists, and its null Component or GameObject fields filled with
-// blank placeholder children (missing scene wiring). A Texture2D is <path>.png where that exists; other
-// art is a blank placeholder of its type.
+// blank placeholder children (missing scene wiring). A Texture2D, or an asset asked for with no type, is
+// <path>.png where that exists; other art is a blank placeholder of its type.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -188,7 +188,7 @@ namespace UnityEngine
                 GameObject prefab = MakePrefab(path, last, componentType);
                 return type == typeof(GameObject) || type == typeof(Object) ? prefab : (Object)prefab.GetComponent(type);
             }
-            string png = typeof(Texture2D) == type ? FileFor(path, ".png") : null;
+            string png = typeof(Texture2D) == type || typeof(Object) == type ? FileFor(path, ".png") : null;
             if (png != null)
             {
                 Texture2D texture = new Texture2D(2, 2) { name = last };
