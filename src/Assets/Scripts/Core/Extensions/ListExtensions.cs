@@ -19,6 +19,14 @@ public static class ListExtensions
   }
 
   /// <summary>
+  /// Returns the first item.
+  /// </summary>
+  public static T First<T>(this List<T> list)
+  {
+    return list[0];
+  }
+
+  /// <summary>
   /// Returns the last item.
   /// </summary>
   public static T Last<T>(this List<T> list)
