@@ -10,7 +10,20 @@ public static class PhoneScreen
 {
     public static string PathOf(Transform t)
     {
-        return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+        return t.parent == null ? t.name : PathOf(t.parent) + "/" + NameOf(t);
+    }
+
+    // Siblings of one name (the items of a scrolling list) are told apart by their place among the parent's children.
+    static string NameOf(Transform t)
+    {
+        foreach (Transform sibling in t.parent)
+        {
+            if (sibling != t && sibling.name == t.name)
+            {
+                return t.name + "#" + t.GetSiblingIndex();
+            }
+        }
+        return t.name;
     }
 
     static List<Transform> Roots()

@@ -227,7 +227,8 @@ namespace UnityEngine
 
         // Fills a prefab's component from its settings, then its null Component or GameObject fields with
         // blank placeholder children. A placeholder's own settings may be given as the field's value: an
-        // object (for a GameObject: m_IsActive), or an array of objects for an array field.
+        // object (for a GameObject: m_IsActive), or an array of objects for an array field; a field set to
+        // null stays empty.
         static void Fill(Component component, JObject settings, int depth)
         {
             AddParts(component.gameObject, settings, depth);
@@ -250,7 +251,7 @@ namespace UnityEngine
                         }
                     }
                 }
-                else if (Placeable(t) && f.GetValue(component) as Object == null && (depth < k_placeholderDepth || value is JObject))
+                else if (Placeable(t) && f.GetValue(component) as Object == null && value?.Type != JTokenType.Null && (depth < k_placeholderDepth || value is JObject))
                 {
                     f.SetValue(component, Placeholder(component, f.Name, t, value as JObject, depth));
                 }

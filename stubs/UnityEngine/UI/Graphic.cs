@@ -16,6 +16,7 @@ namespace UnityEngine.UI
 
         Coroutine m_tween;
         bool m_vertsDirty = true;
+        Canvas m_canvas;
 
         public virtual Color color
         {
@@ -43,19 +44,26 @@ namespace UnityEngine.UI
             }
         }
 
-        // The nearest active and enabled canvas above (or on) this object.
+        // The nearest active and enabled canvas above (or on) this object; while the canvases above are all
+        // disabled, the one found last, as Unity caches it.
         public Canvas canvas
         {
             get
             {
-                foreach (Canvas c in GetComponentsInParent<Canvas>(false))
+                Canvas[] canvases = GetComponentsInParent<Canvas>(false);
+                if (canvases.Length == 0)
+                {
+                    m_canvas = null;
+                }
+                foreach (Canvas c in canvases)
                 {
                     if (c.isActiveAndEnabled)
                     {
-                        return c;
+                        m_canvas = c;
+                        break;
                     }
                 }
-                return null;
+                return m_canvas;
             }
         }
 

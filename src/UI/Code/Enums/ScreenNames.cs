@@ -11,5 +11,6 @@ public enum ScreenNames
 	ValidationShopScreen,
 	TestRaceScreen,
 	HUD,
-	ResultScreen
+	ResultScreen,
+	CustomisationScreen
 }
