@@ -134,7 +134,7 @@ public class CustomisationTests : GameTest
     }
 
     [Fact]
-    public void ResetTakesThePreviewedOptionsOffTheCar()
+    public void ResetAndLeavingTheScreenTakeThePreviewedOptionsOffTheCar()
     {
         StartPlayer();
         OpenCustomisation();
@@ -150,13 +150,18 @@ public class CustomisationTests : GameTest
         Assert.Equal("Silver", Customisation.Variant().FrontWheelColors1.Name);
         Assert.Contains("\"BUTTON_EQUIPPED\"", Show());
         Assert.Equal(Save.kInitialCash, Current.Cash);
+        Tap("PaintTab");
+        Tap(Option("500"));
+        Tap("BackButton");
+        Assert.Contains("screen CarScreen", Show());
+        Assert.Equal("Red", Customisation.Variant().DefaultColorProperties.Name);
         Assert.Empty(m_errors);
     }
 
     // The game animates a ride height change on the wall clock.
     static void WaitForFrontRideHeight(float height)
     {
-        for (int i = 0; i < 200 && Math.Abs(Customisation.Variant().FrontWheelOffsets.y - height) > 0.001f; i++)
+        for (int i = 0; i < 400 && Math.Abs(Customisation.Variant().FrontWheelOffsets.y - height) > 0.00001f; i++)
         {
             PlayerLoop.RunFrames(1);
             Thread.Sleep(5);
