@@ -284,4 +284,24 @@ public class DeveloperToolsTests : GameTest
         Assert.Null(PhoneScreen.Find("Time Offset"));
         Assert.Empty(m_errors);
     }
+
+    [Fact]
+    public void HutchLogLinesOfASilencedChannelReachTheTopicLogUnderTheirHutchPrefix()
+    {
+        StartPlayer();
+        HutchCore.SetLogChannelStatus("Store", false);
+        m_logs.Clear();
+
+        HutchCore.Log("HutchStore: products requested", "Store");
+        HutchCore.Log("no prefix here", "Store");
+        Assert.Contains("[HutchStore] products requested", m_logs);
+        Assert.Contains("[Hutch] no prefix here", m_logs);
+        Assert.DoesNotContain("HutchStore: products requested", m_logs);
+
+        LogTopics.Disable(Topic.HutchStore);
+        m_logs.Clear();
+        HutchCore.Log("HutchStore: silent", "Store");
+        LogTopics.Enable(Topic.HutchStore);
+        Assert.Empty(m_logs);
+    }
 }
