@@ -168,6 +168,7 @@ public class ZalnoviaNotifications : HutchSingleton<ZalnoviaNotifications>
 				definition.largeIcon = extraData["largeIcon"];
 			if(extraData.ContainsKey("smallIcon"))
 				definition.smallIcon = extraData["smallIcon"];	
+			definition.extraData = Json.jsonEncode(extraData);
 		}
 		definition.color = 0;
 		notif.m_nAndroidNotificationID = EtceteraAndroid.scheduleNotification(definition);
@@ -239,7 +240,9 @@ public class ZalnoviaNotifications : HutchSingleton<ZalnoviaNotifications>
 		{
 			HutchCore.Log("ZalnoviaNotifications: Local notification was received: " + sExtraData);
 			
-			Dictionary<string, string> extraData = (Dictionary<string, string>)Json.jsonDecode(sExtraData);
+			Dictionary<string, string> extraData = new Dictionary<string, string>();
+			foreach(KeyValuePair<string, object> entry in (Dictionary<string, object>)Json.jsonDecode(sExtraData))
+				extraData.Add(entry.Key, Convert.ToString(entry.Value));
 			if(ZalnoviaNotifications.NotificationReceived != null)
 			{
 				ZalnoviaNotifications.NotificationReceived(extraData);

@@ -1,5 +1,6 @@
 // Stand-in for Prime31's AndroidNotificationConfiguration (third-party plug-in, not here): what a local
-// notification shows and when, as EtceteraAndroid.scheduleNotification keeps it.
+// notification shows, the extra data it hands back when opened, and when (dueTime, on the phone's clock),
+// as EtceteraAndroid.scheduleNotification keeps it.
 namespace Prime31
 {
     public class AndroidNotificationConfiguration
@@ -8,9 +9,11 @@ namespace Prime31
         public string title;
         public string subtitle;
         public string tickerText;
+        public string extraData;
         public string largeIcon;
         public string smallIcon;
         public int color;
+        internal float dueTime;
 
         public AndroidNotificationConfiguration(long secondsFromNow, string title, string subtitle, string tickerText)
         {

@@ -1,6 +1,8 @@
 // Stand-in for Prime31's Json (third-party plug-in, not here): decodes JSON text into dictionaries
-// (string to object), lists and plain values, with Json.NET doing the parsing.
+// (string to object), lists and plain values, and encodes such values (a Hashtable or a dictionary as an
+// object) into JSON text, with Json.NET doing the parsing and the writing.
 using System.Collections.Generic;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace Prime31
@@ -22,6 +24,8 @@ namespace Prime31
         }
 
         public static object jsonDecode(string json) { return decode(json); }
+
+        public static string jsonEncode(object obj) { return JsonConvert.SerializeObject(obj); }
 
         static object Value(JToken token)
         {
