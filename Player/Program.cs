@@ -1,10 +1,12 @@
 // The start: a console program that does what the Unity player does for this game. It fills the scene
-// table, loads the first scene and runs frames on command; what the game logs goes to the console.
+// table, loads the first scene (or the scene named as its argument, as the editor plays the scene open in
+// it) and runs frames on command; what the game logs goes to the console.
 // Commands, one a line on standard input, stand for the phone's screen and touch:
 //   frames N    run N frames
 //   show        print the open screen, popups and overlays with their visible texts and buttons
 //   tap PATH    click the button at that hierarchy path
 //   key NAME    press a key (Escape is the back button)
+//   background on|off   the app goes to the background (home button) or is opened again
 //   quit
 using System;
 using UnityEngine;
@@ -14,7 +16,7 @@ public static class Program
 {
     public static int Main(string[] args)
     {
-        Start();
+        Start(args.Length > 0 ? args[0] : null);
         string line;
         while (!PlayerLoop.QuitRequested && (line = Console.ReadLine()) != null)
         {
@@ -27,8 +29,8 @@ public static class Program
     }
 
     // Applies the scripts' execution order (the project settings), fills the scene table and loads the
-    // first scene, as the player does when the app opens.
-    public static void Start()
+    // first scene, as the player does when the app opens, or the scene named.
+    public static void Start(string sceneName = null)
     {
         foreach (Type type in typeof(ScriptOrderAttribute).Assembly.GetTypes())
         {
@@ -39,7 +41,14 @@ public static class Program
             }
         }
         Scenes.AddToBuild();
-        SceneManager.LoadScene(0);
+        if (sceneName == null)
+        {
+            SceneManager.LoadScene(0);
+        }
+        else
+        {
+            SceneManager.LoadScene(sceneName);
+        }
         PlayerLoop.RunFrames(1);
     }
 }

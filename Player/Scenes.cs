@@ -10,6 +10,7 @@ public static class Scenes
     {
         SceneManager.AddToBuild("Assets/Scenes/Boot.unity", Boot);
         SceneManager.AddToBuild("Assets/Scenes/Frontend.unity", Frontend);
+        SceneManager.AddToBuild("Assets/Scenes/Dev/CarImageCameraOverrideEditor.unity", CarImageCameraOverrideEditor);
     }
 
     // The first scene: the boot loader, which loads the Frontend once the install's expansion file is there.
@@ -34,5 +35,13 @@ public static class Scenes
             Game.Create();
         }
         EventRouter.Global.RouteEvent(WelnoDexEventCode.GoToScreen, ScreenNames.CarScreen);
+    }
+
+    // The car image capture tool's development scene: the tool with its cameras, car node and buttons (its
+    // prefab settings), under an event system. The Player opens it when it is named at the start.
+    static void CarImageCameraOverrideEditor()
+    {
+        new GameObject("EventSystem").AddComponent<EventSystem>();
+        Object.Instantiate(Resources.Load<GameObject>("Tools/CarImageCameraOverrideEditor")).name = "CarImageCameraOverrideEditor";
     }
 }

@@ -107,9 +107,13 @@ namespace UnityEngine
             return list.ToArray();
         }
 
+        // An array of the type asked for, as Unity gives it (callers cast it to that type's array).
         public static Object[] FindObjectsOfType(Type type)
         {
-            return new List<Object>(PlayerLoop.LiveObjects(type, false)).ToArray();
+            List<Object> found = new List<Object>(PlayerLoop.LiveObjects(type, false));
+            Object[] objects = (Object[])Array.CreateInstance(type, found.Count);
+            found.CopyTo(objects);
+            return objects;
         }
 
         #endregion
