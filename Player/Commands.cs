@@ -49,16 +49,14 @@ public static class Commands
                 }
                 PlayerLoop.RunFrames(1);
                 return true;
-            case "background":
-                // The home button (on) sends the app to the background; off opens it again.
-                PlayerLoop.SetPaused(argument == "on");
-                PlayerLoop.SetFocus(argument != "on");
-                return true;
             case "quit":
+                // The player leaves the app: it goes to the background, as the phone's home button sends it.
+                PlayerLoop.SetFocus(false);
+                PlayerLoop.SetPaused(true);
                 PlayerLoop.Quit();
                 return false;
             default:
-                output.WriteLine("unknown command: " + parts[0] + " (frames N, show, tap PATH, key NAME, background on|off, quit)");
+                output.WriteLine("unknown command: " + parts[0] + " (frames N, show, tap PATH, key NAME, quit)");
                 return true;
         }
     }

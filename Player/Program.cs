@@ -6,8 +6,7 @@
 //   show        print the open screen, popups and overlays with their visible texts and buttons
 //   tap PATH    click the button at that hierarchy path
 //   key NAME    press a key (Escape is the back button)
-//   background on|off   the app goes to the background (home button) or is opened again
-//   quit
+//   quit        leave the app (it goes to the background first)
 using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;

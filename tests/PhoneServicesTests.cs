@@ -32,12 +32,14 @@ public class PhoneServicesTests : GameTest
         StartPlayer();
         HutchSaveManager<Save>.Current.SetFlag(Save.Flag.LocalNotificationsEnabled);
 
-        Commands.Execute("background on", TextWriter.Null);
+        PlayerLoop.SetFocus(false);
+        PlayerLoop.SetPaused(true);
         List<string> bodies = EtceteraAndroid.notificationsScheduled.Values.Select(n => n.subtitle).ToList();
         Assert.Contains("Up for a race?", bodies);
         Assert.Equal(bodies.Count, ZalnoviaPlayerPrefs.GetInt("NumLiveNotifications"));
 
-        Commands.Execute("background off", TextWriter.Null);
+        PlayerLoop.SetPaused(false);
+        PlayerLoop.SetFocus(true);
         Assert.Empty(EtceteraAndroid.notificationsScheduled);
         Assert.Equal(0, ZalnoviaPlayerPrefs.GetInt("NumLiveNotifications"));
     }
