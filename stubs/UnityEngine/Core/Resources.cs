@@ -2,8 +2,8 @@
 // Resources/ beside the program: a ScriptableObject is Resources/<path>.json filled into a new instance;
 // a TextAsset is <path>.txt, .bytes or .json; a prefab (asked for as a GameObject or a component) is a
 // GameObject carrying the MonoBehaviour named by the last part of the path, its serialized fields
-// filled from <path>.json where that exists, and its null Component or GameObject fields filled with
-// blank placeholder children (missing scene wiring). A Texture2D, or an asset asked for with no type, is
+// filled from <path>.json where that exists, and its null Component or GameObject fields (but those the
+// settings give as null) filled with blank placeholder children (missing scene wiring). A Texture2D, or an asset asked for with no type, is
 // <path>.png where that exists; other art is a blank placeholder of its type.
 using System;
 using System.Collections.Generic;
@@ -227,7 +227,8 @@ namespace UnityEngine
 
         // Fills a prefab's component from its settings, then its null Component or GameObject fields with
         // blank placeholder children. A placeholder's own settings may be given as the field's value: an
-        // object (for a GameObject: m_IsActive), or an array of objects for an array field.
+        // object (for a GameObject: m_IsActive), or an array of objects for an array field; a field given
+        // null is a part the prefab does not have, and stays null.
         static void Fill(Component component, JObject settings, int depth)
         {
             AddParts(component.gameObject, settings, depth);
@@ -250,7 +251,7 @@ namespace UnityEngine
                         }
                     }
                 }
-                else if (Placeable(t) && f.GetValue(component) as Object == null && (depth < k_placeholderDepth || value is JObject))
+                else if (Placeable(t) && f.GetValue(component) as Object == null && (depth < k_placeholderDepth || value is JObject) && value?.Type != JTokenType.Null)
                 {
                     f.SetValue(component, Placeholder(component, f.Name, t, value as JObject, depth));
                 }

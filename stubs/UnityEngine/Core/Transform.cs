@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Transform (Unity engine, not rebuilt): the parent/children hierarchy and
-// local/world position, rotation and scale, composed with the real maths.
+// local/world position, rotation and scale, composed with the real maths. A prefab's settings may give
+// the local position and rotation.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,8 +11,8 @@ namespace UnityEngine
     {
         internal Transform m_parent;
         internal readonly List<Transform> m_children = new List<Transform>();
-        internal Vector3 m_localPosition = Vector3.zero;
-        Quaternion m_localRotation = Quaternion.identity;
+        [SerializeField] internal Vector3 m_localPosition = Vector3.zero;
+        [SerializeField] Quaternion m_localRotation = Quaternion.identity;
         Vector3 m_localScale = Vector3.one;
 
         public bool hasChanged { get; set; } = true;
