@@ -10,6 +10,8 @@ public static class Scenes
     {
         SceneManager.AddToBuild("Assets/Scenes/Boot.unity", Boot);
         SceneManager.AddToBuild("Assets/Scenes/Frontend.unity", Frontend);
+        // The race events' track (RaceEvent.TrackScene); the race's root objects are not listed yet.
+        SceneManager.AddToBuild("Assets/Scenes/Track1.unity", null);
     }
 
     // The first scene: the boot loader, which loads the Frontend once the install's expansion file is there.
@@ -23,12 +25,16 @@ public static class Scenes
         DebugOverlay.Create();
     }
 
-    // The Frontend: its event system, and the garage's start as TestRace starts the test race: the game is
-    // created when it is not there yet (Game.Create initialises it at once; it keeps its screen manager
-    // across scene loads), then the garage screen opens.
+    // The Frontend: its event system, the main camera with the screen cameras, the world map (its prefab:
+    // the map camera and the race locators of each tier), and the garage's start as TestRace starts the
+    // test race: the game is created when it is not there yet (Game.Create initialises it at once; it keeps
+    // its screen manager across scene loads), then the garage screen opens.
     static void Frontend()
     {
         new GameObject("EventSystem").AddComponent<EventSystem>();
+        new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+        new GameObject("ScreenCameras").AddComponent<ScreenCameras>();
+        Object.Instantiate(Resources.Load<GameObject>("WorldMap")).name = "WorldMap";
         if (!Game.Exists)
         {
             Game.Create();

@@ -31,6 +31,8 @@ public class WorldMapScreen : HutchScreenBase
 
 		if (WorldMap.Exists)
 		{
+			WorldMap.Get.Setup(Camera.main, true);
+
 			if (m_worldMapElements == null)
 			{
 				m_worldMapElements = new List<WorldMapElement>();
@@ -104,6 +106,11 @@ public class WorldMapScreen : HutchScreenBase
 					worldMapElement.VisualObjectCanvas.enabled = false;
 				}
 			}
+		}
+
+		if (WorldMap.Exists)
+		{
+			WorldMap.Get.Setup(Camera.main, false);
 		}
 	}
 
