@@ -68,6 +68,7 @@ public class Levelling : MonoBehaviour
         {
             local.XP -= level;
             local.Level++;
+            EventRouter.Global.RouteEvent(WelnoDexEventCode.OpenPopup, new object[] { PopupNames.LevelUpRewardPopup, new LevelUpRewardPopup.Data() });
         }
     }
 }

@@ -72,7 +72,7 @@ public class LevelUpRewardPopup : ZalnoviaPopupBase<LevelUpRewardPopup.Data>
                     m_levelRewards[activeRewardIndex].Init(resource.Imagename, string.Format("x{0} {1}", levelData.m_resources[i].m_amount, resource.Displayname));
                     activeRewardIndex++;
 
-                    HutchSaveManager<Save>.Current.AddResource(resource.CARUPGRADETYPE, resource.ID, 1);
+                    HutchSaveManager<Save>.Current.AddResource(resource.CARUPGRADETYPE, resource.ID, levelData.m_resources[i].m_amount);
                 }
             }
 
