@@ -206,17 +206,19 @@ namespace UnityEngine
 
         static GameObject s_loadingPrefab;
 
+        // A prefab's root is a RectTransform (a UI prefab) unless its settings give it a plain "Transform".
         static GameObject MakePrefab(string path, string name, Type componentType)
         {
-            GameObject prefab = new GameObject(name, true);
+            string file = FileFor(path, ".json");
+            JObject settings = file == null ? null : JObject.Parse(File.ReadAllText(file));
+            GameObject prefab = new GameObject(name, settings?["m_Components"]?["Transform"] == null);
             prefab.m_isAsset = true;
             Component component = prefab.AddComponent(componentType);
-            string file = FileFor(path, ".json");
             GameObject outer = s_loadingPrefab;
             s_loadingPrefab = prefab;
             try
             {
-                Fill(component, file == null ? null : JObject.Parse(File.ReadAllText(file)), 0);
+                Fill(component, settings, 0);
             }
             finally
             {
