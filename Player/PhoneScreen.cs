@@ -76,9 +76,20 @@ public static class PhoneScreen
         }
     }
 
-    // The active object at this hierarchy path, or at the only path that ends so, on no closed screen.
+    // The active object at this hierarchy path, or at the only path that ends so, on no closed screen;
+    // PATH#N is the Nth of several objects at that same path (as show lists them).
     public static GameObject Find(string path)
     {
+        int nth;
+        int hash = path.LastIndexOf('#');
+        if (hash > 0 && int.TryParse(path.Substring(hash + 1), out nth))
+        {
+            path = path.Substring(0, hash);
+        }
+        else
+        {
+            nth = 1;
+        }
         GameObject found = null;
         foreach (Transform t in Object.FindObjectsOfType<Transform>())
         {
@@ -88,7 +99,7 @@ public static class PhoneScreen
                 continue;
             }
             string full = PathOf(t);
-            if (full == path)
+            if (full == path && --nth == 0)
             {
                 return t.gameObject;
             }
