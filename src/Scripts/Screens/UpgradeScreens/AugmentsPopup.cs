@@ -46,8 +46,8 @@ public class AugmentsPopup : ZalnoviaPopupBase<AugmentsPopup.Data>
             List<Save.CarAugmentSaveData> possibleAugments = HutchSaveManager<Save>.Current.GetPossibleAugments(this.m_popupData.m_carUpgradeType, manufacturer, augmanetCategories);
             possibleAugments.Sort((Save.CarAugmentSaveData a1, Save.CarAugmentSaveData a2) =>
             {
-                CarUpgradeAugment au1 = HutchSingleton<Game>.Get.CarUpgradesDatabase.GetAugment(a1.ID);
-                CarUpgradeAugment au2 = HutchSingleton<Game>.Get.CarUpgradesDatabase.GetAugment(a2.ID);
+                UpgradeAugmentsData au1 = HutchSingleton<Game>.Get.CarUpgradesDatabase.GetAugment(a1.ID);
+                UpgradeAugmentsData au2 = HutchSingleton<Game>.Get.CarUpgradesDatabase.GetAugment(a2.ID);
                 return au1.Category.CompareTo(au2.Category);
             });
             if (this.m_popupData.m_currentAugment.IsValid)

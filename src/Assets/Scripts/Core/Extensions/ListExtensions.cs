@@ -19,6 +19,14 @@ public static class ListExtensions
   }
 
   /// <summary>
+  /// Inserts the item before the first.
+  /// </summary>
+  public static void AddFirst<T>(this List<T> list, T item)
+  {
+    list.Insert(0, item);
+  }
+
+  /// <summary>
   /// Returns the last item.
   /// </summary>
   public static T Last<T>(this List<T> list)
