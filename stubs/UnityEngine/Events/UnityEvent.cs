@@ -24,30 +24,39 @@ namespace UnityEngine.Events
         public bool m_BoolArgument;
 
         // Calls the target's method with the event's own argument where the method takes it, else with
-        // the saved argument of the method's parameter type.
+        // the saved argument of the method's parameter type. A GameObject target offers its components'
+        // methods too, as the inspector lists them under the object.
         internal void Invoke(object[] eventArgs)
         {
             if (m_Target == null || string.IsNullOrEmpty(m_MethodName))
             {
                 return;
             }
-            foreach (MethodInfo method in m_Target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
+            List<Object> targets = new List<Object> { m_Target };
+            if (m_Target is GameObject go)
             {
-                ParameterInfo[] parameters = method.GetParameters();
-                if (method.Name != m_MethodName || parameters.Length > 1)
+                targets.AddRange(go.GetComponents<Component>());
+            }
+            foreach (Object target in targets)
+            {
+                foreach (MethodInfo method in target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
                 {
-                    continue;
+                    ParameterInfo[] parameters = method.GetParameters();
+                    if (method.Name != m_MethodName || parameters.Length > 1)
+                    {
+                        continue;
+                    }
+                    object[] args = parameters.Length == 0 ? null : new[] { Argument(parameters[0].ParameterType, eventArgs) };
+                    try
+                    {
+                        method.Invoke(target, args);
+                    }
+                    catch (TargetInvocationException e)
+                    {
+                        System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                    }
+                    return;
                 }
-                object[] args = parameters.Length == 0 ? null : new[] { Argument(parameters[0].ParameterType, eventArgs) };
-                try
-                {
-                    method.Invoke(m_Target, args);
-                }
-                catch (TargetInvocationException e)
-                {
-                    System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-                }
-                return;
             }
             Debug.LogError("Method " + m_MethodName + " not found on " + m_Target);
         }

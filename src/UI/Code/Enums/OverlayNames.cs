@@ -9,5 +9,6 @@ public enum OverlayNames
 	CarScreenTutorialOverlay,
 	RacePopupTutorialOverlay,
 	UpgradeScreenTutorialOverlay,
-	HUDTutorialOverlay
+	HUDTutorialOverlay,
+	TopBar
 }

@@ -11,5 +11,8 @@ public enum ScreenNames
 	ValidationShopScreen,
 	TestRaceScreen,
 	HUD,
-	ResultScreen
+	ResultScreen,
+	UpgradeScreen,
+	CustomisationScreen,
+	ShopScreen
 }
