@@ -23,12 +23,14 @@ public static class Scenes
         DebugOverlay.Create();
     }
 
-    // The Frontend: its event system, and the garage's start as TestRace starts the test race: the game is
+    // The Frontend: its event system, the car image capture with its cameras (its settings are the
+    // CarImageCapture prefab's), and the garage's start as TestRace starts the test race: the game is
     // created when it is not there yet (Game.Create initialises it at once; it keeps its screen manager
     // across scene loads), then the garage screen opens.
     static void Frontend()
     {
         new GameObject("EventSystem").AddComponent<EventSystem>();
+        Object.Instantiate(Resources.Load<GameObject>("CarImageCapture")).name = "CarImageCapture";
         if (!Game.Exists)
         {
             Game.Create();
