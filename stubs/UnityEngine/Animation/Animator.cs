@@ -1,7 +1,9 @@
 // Stand-in for UnityEngine.Animator (Unity engine, not rebuilt): keeps its parameters (triggers stay
-// set until reset, as nothing consumes them), the state last played and the time spent in it. Clips
-// are art that is not rebuilt: a state lasts one second, as an empty state does in Unity, and its
-// time runs with the game clock (or the unscaled one) times speed, plus what Update adds.
+// set until reset or used up by a transition of the controller), the state last played and the time
+// spent in it. Clips are art that is not rebuilt: a state lasts one second, as an empty state does in
+// Unity, and its time runs with the game clock (or the unscaled one) times speed, plus what Update adds.
+// Each frame, after Update, the frame driver steps it: at its state's end the clip's events go to the
+// object, and the controller's transitions move it on (see RuntimeAnimatorController).
 using System.Collections.Generic;
 using System.Text;
 
@@ -27,7 +29,9 @@ namespace UnityEngine
         readonly Dictionary<int, bool> m_bools = new Dictionary<int, bool>();
         readonly Dictionary<int, float> m_floats = new Dictionary<int, float>();
         readonly Dictionary<int, int> m_ints = new Dictionary<int, int>();
+        readonly HashSet<int> m_triggers = new HashSet<int>();
         int m_stateHash;
+        bool m_stateEnded;
         int m_statePathHash;
         float m_stateTime;
         float m_clockMark;
@@ -92,8 +96,14 @@ namespace UnityEngine
 
         #region Parameters
 
-        public void SetTrigger(string name) { m_bools[StringToHash(name)] = true; }
-        public void SetTrigger(int id) { m_bools[id] = true; }
+        public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
+
+        public void SetTrigger(int id)
+        {
+            m_bools[id] = true;
+            m_triggers.Add(id);
+        }
+
         public void ResetTrigger(string name) { m_bools[StringToHash(name)] = false; }
         public void ResetTrigger(int id) { m_bools[id] = false; }
         public void SetBool(string name, bool value) { m_bools[StringToHash(name)] = value; }
@@ -156,6 +166,10 @@ namespace UnityEngine
             {
                 m_stateTime = 0f;
             }
+            if (!same || !float.IsNegativeInfinity(normalizedTime))
+            {
+                m_stateEnded = false;
+            }
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
@@ -181,12 +195,52 @@ namespace UnityEngine
             m_stateTime += deltaTime * m_speed;
         }
 
+        // The frame driver's step: the clip's events once at the state's end, then the first transition
+        // of the state that holds.
+        internal void Step()
+        {
+            RuntimeAnimatorController.State state = m_controller != null ? m_controller.Find(m_stateHash) : null;
+            if (state == null)
+            {
+                return;
+            }
+            Advance();
+            bool ended = m_stateTime >= k_stateLength;
+            if (ended && !m_stateEnded)
+            {
+                m_stateEnded = true;
+                foreach (string method in state.m_Events)
+                {
+                    SendMessage(method);
+                }
+                if (m_controller.Find(m_stateHash) != state)
+                {
+                    return;
+                }
+            }
+            foreach (RuntimeAnimatorController.Transition transition in state.m_Transitions)
+            {
+                int when = StringToHash(transition.m_When);
+                if ((transition.m_AtEnd && !ended) || (!string.IsNullOrEmpty(transition.m_When) && !GetBool(when)))
+                {
+                    continue;
+                }
+                if (m_triggers.Contains(when))
+                {
+                    m_bools[when] = false;
+                }
+                Play(transition.m_To);
+                return;
+            }
+        }
+
         // Back to no state and no parameters set, as the controller starts.
         public void Rebind()
         {
             m_bools.Clear();
             m_floats.Clear();
             m_ints.Clear();
+            m_triggers.Clear();
             m_stateHash = 0;
             m_statePathHash = 0;
             m_stateTime = 0f;

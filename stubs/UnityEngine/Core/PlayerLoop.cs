@@ -37,6 +37,7 @@ namespace UnityEngine
         static partial void BeginGUI();
         static partial void EndGUI();
         static partial void UpdateUI();
+        static partial void UpdateAnimation();
         static partial void ResetParts();
 
         #region Host
@@ -121,6 +122,7 @@ namespace UnityEngine
             CallActive("Update");
             RunInvocations();
             ResumeCoroutines(c => !(c.m_wait is WaitForFixedUpdate) && !(c.m_wait is WaitForEndOfFrame) && Ready(c));
+            UpdateAnimation();
             CallActive("LateUpdate");
             UpdateUI();
 

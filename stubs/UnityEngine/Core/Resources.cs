@@ -4,7 +4,8 @@
 // GameObject carrying the MonoBehaviour named by the last part of the path, its serialized fields
 // filled from <path>.json where that exists, and its null Component or GameObject fields filled with
 // blank placeholder children (missing scene wiring). A Texture2D, or an asset asked for with no type, is
-// <path>.png where that exists; other art is a blank placeholder of its type.
+// <path>.png where that exists; other art is a blank placeholder of its type. No path (null) finds nothing,
+// as the engine takes it for an empty one.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -51,7 +52,7 @@ namespace UnityEngine
             {
                 return asset;
             }
-            asset = LoadUncached(path, systemTypeInstance);
+            asset = path == null ? null : LoadUncached(path, systemTypeInstance);
             if (asset != null)
             {
                 s_cache[key] = asset;
