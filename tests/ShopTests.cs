@@ -38,7 +38,7 @@ public class ShopTests : GameTest
     // Taps the button that shows this text, as the Player's tap does (a list's items share one path).
     static void TapText(string text)
     {
-        Text label = Array.Find(UnityEngine.Object.FindObjectsOfType<Text>(), t => t.text == text && t.isActiveAndEnabled);
+        Text label = Array.Find(UnityEngine.Object.FindObjectsOfType<Text>(), t => t.text == text && t.GetComponent<Selectable>() != null);
         ExecuteEvents.ExecuteHierarchy(label.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
         PlayerLoop.RunFrames(10);
     }
@@ -72,6 +72,33 @@ public class ShopTests : GameTest
         Execute("tap ConfirmButton");
         Assert.Equal(1000, Current.Cash);
         Assert.NotNull(Current.GetCarByCarDataGuid(camaro.Guid));
+        Assert.Empty(m_errors);
+    }
+
+    [Fact]
+    public void TheValidationShopSaysWhyACarCannotBeBoughtAndBuysItWithEnoughCash()
+    {
+        StartPlayer();
+        HutchScreenManager manager = UnityEngine.Object.FindObjectOfType<HutchScreenManager>();
+        string settings = File.ReadAllText(Path.Combine(Resources.Folder, "ScreenManager.json"));
+        JsonUtility.FromJsonOverwrite(settings.Replace("UI/Screens/ShopScreen", "UI/Screens/ValidationShopScreen"), manager);
+        PlayerLoop.RunFrames(60);
+        Execute("tap ShopButton");
+        PlayerLoop.RunFrames(30);
+        TapText("Camaro SS");
+        Assert.Contains("\"CAMARO SS\"\n  \"$5000\"\n  [disabled]", Show());
+        Execute("tap BuyCashButton");
+        Assert.Contains("\"SHOP_POPUP_MORE_MONEY_NEEDED\"", Show());
+        Execute("tap CloseButton");
+
+        Current.Cash = 6000;
+        TapText("Camaro SS");
+        Execute("tap BuyCashButton");
+        Execute("tap ConfirmButton");
+        Assert.Equal(1000, Current.Cash);
+        Execute("tap BuyCashButton");
+        Assert.Contains("\"SHOP_POPUP_ALREADY_OWNED\"", Show());
+        Assert.NotNull(Current.GetCarByCarDataGuid(CarDatabase.GetByModel("Chevrolet_Camaro_SS_1969").Guid));
         Assert.Empty(m_errors);
     }
 
