@@ -128,6 +128,8 @@ public class ShopTests : GameTest
         Assert.Contains("\"PILE OF CASH\"\n  \"$0.99\"\n  [button] Game/ScreenManager/ShopScreen/Subscreens/ShopCashSubscreen(Clone)/StoreItemsLayout(Clone)/small_item1_parent", shown);
 
         Execute("tap large_item_parent/StoreItem(Clone)/BuyButton");
+        Assert.Contains("\"WAITING FOR STORE\"", Show());
+        PlayerLoop.RunFrames(60);
         Assert.Contains("\"PURCHASE FAILED!\"", Show());
         Assert.Equal(Save.kInitialCash, Current.Cash);
         PlayerLoop.RunFrames(60);
@@ -135,6 +137,9 @@ public class ShopTests : GameTest
 
         GooglePlayBilling.ApproveNextPurchase();
         Execute("tap large_item_parent/StoreItem(Clone)/BuyButton");
+        Assert.Contains("\"WAITING FOR STORE\"", Show());
+        Assert.Equal(Save.kInitialCash, Current.Cash);
+        PlayerLoop.RunFrames(60);
         Assert.Contains("\"PURCHASE COMPLETE!\"", Show());
         Assert.Equal(Save.kInitialCash + 25000, Current.Cash);
         PlayerLoop.RunFrames(60);
