@@ -61,6 +61,7 @@ public class ShopTests : GameTest
         TapText("Camaro SS");
         CarData camaro = CarDatabase.GetByModel("Chevrolet_Camaro_SS_1969");
         Assert.Contains("\"$5000\"", Show());
+        Assert.Equal(camaro.Acceleration, PhoneScreen.Find("acceleration_fill").GetComponent<Image>().fillAmount);
         Assert.Contains("[disabled] Game/ScreenManager/ShopScreen/Subscreens/ShopCarTierSubscreen(Clone)/BuyCashButton", Show());
         Execute("tap BuyCashButton");
         Assert.DoesNotContain("PurchaseConfirmationPopup", Show());
