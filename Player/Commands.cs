@@ -50,6 +50,9 @@ public static class Commands
                 PlayerLoop.RunFrames(1);
                 return true;
             case "quit":
+                // The player leaves the app: it goes to the background, as the phone's home button sends it.
+                PlayerLoop.SetFocus(false);
+                PlayerLoop.SetPaused(true);
                 PlayerLoop.Quit();
                 return false;
             default:

@@ -10,20 +10,7 @@ public static class PhoneScreen
 {
     public static string PathOf(Transform t)
     {
-        return t.parent == null ? t.name : PathOf(t.parent) + "/" + NameOf(t);
-    }
-
-    // Siblings of one name (the items of a scrolling list) are told apart by their place among the parent's children.
-    static string NameOf(Transform t)
-    {
-        foreach (Transform sibling in t.parent)
-        {
-            if (sibling != t && sibling.name == t.name)
-            {
-                return t.name + "#" + t.GetSiblingIndex();
-            }
-        }
-        return t.name;
+        return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
     }
 
     static List<Transform> Roots()
@@ -89,9 +76,20 @@ public static class PhoneScreen
         }
     }
 
-    // The active object at this hierarchy path, or at the only path that ends so, on no closed screen.
+    // The active object at this hierarchy path, or at the only path that ends so, on no closed screen;
+    // PATH#N is the Nth of several objects at that same path (as show lists them).
     public static GameObject Find(string path)
     {
+        int nth;
+        int hash = path.LastIndexOf('#');
+        if (hash > 0 && int.TryParse(path.Substring(hash + 1), out nth))
+        {
+            path = path.Substring(0, hash);
+        }
+        else
+        {
+            nth = 1;
+        }
         GameObject found = null;
         foreach (Transform t in Object.FindObjectsOfType<Transform>())
         {
@@ -101,7 +99,7 @@ public static class PhoneScreen
                 continue;
             }
             string full = PathOf(t);
-            if (full == path)
+            if (full == path && --nth == 0)
             {
                 return t.gameObject;
             }

@@ -10,6 +10,9 @@ public static class Scenes
     {
         SceneManager.AddToBuild("Assets/Scenes/Boot.unity", Boot);
         SceneManager.AddToBuild("Assets/Scenes/Frontend.unity", Frontend);
+        SceneManager.AddToBuild("Assets/Scenes/Dev/CarImageCameraOverrideEditor.unity", CarImageCameraOverrideEditor);
+        // The race events' track (RaceEvent.TrackScene); the race's root objects are not listed yet.
+        SceneManager.AddToBuild("Assets/Scenes/Track1.unity", null);
     }
 
     // The first scene: the boot loader, which loads the Frontend once the install's expansion file is there.
@@ -23,16 +26,30 @@ public static class Scenes
         DebugOverlay.Create();
     }
 
-    // The Frontend: its event system, and the garage's start as TestRace starts the test race: the game is
-    // created when it is not there yet (Game.Create initialises it at once; it keeps its screen manager
-    // across scene loads), then the garage screen opens.
+    // The Frontend: its event system, the main camera with the screen cameras, the world map (its prefab:
+    // the map camera and the race locators of each tier), the car image capture with its cameras (its
+    // settings are the CarImageCapture prefab's), and the garage's start as TestRace starts the test race:
+    // the game is created when it is not there yet (Game.Create initialises it at once; it keeps its screen
+    // manager across scene loads), then the garage screen opens.
     static void Frontend()
     {
         new GameObject("EventSystem").AddComponent<EventSystem>();
+        new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+        new GameObject("ScreenCameras").AddComponent<ScreenCameras>();
+        Object.Instantiate(Resources.Load<GameObject>("WorldMap")).name = "WorldMap";
+        Object.Instantiate(Resources.Load<GameObject>("CarImageCapture")).name = "CarImageCapture";
         if (!Game.Exists)
         {
             Game.Create();
         }
         EventRouter.Global.RouteEvent(WelnoDexEventCode.GoToScreen, ScreenNames.CarScreen);
+    }
+
+    // The car image capture tool's development scene: the tool with its cameras, car node and buttons (its
+    // prefab settings), under an event system. The Player opens it when it is named at the start.
+    static void CarImageCameraOverrideEditor()
+    {
+        new GameObject("EventSystem").AddComponent<EventSystem>();
+        Object.Instantiate(Resources.Load<GameObject>("Tools/CarImageCameraOverrideEditor")).name = "CarImageCameraOverrideEditor";
     }
 }

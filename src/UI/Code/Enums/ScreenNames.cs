@@ -12,5 +12,7 @@ public enum ScreenNames
 	TestRaceScreen,
 	HUD,
 	ResultScreen,
-	CustomisationScreen
+	UpgradeScreen,
+	CustomisationScreen,
+	ShopScreen
 }
