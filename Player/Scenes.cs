@@ -10,6 +10,8 @@ public static class Scenes
     {
         SceneManager.AddToBuild("Assets/Scenes/Boot.unity", Boot);
         SceneManager.AddToBuild("Assets/Scenes/Frontend.unity", Frontend);
+        SceneManager.AddToBuild("Assets/Scenes/TestRace.unity", TestRaceScene);
+        SceneManager.AddToBuild("Assets/Tracks/Track1.unity", Track1);
     }
 
     // The first scene: the boot loader, which loads the Frontend once the install's expansion file is there.
@@ -34,5 +36,42 @@ public static class Scenes
             Game.Create();
         }
         EventRouter.Global.RouteEvent(WelnoDexEventCode.GoToScreen, ScreenNames.CarScreen);
+    }
+
+    // The test race scene: its event system and TestRace, which creates the game when it is not there yet
+    // and opens the test race screen.
+    static void TestRaceScene()
+    {
+        new GameObject("EventSystem").AddComponent<EventSystem>();
+        new GameObject("TestRace").AddComponent<TestRace>();
+    }
+
+    // A race track (a race event's TrackScene; the test race lists the scenes under Assets/Tracks/): the race
+    // cameras with the main camera, the event system, the road (its floor, the finish line across its end)
+    // and the race controller on the track's spline through its control points.
+    static void Track1()
+    {
+        GameObject cameras = Object.Instantiate(Resources.Load<GameObject>("Tracks/RaceCameras"));
+        cameras.GetComponentInChildren<Camera>().tag = "MainCamera";
+        new GameObject("EventSystem").AddComponent<EventSystem>();
+        BoxCollider floor = new GameObject("Floor").AddComponent<BoxCollider>();
+        floor.center = new Vector3(0f, -0.5f, 0f);
+        floor.size = new Vector3(2000f, 1f, 2000f);
+        CurvySpline spline = new GameObject("Spline").AddComponent<CurvySpline>();
+        Vector3[] points = { new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 100f), new Vector3(40f, 0f, 190f), new Vector3(130f, 0f, 230f), new Vector3(230f, 0f, 230f) };
+        foreach (Vector3 point in points)
+        {
+            GameObject controlPoint = new GameObject("ControlPoint");
+            controlPoint.transform.SetParent(spline.transform, false);
+            controlPoint.transform.position = point;
+            controlPoint.AddComponent<CurvySplineSegment>();
+        }
+        GameObject finish = new GameObject("Finish") { tag = "Finish" };
+        finish.transform.position = points[points.Length - 1];
+        finish.transform.rotation = Quaternion.LookRotation(points[points.Length - 1] - points[points.Length - 2]);
+        BoxCollider finishLine = finish.AddComponent<BoxCollider>();
+        finishLine.isTrigger = true;
+        finishLine.size = new Vector3(200f, 20f, 4f);
+        new GameObject("RaceController").AddComponent<RaceController>().Spline = spline;
     }
 }

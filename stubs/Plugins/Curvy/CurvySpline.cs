@@ -1,7 +1,8 @@
 // Stand-in for CurvySpline of the Curvy spline plug-in (third-party, not here): a Catmull-Rom spline through
 // its control points, the CurvySplineSegment components on its children in order, closed into a loop when
 // Closed is set. TF runs from 0 to 1 along the whole spline, each segment an equal share of it; distances
-// are measured along the curve. RefreshImmediately reads the control points and measures the segments.
+// are measured along the curve. RefreshImmediately reads the control points and their positions and
+// measures the segments.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,6 +11,7 @@ public class CurvySpline : MonoBehaviour
     public bool Closed;
 
     readonly List<CurvySplineSegment> m_points = new List<CurvySplineSegment>();
+    readonly List<Vector3> m_positions = new List<Vector3>();
 
     public float Length { get; private set; }
 
@@ -18,12 +20,14 @@ public class CurvySpline : MonoBehaviour
     public void RefreshImmediately()
     {
         m_points.Clear();
+        m_positions.Clear();
         foreach (Transform child in transform)
         {
             CurvySplineSegment point = child.GetComponent<CurvySplineSegment>();
             if (point != null)
             {
                 m_points.Add(point);
+                m_positions.Add(child.position);
             }
         }
         Length = 0f;
@@ -47,8 +51,8 @@ public class CurvySpline : MonoBehaviour
 
     internal Vector3 Position(int index)
     {
-        int count = m_points.Count;
-        return m_points[Closed ? (index % count + count) % count : Mathf.Clamp(index, 0, count - 1)].transform.position;
+        int count = m_positions.Count;
+        return m_positions[Closed ? (index % count + count) % count : Mathf.Clamp(index, 0, count - 1)];
     }
 
     public CurvySplineSegment TFToSegment(float tf)

@@ -1,6 +1,6 @@
 // The frame driver of the Unity engine stand-in (Unity engine, not rebuilt): the Player and the tests
 // call RunFrames. It keeps the scene's objects and calls the lifecycle methods as Unity calls them
-// (Awake, OnEnable, Start, FixedUpdate, Update, coroutines, Invoke, LateUpdate, camera callbacks,
+// (Awake, OnEnable, Start, FixedUpdate and the physics step, Update, coroutines, Invoke, LateUpdate, camera callbacks,
 // OnGUI, end of frame, OnDisable, OnDestroy) in the script execution order the host sets, with a fixed
 // time step so that runs repeat.
 using System;
@@ -34,9 +34,14 @@ namespace UnityEngine
 
         public static bool QuitRequested { get; internal set; }
 
+        // Counts the objects and components made or destroyed, so that a part may keep what it found in the
+        // scene until this changes.
+        internal static int ObjectsVersion { get; private set; }
+
         static partial void BeginGUI();
         static partial void EndGUI();
         static partial void UpdateUI();
+        static partial void StepPhysics();
         static partial void ResetParts();
 
         #region Host
@@ -114,6 +119,7 @@ namespace UnityEngine
                 s_fixedAccumulator -= Time.fixedDeltaTime;
                 Time.BeginFixedStep();
                 CallActive("FixedUpdate");
+                StepPhysics();
                 ResumeCoroutines(c => c.m_wait is WaitForFixedUpdate);
                 Time.EndFixedStep();
             }
@@ -205,6 +211,7 @@ namespace UnityEngine
 
         internal static void Register(GameObject root)
         {
+            ObjectsVersion++;
             List<GameObject> tree = new List<GameObject>();
             root.CollectTree(tree);
             foreach (GameObject go in tree)
@@ -229,6 +236,7 @@ namespace UnityEngine
 
         internal static void ComponentAdded(Component c)
         {
+            ObjectsVersion++;
             if (c is MonoBehaviour mb)
             {
                 AddBehaviour(mb);
@@ -376,6 +384,7 @@ namespace UnityEngine
 
         internal static void DestroyNow(Object obj)
         {
+            ObjectsVersion++;
             if (!Live(obj))
             {
                 return;
@@ -467,6 +476,25 @@ namespace UnityEngine
                     }
                 }
             }
+        }
+
+        static readonly Dictionary<Type, KeyValuePair<int, List<Component>>> s_componentsOfType = new Dictionary<Type, KeyValuePair<int, List<Component>>>();
+
+        // The scene's components of a type, on active objects or not, found again only when objects or
+        // components were made or destroyed since.
+        internal static List<Component> ComponentsOfType(Type type)
+        {
+            KeyValuePair<int, List<Component>> found;
+            if (!s_componentsOfType.TryGetValue(type, out found) || found.Key != ObjectsVersion)
+            {
+                found = new KeyValuePair<int, List<Component>>(ObjectsVersion, new List<Component>());
+                foreach (Object o in LiveObjects(type, true))
+                {
+                    found.Value.Add((Component)o);
+                }
+                s_componentsOfType[type] = found;
+            }
+            return found.Value;
         }
 
         internal static List<GameObject> SceneObjects() { return new List<GameObject>(s_objects); }

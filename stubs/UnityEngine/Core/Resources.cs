@@ -1,10 +1,12 @@
 // Stand-in for UnityEngine.Resources and TextAsset (Unity engine, not rebuilt). Assets are files under
-// Resources/ beside the program: a ScriptableObject is Resources/<path>.json filled into a new instance;
-// a TextAsset is <path>.txt, .bytes or .json; a prefab (asked for as a GameObject or a component) is a
-// GameObject carrying the MonoBehaviour named by the last part of the path, its serialized fields
-// filled from <path>.json where that exists, and its null Component or GameObject fields filled with
-// blank placeholder children (missing scene wiring). A Texture2D, or an asset asked for with no type, is
-// <path>.png where that exists; other art is a blank placeholder of its type.
+// Resources/ beside the program: a ScriptableObject is Resources/<path>.json filled into a new instance
+// (asked for by an abstract type, of the class its "m_Script" names); a TextAsset is <path>.txt, .bytes
+// or .json; a prefab (asked for as a GameObject or a component) is a GameObject carrying the
+// MonoBehaviour named by the last part of the path (or, where that names no class, only what
+// <path>.json adds), its serialized fields filled from <path>.json where that exists, and its null
+// Component or GameObject fields filled with blank placeholder children (missing scene wiring). A
+// Texture2D, or an asset asked for with no type, is <path>.png where that exists; other art is a blank
+// placeholder of its type, its serialized fields filled from <path>.json where that exists.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -167,7 +169,11 @@ namespace UnityEngine
             {
                 string file = FileFor(path, ".json");
                 Type soType = named ?? type;
-                if (file == null || soType.IsAbstract)
+                if (file != null && soType.IsAbstract)
+                {
+                    soType = TypeNamed((string)JObject.Parse(File.ReadAllText(file))["m_Script"] ?? "") ?? soType;
+                }
+                if (file == null || soType.IsAbstract || !type.IsAssignableFrom(soType))
                 {
                     return null;
                 }
@@ -181,6 +187,10 @@ namespace UnityEngine
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) || (named != null && typeof(MonoBehaviour).IsAssignableFrom(named)))
             {
                 Type componentType = named ?? (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract ? type : null);
+                if (componentType == null && type == typeof(GameObject) && FileFor(path, ".json") != null)
+                {
+                    componentType = typeof(Transform);
+                }
                 if (componentType == null || !typeof(Component).IsAssignableFrom(componentType))
                 {
                     return null;
@@ -201,6 +211,11 @@ namespace UnityEngine
             }
             Object art = (Object)Activator.CreateInstance(type, true);
             art.name = last;
+            string settings = FileFor(path, ".json");
+            if (settings != null)
+            {
+                JsonUtility.FromJsonOverwrite(File.ReadAllText(settings), art);
+            }
             return art;
         }
 
@@ -210,7 +225,7 @@ namespace UnityEngine
         {
             GameObject prefab = new GameObject(name, true);
             prefab.m_isAsset = true;
-            Component component = prefab.AddComponent(componentType);
+            Component component = componentType == typeof(Transform) ? prefab.transform : prefab.AddComponent(componentType);
             string file = FileFor(path, ".json");
             GameObject outer = s_loadingPrefab;
             s_loadingPrefab = prefab;
@@ -227,7 +242,8 @@ namespace UnityEngine
 
         // Fills a prefab's component from its settings, then its null Component or GameObject fields with
         // blank placeholder children. A placeholder's own settings may be given as the field's value: an
-        // object (for a GameObject: m_IsActive), or an array of objects for an array field.
+        // object (for a GameObject: m_IsActive; for any, the parts below), or an array of objects for an
+        // array field.
         static void Fill(Component component, JObject settings, int depth)
         {
             AddParts(component.gameObject, settings, depth);
@@ -260,7 +276,7 @@ namespace UnityEngine
         // The parts of a prefab that no field holds (a canvas, a button wired only by its click), made
         // before the fields are filled so that "#Name" finds them: the settings' "m_Components" adds
         // components by class name, each with its settings, to the object; "m_Children" adds child objects,
-        // each {"m_Name", "m_IsActive", "m_Components", "m_Children"}.
+        // each {"m_Name", "m_IsActive", "m_Layer" (a layer's name), "m_Components", "m_Children"}.
         static void AddParts(GameObject go, JObject settings, int depth)
         {
             if (settings?["m_Components"] is JObject components)
@@ -282,6 +298,7 @@ namespace UnityEngine
                     child.m_isAsset = true;
                     child.transform.SetParent(go.transform, false);
                     child.m_activeSelf = description["m_IsActive"]?.Value<bool>() ?? true;
+                    child.layer = LayerMask.NameToLayer((string)description["m_Layer"] ?? "Default");
                     AddParts(child, description, depth + 1);
                 }
             }
@@ -300,10 +317,12 @@ namespace UnityEngine
             if (t == typeof(GameObject))
             {
                 child.m_activeSelf = settings?["m_IsActive"]?.Value<bool>() ?? true;
+                AddParts(child, settings, depth + 1);
                 return child;
             }
             if (typeof(Transform).IsAssignableFrom(t))
             {
+                AddParts(child, settings, depth + 1);
                 return t == typeof(RectTransform) ? child.AddComponent(t) : child.transform;
             }
             Component placeholder = child.AddComponent(t);

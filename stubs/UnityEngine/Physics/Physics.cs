@@ -1,6 +1,7 @@
-// Stand-in for UnityEngine.Physics and RaycastHit (Unity engine, not rebuilt): nothing is simulated;
-// the queries test the enabled box, sphere and capsule colliders placed in the scene, honouring the
-// layer mask and triggers, and report what they really hit (nothing where nothing was placed).
+// Stand-in for UnityEngine.Physics and RaycastHit (Unity engine, not rebuilt): bodies move in the
+// physics step (PlayerLoopPhysics); the queries test the enabled box, sphere and capsule colliders
+// placed in the scene, honouring the layer mask and triggers, and report what they really hit
+// (nothing where nothing was placed).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -121,9 +122,11 @@ namespace UnityEngine
         static IEnumerable<Collider> Candidates(int layerMask, QueryTriggerInteraction triggers)
         {
             bool hitTriggers = triggers == QueryTriggerInteraction.Collide || (triggers == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
-            foreach (Collider c in Object.FindObjectsOfType<Collider>())
+            List<Component> colliders = PlayerLoop.ComponentsOfType(typeof(Collider));
+            for (int i = 0; i < colliders.Count; i++)
             {
-                if (c.enabled && c.Queryable && (hitTriggers || !c.isTrigger) && (layerMask & (1 << c.gameObject.layer)) != 0)
+                Collider c = (Collider)colliders[i];
+                if (c && c.enabled && c.gameObject.activeInHierarchy && c.Queryable && (hitTriggers || !c.isTrigger) && (layerMask & (1 << c.gameObject.layer)) != 0)
                 {
                     yield return c;
                 }

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Rigidbody (Unity engine, not rebuilt): holds its mass, drag, flags and
 // velocities; forces and torques change the velocities as their ForceMode says over one fixed step,
-// but nothing is simulated, so the body moves only when its transform is set.
+// and the physics step (PlayerLoopPhysics) moves and turns the body by them; no collision is solved.
 using System;
 
 namespace UnityEngine

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.WheelCollider, WheelHit, WheelFrictionCurve and JointSpring (Unity engine,
 // not rebuilt): holds the wheel's settings and torques; its ground contact is a real ray down from the
 // wheel's centre through suspension and radius against the scene's colliders, and its pose, rpm and
-// slip are read from that contact and the car body's velocity (nothing is simulated).
+// slip are read from that contact and the car body's velocity; the physics step applies its forces.
 using System;
 
 namespace UnityEngine
@@ -120,6 +120,31 @@ namespace UnityEngine
             hit.forwardSlip = 0f;
             hit.sidewaysSlip = Vector3.Dot(velocity, sideways);
             return true;
+        }
+
+        // The physics step's forces of a grounded wheel on its body: the suspension's spring and damper
+        // along the ground's normal at the contact; level with the body's centre of mass (so that they
+        // neither roll nor pitch it), the motor torque over the radius along the wheel (scaled by the
+        // forward friction's stiffness) less the brake, which at most stops the wheel's share of the body,
+        // and the sideways grip, which stops the share sliding across the wheel up to the friction that
+        // the load gives.
+        internal void ApplyForces(Rigidbody body, float share)
+        {
+            WheelHit hit;
+            if (!GetGroundHit(out hit) || m_radius <= 0f)
+            {
+                return;
+            }
+            float dt = Time.fixedDeltaTime;
+            float load = Mathf.Max(hit.force - m_suspensionSpring.damper * Vector3.Dot(body.GetPointVelocity(hit.point), hit.normal), 0f);
+            body.AddForceAtPosition(hit.normal * load, hit.point);
+            Vector3 level = hit.point + hit.normal * Vector3.Dot(body.worldCenterOfMass - hit.point, hit.normal);
+            Vector3 velocity = body.GetPointVelocity(level);
+            float rolling = Vector3.Dot(velocity, hit.forwardDir);
+            float sliding = Vector3.Dot(velocity, hit.sidewaysDir);
+            float drive = motorTorque / m_radius * m_forwardFriction.stiffness - Mathf.Sign(rolling) * Mathf.Min(brakeTorque / m_radius, Mathf.Abs(rolling) * share / dt);
+            float grip = Mathf.Min(Mathf.Abs(sliding) * share / dt, load * m_sidewaysFriction.extremumValue * m_sidewaysFriction.stiffness);
+            body.AddForceAtPosition(hit.forwardDir * drive - hit.sidewaysDir * (Mathf.Sign(sliding) * grip), level);
         }
 
         // The wheel's centre sits a radius above its contact, or hangs at full suspension travel in the air.

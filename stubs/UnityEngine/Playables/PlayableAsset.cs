@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Playables.PlayableAsset (Unity engine, not rebuilt): a timeline asset; its
-// tracks are art that is not rebuilt, only its length is kept.
+// Stand-in for UnityEngine.Playables.PlayableAsset and UnityEngine.Timeline.TimelineAsset (Unity engine,
+// not rebuilt): a timeline asset; its tracks are art that is not rebuilt, only its length is kept.
 namespace UnityEngine.Playables
 {
     public abstract class PlayableAsset : ScriptableObject
@@ -11,5 +11,16 @@ namespace UnityEngine.Playables
     internal sealed class BlankTimelineAsset : PlayableAsset
     {
         public override double duration { get { return 0.0; } }
+    }
+}
+
+namespace UnityEngine.Timeline
+{
+    // A timeline of the project (its tracks are art that is not rebuilt): its fixed length is kept.
+    public class TimelineAsset : Playables.PlayableAsset
+    {
+        [SerializeField] double m_FixedDuration;
+
+        public override double duration { get { return m_FixedDuration; } }
     }
 }

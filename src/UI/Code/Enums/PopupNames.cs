@@ -20,5 +20,6 @@ public enum PopupNames
 	LadderRacePopup,
 	SuperBoostRaceChallengePopup,
 	SuperBoostRaceFreeRetryPopup,
-	SuperBoostRaceIAPPopup
+	SuperBoostRaceIAPPopup,
+	PauseRacePopup
 }
