@@ -47,8 +47,8 @@ public static class Scenes
     }
 
     // A race track (a race event's TrackScene; the test race lists the scenes under Assets/Tracks/): the race
-    // cameras with the main camera, the event system, the road (its floor, the finish line across its end)
-    // and the race controller on the track's spline through its control points.
+    // cameras with the main camera, the event system, the road's floor, the race controller on the track's
+    // spline through its control points, and the gates across the road: the tutorial's prompts and the finish.
     static void Track1()
     {
         GameObject cameras = Object.Instantiate(Resources.Load<GameObject>("Tracks/RaceCameras"));
@@ -58,20 +58,30 @@ public static class Scenes
         floor.center = new Vector3(0f, -0.5f, 0f);
         floor.size = new Vector3(2000f, 1f, 2000f);
         CurvySpline spline = new GameObject("Spline").AddComponent<CurvySpline>();
-        Vector3[] points = { new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 100f), new Vector3(40f, 0f, 190f), new Vector3(130f, 0f, 230f), new Vector3(230f, 0f, 230f) };
-        foreach (Vector3 point in points)
+        foreach (Vector3 point in new[] { new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 80f), new Vector3(-30f, 0f, 150f), new Vector3(0f, 0f, 220f), new Vector3(80f, 0f, 245f), new Vector3(160f, 0f, 245f) })
         {
             GameObject controlPoint = new GameObject("ControlPoint");
             controlPoint.transform.SetParent(spline.transform, false);
             controlPoint.transform.position = point;
             controlPoint.AddComponent<CurvySplineSegment>();
         }
-        GameObject finish = new GameObject("Finish") { tag = "Finish" };
-        finish.transform.position = points[points.Length - 1];
-        finish.transform.rotation = Quaternion.LookRotation(points[points.Length - 1] - points[points.Length - 2]);
-        BoxCollider finishLine = finish.AddComponent<BoxCollider>();
-        finishLine.isTrigger = true;
-        finishLine.size = new Vector3(200f, 20f, 4f);
+        spline.RefreshImmediately();
         new GameObject("RaceController").AddComponent<RaceController>().Spline = spline;
+        Gate(spline, "TutorialTurnLeft", 60f);
+        Gate(spline, "TutorialTurnRight", 140f);
+        Gate(spline, "TutorialUseBoost", 220f);
+        Gate(spline, "Finish", spline.Length - 5f);
+    }
+
+    // A trigger of that tag across the road, at that distance along the track.
+    static void Gate(CurvySpline spline, string tag, float distance)
+    {
+        float tf = spline.DistanceToTF(distance);
+        GameObject gate = new GameObject(tag) { tag = tag };
+        gate.transform.position = spline.InterpolateFast(tf);
+        gate.transform.rotation = spline.GetOrientationFast(tf);
+        BoxCollider box = gate.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = new Vector3(100f, 20f, 4f);
     }
 }

@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.WheelCollider, WheelHit, WheelFrictionCurve and JointSpring (Unity engine,
 // not rebuilt): holds the wheel's settings and torques; its ground contact is a real ray down from the
 // wheel's centre through suspension and radius against the scene's colliders, and its pose, rpm and
-// slip are read from that contact and the car body's velocity; the physics step applies its forces.
+// slip (sideways: the angle in radians between the wheel and its way over the ground, from 1 m/s) are
+// read from that contact and the car body's velocity; the physics step applies its forces.
 using System;
 
 namespace UnityEngine
@@ -118,7 +119,7 @@ namespace UnityEngine
             hit.sidewaysDir = sideways;
             hit.force = m_suspensionSpring.spring * compression;
             hit.forwardSlip = 0f;
-            hit.sidewaysSlip = Vector3.Dot(velocity, sideways);
+            hit.sidewaysSlip = Mathf.Atan2(Vector3.Dot(velocity, sideways), Mathf.Max(Mathf.Abs(Vector3.Dot(velocity, forward)), 1f));
             return true;
         }
 

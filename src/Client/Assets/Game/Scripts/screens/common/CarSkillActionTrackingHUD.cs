@@ -48,6 +48,7 @@ public class CarSkillActionTrackingHUD : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
     {
+        UpdateImpl();
     }
 
     void UpdateImpl()
@@ -185,5 +186,6 @@ public class CarSkillActionTrackingHUD : MonoBehaviour
 
     public void RaceStarted()
     {
+        m_tracking = RaceController.Get.PlayerCar.SkillActionTracking;
     }
 }
