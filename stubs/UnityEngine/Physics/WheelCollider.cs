@@ -128,7 +128,7 @@ namespace UnityEngine
         // neither roll nor pitch it), the motor torque over the radius along the wheel (scaled by the
         // forward friction's stiffness) less the brake, which at most stops the wheel's share of the body,
         // and the sideways grip, which stops the share sliding across the wheel up to the friction that
-        // the load gives.
+        // the load gives at the wheel's slip.
         internal void ApplyForces(Rigidbody body, float share)
         {
             WheelHit hit;
@@ -144,8 +144,17 @@ namespace UnityEngine
             float rolling = Vector3.Dot(velocity, hit.forwardDir);
             float sliding = Vector3.Dot(velocity, hit.sidewaysDir);
             float drive = motorTorque / m_radius * m_forwardFriction.stiffness - Mathf.Sign(rolling) * Mathf.Min(brakeTorque / m_radius, Mathf.Abs(rolling) * share / dt);
-            float grip = Mathf.Min(Mathf.Abs(sliding) * share / dt, load * m_sidewaysFriction.extremumValue * m_sidewaysFriction.stiffness);
+            float grip = Mathf.Min(Mathf.Abs(sliding) * share / dt, load * Friction(m_sidewaysFriction, Mathf.Abs(hit.sidewaysSlip)));
             body.AddForceAtPosition(hit.forwardDir * drive - hit.sidewaysDir * (Mathf.Sign(sliding) * grip), level);
+        }
+
+        // The friction curve at a slip: rising to its extremum, falling to its asymptote, then flat; times
+        // its stiffness.
+        static float Friction(WheelFrictionCurve curve, float slip)
+        {
+            float value = slip < curve.extremumSlip ? curve.extremumValue * slip / curve.extremumSlip
+                : Mathf.Lerp(curve.extremumValue, curve.asymptoteValue, (slip - curve.extremumSlip) / (curve.asymptoteSlip - curve.extremumSlip));
+            return value * curve.stiffness;
         }
 
         // The wheel's centre sits a radius above its contact, or hangs at full suspension travel in the air.
