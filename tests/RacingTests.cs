@@ -11,11 +11,18 @@ using Xunit;
 // race from its own scene.
 public class RacingTests : GameTest
 {
-    // The race's settings are statics that a test race changes; each test is a new start of the app.
+    // The race's settings are statics that a test race changes, and a race holds the save back until it
+    // ends: each test is a new start of the app.
     public RacingTests()
     {
         RaceController.UseRaceStartMechanic = true;
         CarController.UseBoostFillMechanic = true;
+    }
+
+    public override void Dispose()
+    {
+        SaveManager.AllowSave(true);
+        base.Dispose();
     }
 
     static string Show()
