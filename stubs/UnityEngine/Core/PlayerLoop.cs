@@ -1,8 +1,8 @@
 // The frame driver of the Unity engine stand-in (Unity engine, not rebuilt): the Player and the tests
 // call RunFrames. It keeps the scene's objects and calls the lifecycle methods as Unity calls them
-// (Awake, OnEnable, Start, FixedUpdate and the physics step, Update, coroutines, Invoke, LateUpdate, camera callbacks,
-// OnGUI, end of frame, OnDisable, OnDestroy) in the script execution order the host sets, with a fixed
-// time step so that runs repeat.
+// (Awake, OnEnable, Start, FixedUpdate and the physics step, Update, coroutines, Invoke, LateUpdate,
+// camera callbacks, OnGUI, end of frame, OnDisable, OnDestroy) in the script execution order the host
+// sets, with a fixed time step so that runs repeat.
 using System;
 using System.Collections;
 using System.Collections.Generic;
