@@ -11,8 +11,8 @@ public static class Scenes
         SceneManager.AddToBuild("Assets/Scenes/Boot.unity", Boot);
         SceneManager.AddToBuild("Assets/Scenes/Frontend.unity", Frontend);
         SceneManager.AddToBuild("Assets/Scenes/Dev/CarImageCameraOverrideEditor.unity", CarImageCameraOverrideEditor);
-        // The race events' track (RaceEvent.TrackScene); the race's root objects are not listed yet.
-        SceneManager.AddToBuild("Assets/Scenes/Track1.unity", null);
+        SceneManager.AddToBuild("Assets/Scenes/TestRace.unity", TestRaceScene);
+        SceneManager.AddToBuild("Assets/Tracks/Track1.unity", Track1);
     }
 
     // The first scene: the boot loader, which loads the Frontend once the install's expansion file is there.
@@ -51,5 +51,52 @@ public static class Scenes
     {
         new GameObject("EventSystem").AddComponent<EventSystem>();
         Object.Instantiate(Resources.Load<GameObject>("Tools/CarImageCameraOverrideEditor")).name = "CarImageCameraOverrideEditor";
+    }
+
+    // The test race scene: its event system and TestRace, which creates the game when it is not there yet
+    // and opens the test race screen.
+    static void TestRaceScene()
+    {
+        new GameObject("EventSystem").AddComponent<EventSystem>();
+        new GameObject("TestRace").AddComponent<TestRace>();
+    }
+
+    // A race track (a race event's TrackScene; the test race lists the scenes under Assets/Tracks/): the race
+    // cameras with the main camera, the event system, the road's floor, the race controller on the track's
+    // spline through its control points, and the gates across the road: the tutorial's prompts and the finish.
+    static void Track1()
+    {
+        GameObject cameras = Object.Instantiate(Resources.Load<GameObject>("Tracks/RaceCameras"));
+        cameras.GetComponentInChildren<Camera>().tag = "MainCamera";
+        new GameObject("EventSystem").AddComponent<EventSystem>();
+        BoxCollider floor = new GameObject("Floor").AddComponent<BoxCollider>();
+        floor.center = new Vector3(0f, -0.5f, 0f);
+        floor.size = new Vector3(2000f, 1f, 2000f);
+        CurvySpline spline = new GameObject("Spline").AddComponent<CurvySpline>();
+        foreach (Vector3 point in new[] { new Vector3(0f, 0f, 0f), new Vector3(0f, 0f, 80f), new Vector3(-30f, 0f, 150f), new Vector3(0f, 0f, 220f), new Vector3(80f, 0f, 245f), new Vector3(160f, 0f, 245f) })
+        {
+            GameObject controlPoint = new GameObject("ControlPoint");
+            controlPoint.transform.SetParent(spline.transform, false);
+            controlPoint.transform.position = point;
+            controlPoint.AddComponent<CurvySplineSegment>();
+        }
+        spline.RefreshImmediately();
+        new GameObject("RaceController").AddComponent<RaceController>().Spline = spline;
+        Gate(spline, "TutorialTurnLeft", 60f);
+        Gate(spline, "TutorialTurnRight", 140f);
+        Gate(spline, "TutorialUseBoost", 220f);
+        Gate(spline, "Finish", spline.Length - 5f);
+    }
+
+    // A trigger of that tag across the road, at that distance along the track.
+    static void Gate(CurvySpline spline, string tag, float distance)
+    {
+        float tf = spline.DistanceToTF(distance);
+        GameObject gate = new GameObject(tag) { tag = tag };
+        gate.transform.position = spline.InterpolateFast(tf);
+        gate.transform.rotation = spline.GetOrientationFast(tf);
+        BoxCollider box = gate.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = new Vector3(100f, 20f, 4f);
     }
 }

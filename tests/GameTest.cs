@@ -16,6 +16,8 @@ public abstract class GameTest : IDisposable
     protected GameTest()
     {
         PlayerLoop.Reset();
+        // A race left running stops the save until it ends; each test is a new start of the app.
+        SaveManager.AllowSave(true);
         // The game's static input debounce outlives a test, but the engine's clock starts again: so does it.
         GestureController.WaitingForScreens = false;
         foreach (string timer in new[] { "m_nextButtonPress", "m_nextFrameTimer" })

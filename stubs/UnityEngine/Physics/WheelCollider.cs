@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.WheelCollider, WheelHit, WheelFrictionCurve and JointSpring (Unity engine,
 // not rebuilt): holds the wheel's settings and torques; its ground contact is a real ray down from the
 // wheel's centre through suspension and radius against the scene's colliders, and its pose, rpm and
-// slip are read from that contact and the car body's velocity (nothing is simulated).
+// slip (sideways: the angle in radians between the wheel and its way over the ground, from 1 m/s) are
+// read from that contact and the car body's velocity; the physics step applies its forces.
 using System;
 
 namespace UnityEngine
@@ -118,8 +119,42 @@ namespace UnityEngine
             hit.sidewaysDir = sideways;
             hit.force = m_suspensionSpring.spring * compression;
             hit.forwardSlip = 0f;
-            hit.sidewaysSlip = Vector3.Dot(velocity, sideways);
+            hit.sidewaysSlip = Mathf.Atan2(Vector3.Dot(velocity, sideways), Mathf.Max(Mathf.Abs(Vector3.Dot(velocity, forward)), 1f));
             return true;
+        }
+
+        // The physics step's forces of a grounded wheel on its body: the suspension's spring and damper
+        // along the ground's normal at the contact; level with the body's centre of mass (so that they
+        // neither roll nor pitch it), the motor torque over the radius along the wheel (scaled by the
+        // forward friction's stiffness) less the brake, which at most stops the wheel's share of the body,
+        // and the sideways grip, which stops the share sliding across the wheel up to the friction that
+        // the load gives at the wheel's slip.
+        internal void ApplyForces(Rigidbody body, float share)
+        {
+            WheelHit hit;
+            if (!GetGroundHit(out hit) || m_radius <= 0f)
+            {
+                return;
+            }
+            float dt = Time.fixedDeltaTime;
+            float load = Mathf.Max(hit.force - m_suspensionSpring.damper * Vector3.Dot(body.GetPointVelocity(hit.point), hit.normal), 0f);
+            body.AddForceAtPosition(hit.normal * load, hit.point);
+            Vector3 level = hit.point + hit.normal * Vector3.Dot(body.worldCenterOfMass - hit.point, hit.normal);
+            Vector3 velocity = body.GetPointVelocity(level);
+            float rolling = Vector3.Dot(velocity, hit.forwardDir);
+            float sliding = Vector3.Dot(velocity, hit.sidewaysDir);
+            float drive = motorTorque / m_radius * m_forwardFriction.stiffness - Mathf.Sign(rolling) * Mathf.Min(brakeTorque / m_radius, Mathf.Abs(rolling) * share / dt);
+            float grip = Mathf.Min(Mathf.Abs(sliding) * share / dt, load * Friction(m_sidewaysFriction, Mathf.Abs(hit.sidewaysSlip)));
+            body.AddForceAtPosition(hit.forwardDir * drive - hit.sidewaysDir * (Mathf.Sign(sliding) * grip), level);
+        }
+
+        // The friction curve at a slip: rising to its extremum, falling to its asymptote, then flat; times
+        // its stiffness.
+        static float Friction(WheelFrictionCurve curve, float slip)
+        {
+            float value = slip < curve.extremumSlip ? curve.extremumValue * slip / curve.extremumSlip
+                : Mathf.Lerp(curve.extremumValue, curve.asymptoteValue, (slip - curve.extremumSlip) / (curve.asymptoteSlip - curve.extremumSlip));
+            return value * curve.stiffness;
         }
 
         // The wheel's centre sits a radius above its contact, or hangs at full suspension travel in the air.

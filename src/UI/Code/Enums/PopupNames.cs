@@ -21,5 +21,6 @@ public enum PopupNames
 	SuperBoostRaceChallengePopup,
 	SuperBoostRaceFreeRetryPopup,
 	SuperBoostRaceIAPPopup,
-	LevelUpRewardPopup
+	LevelUpRewardPopup,
+	PauseRacePopup
 }
