@@ -27,7 +27,8 @@ public static class Scenes
     }
 
     // The Frontend: its event system, the main camera with the screen cameras, the world map (its prefab:
-    // the map camera and the race locators of each tier), the car image capture with its cameras (its
+    // the map camera and the race locators of each tier), the hub (its prefab: the floor that the hero cars
+    // stand on, the hub camera's place and aim from a car), the car image capture with its cameras (its
     // settings are the CarImageCapture prefab's), and the garage's start as TestRace starts the test race:
     // the game is created when it is not there yet (Game.Create initialises it at once; it keeps its screen
     // manager across scene loads), then the garage screen opens.
@@ -37,6 +38,7 @@ public static class Scenes
         new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
         new GameObject("ScreenCameras").AddComponent<ScreenCameras>();
         Object.Instantiate(Resources.Load<GameObject>("WorldMap")).name = "WorldMap";
+        Object.Instantiate(Resources.Load<GameObject>("Hub")).name = "Hub";
         Object.Instantiate(Resources.Load<GameObject>("CarImageCapture")).name = "CarImageCapture";
         if (!Game.Exists)
         {

@@ -29,6 +29,11 @@ public class WorldMapScreen : HutchScreenBase
 	{
 		base.RefreshContent(payload);
 
+		if (Hub.Exists)
+		{
+			Hub.Get.Setup(Camera.main, false);
+		}
+
 		if (WorldMap.Exists)
 		{
 			WorldMap.Get.Setup(Camera.main, true);

@@ -41,6 +41,8 @@ public class CarScreen : HutchScreenBase
     public override void RefreshContent(object payload)
 	{
 		base.RefreshContent(payload);
+        if( Hub.Exists )
+            Hub.Get.Setup( Camera.main, true );
         UpdateUI();
 
         if(RateTheApp.ShouldShowCustomRatingDialog())
