@@ -88,7 +88,7 @@ public class CustomisationTests : GameTest
         Assert.Empty(m_errors);
     }
 
-    [Fact(Skip = "needs the Hub in the Frontend: the car image capture there asks Hub.Get for the hero car of a customisation applied to the save")]
+    [Fact]
     public void APaintBoughtIsPaidForOwnedAndKeptOnTheCarAfterASaveAndALoad()
     {
         StartPlayer();

@@ -4,8 +4,8 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// J14 to J20, the garage, from the Player's start: its buttons, the car inventory with its filters and the car
-// sale, car selection, fuel, and the car images.
+// J14 to J20, the garage, from the Player's start: its buttons, the hub's hero cars and camera, the car
+// inventory with its filters and the car sale, car selection, fuel, and the car images.
 public class GarageTests : GameTest
 {
     static Save Current { get { return HutchSaveManager<Save>.Current; } }
@@ -56,6 +56,82 @@ public class GarageTests : GameTest
 
         Execute("key Escape");
         Assert.Contains("\"Would you like to quit the game?\"", Show());
+    }
+
+    [Fact]
+    public void SwitchingTheHeroCarChangesTheCarBar()
+    {
+        StartGarage();
+        Save.CarSaveData mustang = Current.Cars[0];
+        Save.CarSaveData gt = Current.AddCar(CarDatabase.GetByModel("Ford_GT_2017"));
+        EventRouter.Global.RouteEvent(GameEventCode.Car_Added, gt);
+        PlayerLoop.RunFrames(30);
+        Assert.Equal(2, Hub.Get.NumHeroCars);
+
+        Execute("tap PrevCarButton");
+        Assert.Same(mustang, Current.GetCurrentCar());
+        Assert.Contains("\"MUSTANG MACH 1\"", Show());
+        Assert.DoesNotContain("PrevCarButton", Show());
+
+        Execute("tap NextCarButton");
+        Assert.Same(gt, Current.GetCurrentCar());
+        Assert.Contains("\"GT\"\n  \"300 PP\"", Show());
+        Assert.DoesNotContain("MUSTANG", Show());
+        Assert.Empty(m_errors);
+    }
+
+    [Fact]
+    public void ACarWonInARaceJoinsTheHeroCarsWhenTheGarageOpensAgain()
+    {
+        StartGarage();
+        CarData gt = CarDatabase.GetByModel("Ford_GT_2017");
+        Current.UnlockedCar = gt.Guid;
+        EventRouter.Global.RouteEvent(WelnoDexEventCode.GoToScreen, new object[] { ScreenNames.SplashScreen, new SplashScreen.Data(SplashScreen.Data.RevealType.FadeIn, "Frontend", ScreenNames.CarScreen) });
+        PlayerLoop.RunFrames(120);
+
+        Assert.False(Current.UnlockedCar.IsValid);
+        Assert.Same(Current.GetCarByCarDataGuid(gt.Guid), Current.GetCurrentCar());
+        Assert.Equal(2, Hub.Get.NumHeroCars);
+        Assert.Same(gt, Hub.Get.SelectedHeroCar.CarData);
+        Assert.Contains("\"GT\"", Show());
+    }
+
+    // Fingers down where they start, moved by their steps for 15 frames, then lifted.
+    static void MoveFingers(Vector2[] fingers, Vector2[] steps)
+    {
+        for (int frame = 0; frame <= 15; frame++)
+        {
+            Touch[] touches = new Touch[fingers.Length];
+            for (int i = 0; i < fingers.Length; i++)
+            {
+                touches[i] = new Touch { fingerId = i, position = fingers[i] + steps[i] * frame, phase = frame == 0 ? TouchPhase.Began : TouchPhase.Moved };
+            }
+            Input.SetTouches(touches);
+            PlayerLoop.RunFrames(1);
+        }
+        Input.SetTouches();
+        PlayerLoop.RunFrames(60);
+    }
+
+    [Fact]
+    public void TheHubCameraOrbitsAndZoomsWithTouchesWithinTheScreensCameraArea()
+    {
+        StartGarage();
+        Execute("tap UpgradesButton");
+        Transform camera = Camera.main.transform;
+        Vector3 target = Hub.Get.HubCamera.Target.position;
+        Vector3 start = camera.position;
+        float distance = Vector3.Distance(start, target);
+
+        MoveFingers(new[] { new Vector2(100f, 540f) }, new[] { new Vector2(10f, 0f) });
+        Assert.True(Vector3.Distance(start, camera.position) < 0.01f, "moved by a drag outside: " + camera.position);
+
+        MoveFingers(new[] { new Vector2(930f, 540f) }, new[] { new Vector2(4f, 0f) });
+        Assert.True(Vector3.Distance(start, camera.position) > 0.3f, "not orbited: " + camera.position);
+        Assert.Equal(distance, Vector3.Distance(camera.position, target), 2);
+
+        MoveFingers(new[] { new Vector2(940f, 540f), new Vector2(970f, 540f) }, new[] { new Vector2(-2f, 0f), new Vector2(2f, 0f) });
+        Assert.InRange(Vector3.Distance(camera.position, target), Hub.Get.HubCamera.ZoomMinTargetDist, distance - 0.1f);
     }
 
     [Fact]
@@ -184,7 +260,7 @@ public class GarageTests : GameTest
     public void ACapturedThumbnailIsAPngOfTheAskedSizeThatTheImageCacheServes()
     {
         StartGarage();
-        Save.CarSaveData car = Current.Cars[0];
+        Save.CarSaveData car = Current.AddCar(CarDatabase.GetByModel("Ford_GT_2017"));
         UnityEngine.Object.FindObjectOfType<CarImageCapture>().CapturePanel(car, new GameObject("Car").transform);
         PlayerLoop.RunFrames(2);
 

@@ -145,7 +145,7 @@ public class PhoneServicesTests : GameTest
         Assert.Equal("{\"center\":{\"x\":0,\"y\":1,\"z\":0},\"size\":{\"x\":2,\"y\":2,\"z\":4}}", JsonMapper.ToJson(new Bounds(Vector3.up, new Vector3(2f, 2f, 4f))));
     }
 
-    [Fact(Skip = "needs the car prefabs (Resources Models/<model>/<model>) that CarController.Create instantiates: the garage's and the race's cars")]
+    [Fact]
     public void TheCaptureToolWritesAPanelAndAThumbnailForEachCar()
     {
         string project = Path.Combine(Application.persistentDataPath, "project");

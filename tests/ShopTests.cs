@@ -77,6 +77,22 @@ public class ShopTests : GameTest
     }
 
     [Fact]
+    public void ATierTabShowsTheChosenCarBesideTheHeroCarUntilTheShopCloses()
+    {
+        OpenShop();
+        Execute("tap Tier1Tab");
+        TapText("Camaro SS");
+        PlayerLoop.RunFrames(30);
+        Transform preview = Hub.Get.CarNode.GetChild(1);
+        Assert.Equal("Chevrolet_Camaro_SS_1969 [Frontend]", preview.name);
+        Assert.Equal(Hub.Get.CarShopPreviewPosition.x, preview.localPosition.x);
+
+        Execute("tap BackButton");
+        Assert.Equal(1, Hub.Get.CarNode.childCount);
+        Assert.Empty(m_errors);
+    }
+
+    [Fact]
     public void TheValidationShopSaysWhyACarCannotBeBoughtAndBuysItWithEnoughCash()
     {
         StartPlayer();
