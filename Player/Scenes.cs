@@ -64,12 +64,15 @@ public static class Scenes
     }
 
     // A race track (a race event's TrackScene; the test race lists the scenes under Assets/Tracks/): the race
-    // cameras with the main camera, the event system, the road's floor, the race controller on the track's
+    // cameras with the main camera and, on it, the development build's frame timer report and GPU profiler
+    // (their Create attaches them to the main camera, once), the event system, the road's floor, the race controller on the track's
     // spline through its control points, and the gates across the road: the tutorial's prompts and the finish.
     static void Track1()
     {
         GameObject cameras = Object.Instantiate(Resources.Load<GameObject>("Tracks/RaceCameras"));
         cameras.GetComponentInChildren<Camera>().tag = "MainCamera";
+        FrameTimerReport.Create();
+        GpuProfiler.Create();
         new GameObject("EventSystem").AddComponent<EventSystem>();
         BoxCollider floor = new GameObject("Floor").AddComponent<BoxCollider>();
         floor.center = new Vector3(0f, -0.5f, 0f);

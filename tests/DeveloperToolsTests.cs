@@ -217,7 +217,7 @@ public class DeveloperToolsTests : GameTest
     }
 
     [Fact]
-    public void TheGpuProfilerOnTheStandInPhonesAdrenoReportsThatItCannotReadTheGpuCounters()
+    public void TheGpuProfilerStaysOffOnTheStandInPhonesGpuWhichIsNoAdreno()
     {
         StartPlayer();
         MainCamera();
@@ -225,9 +225,8 @@ public class DeveloperToolsTests : GameTest
         GpuProfiler.Create().ReportOnScreen = true;
         PlayerLoop.RunFrames(30);
 
-        Assert.Equal(GpuProfilerMode.Adreno, GpuProfiler.CurrentMode);
-        Assert.StartsWith("Can't read /sys/class/kgsl/kgsl-3d0/gpubusy", AdrenoGpuProfiler.Error);
-        Assert.Empty(AdrenoGpuProfiler.History);
+        Assert.Equal(GpuProfilerMode.None, GpuProfiler.CurrentMode);
+        Assert.Contains("[Profiler] Unsupported GPU \"ARM Mali-G76\" - leaving profiler disabled", m_logs);
         Assert.Empty(m_errors);
     }
 

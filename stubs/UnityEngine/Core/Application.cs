@@ -115,8 +115,8 @@ namespace UnityEngine
         public static int systemMemorySize { get { return 4096; } }
         public static int processorCount { get { return Environment.ProcessorCount; } }
         public static string processorType { get { return "ARM64 FP ASIMD AES"; } }
-        public static string graphicsDeviceName { get { return "Adreno (TM) 630"; } }
-        public static string graphicsDeviceVendor { get { return "Qualcomm"; } }
+        public static string graphicsDeviceName { get { return "Mali-G76"; } }
+        public static string graphicsDeviceVendor { get { return "ARM"; } }
         public static string graphicsDeviceVersion { get { return "OpenGL ES 3.2"; } }
         public static int graphicsMemorySize { get { return 1024; } }
         public static int graphicsShaderLevel { get { return 45; } }

@@ -52,6 +52,10 @@ namespace UnityEngine
             string text = message is Exception e ? e.GetType().Name + ": " + e.Message : (message ?? "Null").ToString();
             string stack = message is Exception ex ? ex.StackTrace ?? "" : "";
             Console.Out.WriteLine(type == LogType.Log ? text : type + ": " + text);
+            if (stack.Length > 0)
+            {
+                Console.Out.WriteLine(stack);
+            }
             Application.RaiseLog(text, stack, type);
         }
     }
