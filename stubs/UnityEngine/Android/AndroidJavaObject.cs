@@ -25,12 +25,9 @@ namespace UnityEngine
         public T CallStatic<T>(string methodName, params object[] args) { return Blank<T>(); }
 
         public T Get<T>(string fieldName) { return Read<T>(m_fields, fieldName); }
-        public void Set<T>(string fieldName, T val) { m_fields[fieldName] = val; }
         public T GetStatic<T>(string fieldName) { return Read<T>(s_staticFields, m_className + "." + fieldName); }
-        public void SetStatic<T>(string fieldName, T val) { s_staticFields[m_className + "." + fieldName] = val; }
 
         public IntPtr GetRawObject() { return IntPtr.Zero; }
-        public IntPtr GetRawClass() { return IntPtr.Zero; }
 
         public void Dispose() { }
 

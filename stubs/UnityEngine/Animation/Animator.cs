@@ -46,27 +46,6 @@ namespace UnityEngine
             }
         }
 
-        public float speed
-        {
-            get { return m_speed; }
-            set
-            {
-                Advance();
-                m_speed = value;
-            }
-        }
-
-        public AnimatorUpdateMode updateMode
-        {
-            get { return m_updateMode; }
-            set
-            {
-                Advance();
-                m_updateMode = value;
-                m_clockMark = Clock;
-            }
-        }
-
         float Clock { get { return m_updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledTime : Time.time; } }
 
         // Unity's name hash: the CRC-32 of the UTF-8 name.
@@ -105,10 +84,7 @@ namespace UnityEngine
         }
 
         public void ResetTrigger(string name) { m_bools[StringToHash(name)] = false; }
-        public void ResetTrigger(int id) { m_bools[id] = false; }
         public void SetBool(string name, bool value) { m_bools[StringToHash(name)] = value; }
-        public void SetBool(int id, bool value) { m_bools[id] = value; }
-        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
 
         public bool GetBool(int id)
         {
@@ -117,24 +93,6 @@ namespace UnityEngine
         }
 
         public void SetFloat(string name, float value) { m_floats[StringToHash(name)] = value; }
-        public void SetFloat(int id, float value) { m_floats[id] = value; }
-        public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
-
-        public float GetFloat(int id)
-        {
-            float value;
-            return m_floats.TryGetValue(id, out value) ? value : 0f;
-        }
-
-        public void SetInteger(string name, int value) { m_ints[StringToHash(name)] = value; }
-        public void SetInteger(int id, int value) { m_ints[id] = value; }
-        public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
-
-        public int GetInteger(int id)
-        {
-            int value;
-            return m_ints.TryGetValue(id, out value) ? value : 0;
-        }
 
         #endregion
 
@@ -144,11 +102,6 @@ namespace UnityEngine
         {
             string shortName = stateName.StartsWith(k_baseLayer) ? stateName.Substring(k_baseLayer.Length) : stateName;
             Enter(StringToHash(shortName), StringToHash(k_baseLayer + shortName), normalizedTime);
-        }
-
-        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
-        {
-            Enter(stateNameHash, stateNameHash, normalizedTime);
         }
 
         // Without a given time, a state already playing goes on and another starts from its beginning.

@@ -47,7 +47,6 @@ namespace UnityEngine
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return true; } }
         public static string version { get { return "1.0.0"; } }
         public static string productName { get { return "RacingGame"; } }
         public static string identifier { get { return "com.racinggame.android"; } }
@@ -110,7 +109,6 @@ namespace UnityEngine
         public static string operatingSystem { get { return "Android OS 10 / API-29"; } }
         public static string deviceModel { get { return "Stand-in Phone"; } }
         public static string deviceName { get { return "Stand-in Phone"; } }
-        public static string deviceUniqueIdentifier { get { return "00000000000000000000000000000000"; } }
         public static DeviceType deviceType { get { return DeviceType.Handheld; } }
         public static int systemMemorySize { get { return 4096; } }
         public static int processorCount { get { return Environment.ProcessorCount; } }

@@ -52,12 +52,10 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; set; }
         public static bool touchPressureSupported { get { return false; } }
         public static int touchCount { get { return s_touches.Count; } }
-        public static Touch[] touches { get { return s_touches.ToArray(); } }
         public static bool anyKeyDown { get { return s_down.Count > 0; } }
 
         public static bool GetKey(KeyCode key) { return s_held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return s_up.Contains(key); }
         public static bool GetMouseButton(int button) { return s_held.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return s_down.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return s_up.Contains(KeyCode.Mouse0 + button); }
@@ -85,8 +83,6 @@ namespace UnityEngine
                 s_up.Add(key);
             }
         }
-
-        public static void SetAxis(string axisName, float value) { s_axes[axisName] = value; }
 
         public static void SetTouches(params Touch[] touches)
         {

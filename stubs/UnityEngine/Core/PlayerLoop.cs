@@ -684,19 +684,9 @@ namespace UnityEngine
 
         #region Invoke
 
-        internal static void Invoke(MonoBehaviour owner, string method, float time, float repeatRate)
-        {
-            s_invocations.Add(new Invocation { m_owner = owner, m_method = method, m_time = Time.time + time, m_repeatRate = repeatRate });
-        }
-
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
             s_invocations.RemoveAll(i => i.m_owner == (object)owner && (method == null || i.m_method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return s_invocations.Exists(i => i.m_owner == (object)owner && (method == null || i.m_method == method));
         }
 
         static void RunInvocations()

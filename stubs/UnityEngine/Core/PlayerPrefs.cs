@@ -88,12 +88,6 @@ namespace UnityEngine
 
         public static void DeleteKey(string key) { Remove(key); }
 
-        public static void DeleteAll()
-        {
-            s_store = new Store();
-            s_file = FilePath;
-        }
-
         public static void Save()
         {
             File.WriteAllText(FilePath, JsonConvert.SerializeObject(Current, Formatting.Indented));

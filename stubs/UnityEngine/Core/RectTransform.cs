@@ -32,12 +32,6 @@ namespace UnityEngine
         public Vector2 sizeDelta { get { return m_sizeDelta; } set { m_sizeDelta = value; hasChanged = true; } }
         public Vector2 pivot { get { return m_pivot; } set { m_pivot = value; hasChanged = true; } }
 
-        public Vector3 anchoredPosition3D
-        {
-            get { return new Vector3(m_anchoredPosition.x, m_anchoredPosition.y, m_localPosition.z); }
-            set { anchoredPosition = new Vector2(value.x, value.y); m_localPosition.z = value.z; }
-        }
-
         // The parent's rectangle, or the screen for a root (the canvas), whose world units are pixels.
         Rect ParentRect
         {

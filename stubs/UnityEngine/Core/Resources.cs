@@ -27,7 +27,6 @@ namespace UnityEngine
         internal TextAsset(byte[] bytes) { m_bytes = bytes; }
 
         public string text { get { return System.Text.Encoding.UTF8.GetString(m_bytes); } }
-        public byte[] bytes { get { return m_bytes; } }
 
         public override string ToString() { return text; }
     }

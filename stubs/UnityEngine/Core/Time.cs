@@ -12,15 +12,11 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time - LevelLoadTime; } }
         public static float unscaledDeltaTime { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime { get { return fixedDeltaTime; } }
         public static float maximumDeltaTime { get; set; } = 1f / 3f;
-        public static float fixedTime { get { return s_fixedTime; } }
         public static float deltaTime { get { return s_inFixedStep ? fixedDeltaTime : s_frameDelta; } }
-        public static float smoothDeltaTime { get { return s_frameDelta; } }
         internal static float LevelLoadTime { get; set; }
 
         internal static void BeginFrame(float frameTime)

@@ -15,13 +15,8 @@ namespace UnityEngine.EventSystems
 
         public virtual bool IsActive() { return isActiveAndEnabled; }
 
-        public bool IsDestroyed() { return m_destroyed; }
-
         protected virtual void OnRectTransformDimensionsChange() { }
-        protected virtual void OnBeforeTransformParentChanged() { }
         protected virtual void OnTransformParentChanged() { }
-        protected virtual void OnDidApplyAnimationProperties() { }
-        protected virtual void OnCanvasGroupChanged() { }
         protected virtual void OnCanvasHierarchyChanged() { }
     }
 }

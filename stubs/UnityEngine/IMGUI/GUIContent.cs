@@ -11,7 +11,6 @@ namespace UnityEngine
 
         [SerializeField] string m_text = "";
         [SerializeField] Texture m_image;
-        [SerializeField] string m_tooltip = "";
 
         public GUIContent()
         {
@@ -31,6 +30,5 @@ namespace UnityEngine
 
         public string text { get { return m_text; } set { m_text = value; } }
         public Texture image { get { return m_image; } set { m_image = value; } }
-        public string tooltip { get { return m_tooltip; } set { m_tooltip = value; } }
     }
 }

@@ -4,7 +4,6 @@ namespace UnityEngine
 {
     public sealed class GUISkin : ScriptableObject
     {
-        [SerializeField] Font m_font;
         [SerializeField] GUIStyle m_box = new GUIStyle();
         [SerializeField] GUIStyle m_button = new GUIStyle();
         [SerializeField] GUIStyle m_toggle = new GUIStyle();
@@ -16,8 +15,6 @@ namespace UnityEngine
         [SerializeField] GUIStyle m_verticalScrollbar = new GUIStyle();
         [SerializeField] GUIStyle m_scrollView = new GUIStyle();
         [SerializeField] GUIStyle[] m_customStyles = new GUIStyle[0];
-
-        public Font font { get { return m_font; } set { m_font = value; } }
 
         // Properties, as in Unity: the game swaps styles through reflection on them (GuiSkinOverride).
         public GUIStyle box { get { return Style(ref m_box); } set { m_box = value; } }

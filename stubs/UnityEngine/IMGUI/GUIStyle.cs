@@ -123,18 +123,15 @@ namespace UnityEngine
         public RectOffset padding { get { return Offset(ref m_padding); } set { Assign(ref m_padding, value); } }
         public RectOffset overflow { get { return Offset(ref m_overflow); } set { Assign(ref m_overflow, value); } }
 
-        public Font font { get { return m_font; } set { m_font = value; } }
         public int fontSize { get { return m_fontSize; } set { m_fontSize = value; } }
         public FontStyle fontStyle { get { return m_fontStyle; } set { m_fontStyle = value; } }
         public TextAnchor alignment { get { return m_alignment; } set { m_alignment = value; } }
         public bool wordWrap { get { return m_wordWrap; } set { m_wordWrap = value; } }
         public bool richText { get { return m_richText; } set { m_richText = value; } }
         public TextClipping clipping { get { return m_clipping; } set { m_clipping = value; } }
-        public Vector2 contentOffset { get { return m_contentOffset; } set { m_contentOffset = value; } }
         public float fixedWidth { get { return m_fixedWidth; } set { m_fixedWidth = value; } }
         public float fixedHeight { get { return m_fixedHeight; } set { m_fixedHeight = value; } }
         public bool stretchWidth { get { return m_stretchWidth; } set { m_stretchWidth = value; } }
-        public bool stretchHeight { get { return m_stretchHeight; } set { m_stretchHeight = value; } }
 
         // The height of one line of text: a plain estimate from the font size.
         public float lineHeight { get { return (float)Math.Round(FontSize * 1.25f); } }
@@ -176,24 +173,6 @@ namespace UnityEngine
                 count += m_wordWrap ? Mathf.Max(1, Mathf.CeilToInt(line.Length * CharWidth / room)) : 1;
             }
             return count * lineHeight + padding.vertical;
-        }
-
-        public void CalcMinMaxWidth(GUIContent content, out float minWidth, out float maxWidth)
-        {
-            maxWidth = CalcSize(content).x;
-            minWidth = maxWidth;
-            if (m_wordWrap && m_fixedWidth <= 0f)
-            {
-                int longestWord = 0;
-                foreach (string line in Lines(content))
-                {
-                    foreach (string word in line.Split(' '))
-                    {
-                        longestWord = Math.Max(longestWord, word.Length);
-                    }
-                }
-                minWidth = longestWord * CharWidth + padding.horizontal;
-            }
         }
 
         string[] Lines(GUIContent content)

@@ -10,29 +10,9 @@ namespace UnityEngine
 
         public AnimationCurve() { m_Curve = new Keyframe[0]; }
 
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-
-        public Keyframe[] keys
-        {
-            get { return (Keyframe[])m_Curve.Clone(); }
-            set
-            {
-                Keyframe[] k = value == null ? new Keyframe[0] : (Keyframe[])value.Clone();
-                Array.Sort(k, (p, q) => p.time.CompareTo(q.time));
-                m_Curve = k;
-            }
-        }
-
         public int length { get { return m_Curve.Length; } }
 
         public Keyframe this[int index] { get { return m_Curve[index]; } }
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            float slope = (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
-        }
 
         public float Evaluate(float time)
         {

@@ -5,14 +5,6 @@ namespace UnityEngine
 {
     public static class Random
     {
-        // The state is the seed plus the count of draws made since seeding; restoring it replays the draws.
-        [Serializable]
-        public struct State
-        {
-            internal int seed;
-            internal long draws;
-        }
-
         static int s_Seed = Environment.TickCount;
         static long s_Draws;
         static System.Random s_Rng = new System.Random(s_Seed);
@@ -22,16 +14,6 @@ namespace UnityEngine
             s_Seed = seed;
             s_Draws = 0;
             s_Rng = new System.Random(seed);
-        }
-
-        public static State state
-        {
-            get { return new State { seed = s_Seed, draws = s_Draws }; }
-            set
-            {
-                InitState(value.seed);
-                for (long i = 0; i < value.draws; i++) Next();
-            }
         }
 
         static double Next()

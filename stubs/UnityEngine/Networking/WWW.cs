@@ -20,8 +20,6 @@ namespace UnityEngine
         }
 
         public string url { get; }
-        public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
         public string error { get { return m_error; } }
         public byte[] bytes { get { return m_bytes; } }
         public string text { get { return m_bytes == null ? "" : Encoding.UTF8.GetString(m_bytes); } }

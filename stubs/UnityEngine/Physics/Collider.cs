@@ -14,8 +14,6 @@ namespace UnityEngine
 
         public Rigidbody attachedRigidbody { get { return m_gameObject.GetComponentInParent<Rigidbody>(true); } }
 
-        public Bounds bounds { get { return m_enabled && m_gameObject.activeInHierarchy ? WorldBounds() : new Bounds(); } }
-
         public PhysicMaterial sharedMaterial
         {
             get { return m_material; }
@@ -24,21 +22,6 @@ namespace UnityEngine
                 m_material = value;
                 m_materialInstanced = false;
             }
-        }
-
-        // As in Unity, reading material gives this collider its own copy of the shared one.
-        public PhysicMaterial material
-        {
-            get
-            {
-                if (!m_materialInstanced)
-                {
-                    m_material = m_material != null ? Instantiate(m_material) : new PhysicMaterial("Default (Instance)");
-                    m_materialInstanced = true;
-                }
-                return m_material;
-            }
-            set { sharedMaterial = value; }
         }
 
         // Whether Physics' ray and overlap queries see this shape.
@@ -56,7 +39,5 @@ namespace UnityEngine
         internal virtual bool OverlapsSphere(Vector3 centre, float radius) { return false; }
 
         internal virtual bool OverlapsBox(Vector3 centre, Vector3 halfExtents, Quaternion orientation) { return false; }
-
-        internal static float MaxAbs(float a, float b) { return Mathf.Max(Mathf.Abs(a), Mathf.Abs(b)); }
     }
 }

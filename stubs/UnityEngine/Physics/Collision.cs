@@ -8,6 +8,5 @@ namespace UnityEngine
         public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
         public Transform transform { get { return rigidbody != null ? rigidbody.transform : collider != null ? collider.transform : null; } }
         public GameObject gameObject { get { return transform != null ? transform.gameObject : null; } }
-        public Vector3 relativeVelocity { get; }
     }
 }

@@ -73,114 +73,11 @@ namespace UnityEngine
             return true;
         }
 
-        public static bool RaySphere(Vector3 origin, Vector3 direction, float maxDistance, Vector3 centre, float radius, out float distance, out Vector3 normal)
-        {
-            distance = 0f;
-            normal = Vector3.zero;
-            Vector3 oc = origin - centre;
-            float c = Vector3.Dot(oc, oc) - radius * radius;
-            if (c <= 0f)
-            {
-                return false;
-            }
-            float b = Vector3.Dot(oc, direction);
-            float h = b * b - c;
-            if (h < 0f)
-            {
-                return false;
-            }
-            float t = -b - (float)Math.Sqrt(h);
-            if (t < 0f || t > maxDistance)
-            {
-                return false;
-            }
-            distance = t;
-            normal = (origin + direction * t - centre).normalized;
-            return true;
-        }
-
-        // A capsule is the set of points within radius of the segment a-b: its body, then its caps.
-        public static bool RayCapsule(Vector3 origin, Vector3 direction, float maxDistance, Vector3 a, Vector3 b, float radius, out float distance, out Vector3 normal)
-        {
-            distance = 0f;
-            normal = Vector3.zero;
-            if ((origin - ClosestOnSegment(origin, a, b)).sqrMagnitude <= radius * radius)
-            {
-                return false;
-            }
-            float best = float.PositiveInfinity;
-            Vector3 ba = b - a, oa = origin - a;
-            float baba = Vector3.Dot(ba, ba), bard = Vector3.Dot(ba, direction), baoa = Vector3.Dot(ba, oa);
-            float qa = baba - bard * bard;
-            if (qa > k_parallel)
-            {
-                float qb = baba * Vector3.Dot(direction, oa) - baoa * bard;
-                float qc = baba * Vector3.Dot(oa, oa) - baoa * baoa - radius * radius * baba;
-                float h = qb * qb - qa * qc;
-                if (h >= 0f)
-                {
-                    float t = (-qb - (float)Math.Sqrt(h)) / qa;
-                    float y = baoa + t * bard;
-                    if (t >= 0f && y > 0f && y < baba)
-                    {
-                        best = t;
-                    }
-                }
-            }
-            foreach (Vector3 cap in new[] { a, b })
-            {
-                float t;
-                Vector3 n;
-                if (RaySphere(origin, direction, float.PositiveInfinity, cap, radius, out t, out n) && t < best)
-                {
-                    best = t;
-                }
-            }
-            if (best > maxDistance)
-            {
-                return false;
-            }
-            distance = best;
-            Vector3 point = origin + direction * best;
-            normal = (point - ClosestOnSegment(point, a, b)).normalized;
-            return true;
-        }
-
-        public static Vector3 ClosestOnSegment(Vector3 p, Vector3 a, Vector3 b)
-        {
-            Vector3 ab = b - a;
-            float length = Vector3.Dot(ab, ab);
-            if (length < k_parallel)
-            {
-                return a;
-            }
-            return a + ab * Mathf.Clamp01(Vector3.Dot(p - a, ab) / length);
-        }
-
         public static float SqrDistanceToBox(Vector3 p, Vector3 centre, Quaternion rotation, Vector3 half)
         {
             Vector3 local = Quaternion.Inverse(rotation) * (p - centre);
             Vector3 closest = new Vector3(Mathf.Clamp(local.x, -half.x, half.x), Mathf.Clamp(local.y, -half.y, half.y), Mathf.Clamp(local.z, -half.z, half.z));
             return (local - closest).sqrMagnitude;
-        }
-
-        // The distance from a segment to a convex box is convex along the segment: a ternary search finds its least.
-        public static float SqrDistanceSegmentToBox(Vector3 a, Vector3 b, Vector3 centre, Quaternion rotation, Vector3 half)
-        {
-            float lo = 0f, hi = 1f;
-            for (int i = 0; i < 40; i++)
-            {
-                float m1 = lo + (hi - lo) / 3f, m2 = hi - (hi - lo) / 3f;
-                if (SqrDistanceToBox(Vector3.LerpUnclamped(a, b, m1), centre, rotation, half) <= SqrDistanceToBox(Vector3.LerpUnclamped(a, b, m2), centre, rotation, half))
-                {
-                    hi = m2;
-                }
-                else
-                {
-                    lo = m1;
-                }
-            }
-            return SqrDistanceToBox(Vector3.LerpUnclamped(a, b, (lo + hi) * 0.5f), centre, rotation, half);
         }
 
         // Separating axis test of two oriented boxes: the 3 + 3 face axes and the 9 edge cross products.

@@ -50,8 +50,6 @@ namespace UnityEngine
         [SerializeField] float m_angularDrag = 0.05f;
         [SerializeField] bool m_useGravity = true;
         [SerializeField] bool m_isKinematic;
-        [SerializeField] RigidbodyInterpolation m_interpolation;
-        [SerializeField] CollisionDetectionMode m_collisionDetection;
         [SerializeField] RigidbodyConstraints m_constraints;
         Vector3 m_velocity;
         Vector3 m_angularVelocity;
@@ -64,16 +62,10 @@ namespace UnityEngine
         public float angularDrag { get { return m_angularDrag; } set { m_angularDrag = value; } }
         public bool useGravity { get { return m_useGravity; } set { m_useGravity = value; } }
         public bool isKinematic { get { return m_isKinematic; } set { m_isKinematic = value; } }
-        public RigidbodyInterpolation interpolation { get { return m_interpolation; } set { m_interpolation = value; } }
-        public CollisionDetectionMode collisionDetectionMode { get { return m_collisionDetection; } set { m_collisionDetection = value; } }
-        public RigidbodyConstraints constraints { get { return m_constraints; } set { m_constraints = value; } }
         public Vector3 velocity { get { return m_velocity; } set { m_velocity = value; } }
         public Vector3 angularVelocity { get { return m_angularVelocity; } set { m_angularVelocity = value; } }
         public Vector3 centerOfMass { get { return m_centerOfMass; } set { m_centerOfMass = value; } }
         public Vector3 worldCenterOfMass { get { return transform.TransformPoint(m_centerOfMass); } }
-
-        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
         // Unless set, the inertia of a solid box around the body's colliders (a sphere's 1 m across when it has none).
         public Vector3 inertiaTensor
@@ -110,9 +102,6 @@ namespace UnityEngine
                 m_inertiaTensorSet = true;
             }
         }
-
-        public void MovePosition(Vector3 position) { transform.position = position; }
-        public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
 
         public Vector3 GetPointVelocity(Vector3 worldPoint)
         {

@@ -45,7 +45,6 @@ namespace UnityEngine
         [SerializeField] WheelFrictionCurve m_sidewaysFriction = new WheelFrictionCurve { extremumSlip = 0.2f, extremumValue = 1f, asymptoteSlip = 0.5f, asymptoteValue = 0.75f, stiffness = 1f };
         float m_rpm;
 
-        public Vector3 center { get { return m_center; } set { m_center = value; } }
         public float radius { get { return m_radius; } set { m_radius = value; } }
         public float suspensionDistance { get { return m_suspensionDistance; } set { m_suspensionDistance = value; } }
         public JointSpring suspensionSpring { get { return m_suspensionSpring; } set { m_suspensionSpring = value; } }
@@ -54,15 +53,6 @@ namespace UnityEngine
         public float motorTorque { get; set; }
         public float brakeTorque { get; set; }
         public float steerAngle { get; set; }
-
-        public bool isGrounded
-        {
-            get
-            {
-                WheelHit hit;
-                return GetGroundHit(out hit);
-            }
-        }
 
         // The wheel rolls with the ground: its rate is the body's speed along the wheel at the contact.
         public float rpm

@@ -29,12 +29,9 @@ namespace UnityEngine.Playables
         bool m_playing;
 
         public event Action<PlayableDirector> played;
-        public event Action<PlayableDirector> paused;
         public event Action<PlayableDirector> stopped;
 
         public PlayableAsset playableAsset { get { return m_playableAsset; } set { m_playableAsset = value; } }
-        public DirectorWrapMode extrapolationMode { get { return m_wrapMode; } set { m_wrapMode = value; } }
-        public double initialTime { get { return m_initialTime; } set { m_initialTime = value; } }
         public double duration { get { return m_playableAsset != null ? m_playableAsset.duration : 0.0; } }
 
         public PlayState state
@@ -72,16 +69,6 @@ namespace UnityEngine.Playables
             }
         }
 
-        public void Pause()
-        {
-            Catch();
-            if (m_playing)
-            {
-                m_playing = false;
-                paused?.Invoke(this);
-            }
-        }
-
         public void Resume() { Play(); }
 
         public void Stop()
@@ -94,8 +81,6 @@ namespace UnityEngine.Playables
                 stopped?.Invoke(this);
             }
         }
-
-        public void Evaluate() { Catch(); }
 
         // Brings the time up to the clock and applies the wrap mode at the end of the timeline.
         void Catch()

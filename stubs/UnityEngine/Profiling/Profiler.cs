@@ -8,25 +8,7 @@ namespace UnityEngine.Profiling
 {
     public static class Profiler
     {
-        static readonly Stack<string> s_samples = new Stack<string>();
-
-        public static void BeginSample(string name) { s_samples.Push(name); }
-        public static void BeginSample(string name, Object targetObject) { s_samples.Push(name); }
-
-        public static void EndSample()
-        {
-            if (s_samples.Count == 0)
-            {
-                Debug.LogError("Non matching Profiler.EndSample (BeginSample and EndSample count must match)");
-                return;
-            }
-            s_samples.Pop();
-        }
-
         public static long GetTotalAllocatedMemoryLong() { return GC.GetTotalMemory(false); }
-        public static long GetTotalReservedMemoryLong() { return Environment.WorkingSet; }
-        public static long GetMonoUsedSizeLong() { return GC.GetTotalMemory(false); }
-        public static long GetMonoHeapSizeLong() { return GC.GetGCMemoryInfo().HeapSizeBytes; }
 
         // The object's own size: a header, its fields, and the arrays and strings it holds directly.
         public static long GetRuntimeMemorySizeLong(Object o)

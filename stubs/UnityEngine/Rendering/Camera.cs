@@ -25,14 +25,9 @@ namespace UnityEngine
         [SerializeField] float m_fieldOfView = 60f;
         [SerializeField] bool m_orthographic;
         [SerializeField] float m_orthographicSize = 5f;
-        [SerializeField] float m_nearClipPlane = 0.3f;
-        [SerializeField] float m_farClipPlane = 1000f;
         [SerializeField] Rect m_rect = new Rect(0f, 0f, 1f, 1f);
         [SerializeField] float m_depth;
-        [SerializeField] int m_cullingMask = -1;
         [SerializeField] int m_eventMask = -1;
-        [SerializeField] CameraClearFlags m_clearFlags = CameraClearFlags.Skybox;
-        [SerializeField] Color m_backgroundColor = new Color(0.192f, 0.302f, 0.475f, 0f);
         [SerializeField] RenderTexture m_targetTexture;
         float m_aspect = -1f;
 
@@ -54,16 +49,7 @@ namespace UnityEngine
         }
 
         public float fieldOfView { get { return m_fieldOfView; } set { m_fieldOfView = value; } }
-        public bool orthographic { get { return m_orthographic; } set { m_orthographic = value; } }
-        public float orthographicSize { get { return m_orthographicSize; } set { m_orthographicSize = value; } }
-        public float nearClipPlane { get { return m_nearClipPlane; } set { m_nearClipPlane = value; } }
-        public float farClipPlane { get { return m_farClipPlane; } set { m_farClipPlane = value; } }
-        public Rect rect { get { return m_rect; } set { m_rect = value; } }
-        public float depth { get { return m_depth; } set { m_depth = value; } }
-        public int cullingMask { get { return m_cullingMask; } set { m_cullingMask = value; } }
         public int eventMask { get { return m_eventMask; } set { m_eventMask = value; } }
-        public CameraClearFlags clearFlags { get { return m_clearFlags; } set { m_clearFlags = value; } }
-        public Color backgroundColor { get { return m_backgroundColor; } set { m_backgroundColor = value; } }
         public RenderTexture targetTexture { get { return m_targetTexture; } set { m_targetTexture = value; } }
 
         // Width over height of the viewport unless set.
@@ -92,7 +78,6 @@ namespace UnityEngine
         #region Projection
 
         Vector3 ToView(Vector3 world) { return Quaternion.Inverse(transform.rotation) * (world - transform.position); }
-        Vector3 FromView(Vector3 view) { return transform.position + transform.rotation * view; }
 
         // Half the width and height of the view at a depth in front of the camera.
         Vector2 HalfExtents(float depth)
@@ -112,12 +97,6 @@ namespace UnityEngine
             return new Vector3(0.5f + 0.5f * view.x / half.x, 0.5f + 0.5f * view.y / half.y, view.z);
         }
 
-        public Vector3 ViewportToWorldPoint(Vector3 position)
-        {
-            Vector2 half = HalfExtents(position.z);
-            return FromView(new Vector3((position.x - 0.5f) * 2f * half.x, (position.y - 0.5f) * 2f * half.y, position.z));
-        }
-
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             Vector3 viewport = WorldToViewportPoint(position);
@@ -125,76 +104,9 @@ namespace UnityEngine
             return new Vector3(pixels.x + viewport.x * pixels.width, pixels.y + viewport.y * pixels.height, viewport.z);
         }
 
-        public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewport(position)); }
-
-        Vector3 ScreenToViewport(Vector3 position)
-        {
-            Rect pixels = pixelRect;
-            return new Vector3((position.x - pixels.x) / pixels.width, (position.y - pixels.y) / pixels.height, position.z);
-        }
-
-        // From the near plane through the pixel.
-        public Ray ScreenPointToRay(Vector3 position)
-        {
-            Vector3 viewport = ScreenToViewport(position);
-            Vector3 near = ViewportToWorldPoint(new Vector3(viewport.x, viewport.y, m_nearClipPlane));
-            Vector3 far = ViewportToWorldPoint(new Vector3(viewport.x, viewport.y, m_farClipPlane));
-            return new Ray(near, far - near);
-        }
-
-        // Whether a world box is inside the view volume (near to far, within the frustum's sides), on a culled layer.
-        internal bool Sees(Bounds box, int layer)
-        {
-            if ((m_cullingMask & (1 << layer)) == 0)
-            {
-                return false;
-            }
-            int outside = 0x3F;
-            for (int i = 0; i < 8; i++)
-            {
-                Vector3 corner = new Vector3((i & 1) != 0 ? box.max.x : box.min.x, (i & 2) != 0 ? box.max.y : box.min.y, (i & 4) != 0 ? box.max.z : box.min.z);
-                Vector3 view = ToView(corner);
-                Vector2 half = m_orthographic ? HalfExtents(1f) : HalfExtents(1f) * view.z;
-                int flags = 0;
-                flags |= view.x < -half.x ? 1 : 0;
-                flags |= view.x > half.x ? 2 : 0;
-                flags |= view.y < -half.y ? 4 : 0;
-                flags |= view.y > half.y ? 8 : 0;
-                flags |= view.z < m_nearClipPlane ? 16 : 0;
-                flags |= view.z > m_farClipPlane ? 32 : 0;
-                outside &= flags;
-            }
-            return outside == 0;
-        }
-
         #endregion
 
         #region Rendering
-
-        // Draws nothing: runs the camera's callbacks with its target texture as the active render target.
-        public void Render()
-        {
-            RenderTexture previous = RenderTexture.active;
-            RenderTexture.active = m_targetTexture;
-            onPreCull?.Invoke(this);
-            CallScripts("OnPreCull");
-            onPreRender?.Invoke(this);
-            CallScripts("OnPreRender");
-            onPostRender?.Invoke(this);
-            CallScripts("OnPostRender");
-            RenderTexture.active = previous;
-        }
-
-        void CallScripts(string method)
-        {
-            foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
-            {
-                if (mb.isActiveAndEnabled)
-                {
-                    PlayerLoop.CallMessageOnObject(mb, method);
-                }
-            }
-        }
 
         // The frame's camera callbacks (Camera.onPreCull / onPreRender / onPostRender) for every enabled
         // camera, lowest depth first, each with its target texture active; for the frame driver to call.

@@ -12,9 +12,6 @@ namespace UnityEngine
 
         public Font() { }
 
-        public Font(string name) { this.name = name; }
-
-        public void RequestCharactersInTexture(string characters) { RequestCharactersInTexture(characters, 0, FontStyle.Normal); }
         public void RequestCharactersInTexture(string characters, int size) { RequestCharactersInTexture(characters, size, FontStyle.Normal); }
 
         public void RequestCharactersInTexture(string characters, int size, FontStyle style)

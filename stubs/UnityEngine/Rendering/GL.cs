@@ -4,11 +4,7 @@ namespace UnityEngine
 {
     public static class GL
     {
-        public const int TRIANGLES = 4;
-        public const int TRIANGLE_STRIP = 5;
         public const int QUADS = 7;
-        public const int LINES = 1;
-        public const int LINE_STRIP = 2;
 
         static int s_matrixDepth;
         static int s_mode = -1;

@@ -19,10 +19,8 @@ namespace UnityEngine
         [SerializeField] float m_intensity = 1f;
         [SerializeField] int m_cullingMask = -1;
 
-        public LightType type { get { return m_type; } set { m_type = value; } }
         public Color color { get { return m_color; } set { m_color = value; } }
         public float intensity { get { return m_intensity; } set { m_intensity = value; } }
-        public int cullingMask { get { return m_cullingMask; } set { m_cullingMask = value; } }
 
         public static Light[] GetLights(LightType type, int layer)
         {

@@ -7,7 +7,6 @@ namespace UnityEngine
 {
     public class Material : Object
     {
-        static readonly int s_colorId = Shader.PropertyToID("_Color");
         static readonly int s_mainTexId = Shader.PropertyToID("_MainTex");
 
         [SerializeField] Shader m_shader;
@@ -38,25 +37,11 @@ namespace UnityEngine
             set { m_renderQueue = value; }
         }
 
-        public Color color { get { return GetColor(s_colorId); } set { SetColor(s_colorId, value); } }
         public Texture mainTexture { get { return GetTexture(s_mainTexId); } set { SetTexture(s_mainTexId, value); } }
 
         public bool SetPass(int pass) { return m_shader != null && pass == 0; }
 
         #region Keywords
-
-        public string[] shaderKeywords
-        {
-            get { return m_keywords.ToArray(); }
-            set
-            {
-                m_keywords.Clear();
-                foreach (string keyword in value)
-                {
-                    EnableKeyword(keyword);
-                }
-            }
-        }
 
         public void EnableKeyword(string keyword)
         {
@@ -73,18 +58,9 @@ namespace UnityEngine
 
         #region Properties
 
-        public bool HasProperty(string name) { return m_properties.Has(Shader.PropertyToID(name)); }
-        public bool HasProperty(int nameID) { return m_properties.Has(nameID); }
-
         public void SetFloat(string name, float value) { m_properties.SetFloat(Shader.PropertyToID(name), value); }
         public void SetFloat(int nameID, float value) { m_properties.SetFloat(nameID, value); }
-        public float GetFloat(string name) { return m_properties.GetFloat(Shader.PropertyToID(name)); }
-        public float GetFloat(int nameID) { return m_properties.GetFloat(nameID); }
-
-        public void SetInt(string name, int value) { m_properties.SetFloat(Shader.PropertyToID(name), value); }
         public void SetInt(int nameID, int value) { m_properties.SetFloat(nameID, value); }
-        public int GetInt(string name) { return (int)m_properties.GetFloat(Shader.PropertyToID(name)); }
-        public int GetInt(int nameID) { return (int)m_properties.GetFloat(nameID); }
 
         public void SetColor(string name, Color value) { m_properties.SetVector(Shader.PropertyToID(name), value); }
         public void SetColor(int nameID, Color value) { m_properties.SetVector(nameID, value); }
@@ -93,18 +69,13 @@ namespace UnityEngine
 
         public void SetVector(string name, Vector4 value) { m_properties.SetVector(Shader.PropertyToID(name), value); }
         public void SetVector(int nameID, Vector4 value) { m_properties.SetVector(nameID, value); }
-        public Vector4 GetVector(string name) { return m_properties.GetVector(Shader.PropertyToID(name)); }
-        public Vector4 GetVector(int nameID) { return m_properties.GetVector(nameID); }
 
         public void SetTexture(string name, Texture value) { m_properties.SetTexture(Shader.PropertyToID(name), value); }
         public void SetTexture(int nameID, Texture value) { m_properties.SetTexture(nameID, value); }
         public Texture GetTexture(string name) { return m_properties.GetTexture(Shader.PropertyToID(name)); }
         public Texture GetTexture(int nameID) { return m_properties.GetTexture(nameID); }
 
-        public void SetMatrix(string name, Matrix4x4 value) { m_properties.SetMatrix(Shader.PropertyToID(name), value); }
         public void SetMatrix(int nameID, Matrix4x4 value) { m_properties.SetMatrix(nameID, value); }
-        public Matrix4x4 GetMatrix(string name) { return m_properties.GetMatrix(Shader.PropertyToID(name)); }
-        public Matrix4x4 GetMatrix(int nameID) { return m_properties.GetMatrix(nameID); }
 
         #endregion
     }

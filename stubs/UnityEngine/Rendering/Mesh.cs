@@ -18,7 +18,6 @@ namespace UnityEngine
 
         public Vector3[] normals { get { return (Vector3[])m_normals.Clone(); } set { m_normals = Channel(value, m_normals, "normals"); } }
         public Vector2[] uv { get { return (Vector2[])m_uv.Clone(); } set { m_uv = Channel(value, m_uv, "uv"); } }
-        public Color[] colors { get { return (Color[])m_colors.Clone(); } set { m_colors = Channel(value, m_colors, "colors"); } }
         public Bounds bounds { get { return m_bounds; } set { m_bounds = value; } }
         public int subMeshCount { get { return m_subMeshes.Length; } }
 

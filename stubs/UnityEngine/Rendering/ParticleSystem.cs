@@ -34,9 +34,6 @@ namespace UnityEngine
                 m_constantMax = constant;
             }
 
-            public ParticleSystemCurveMode mode { get { return m_mode; } set { m_mode = value; } }
-            public float constant { get { return m_constantMax; } set { m_constantMax = value; } }
-            public float constantMin { get { return m_constantMin; } set { m_constantMin = value; } }
             public float constantMax { get { return m_constantMax; } set { m_constantMax = value; } }
 
             public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }

@@ -31,11 +31,7 @@ namespace UnityEngine
 
         [SerializeField] List<Entry> m_entries = new List<Entry>();
 
-        public bool IsEmpty { get { return m_entries.Count == 0; } }
-
         public void Clear() { m_entries.Clear(); }
-
-        public bool Has(int id) { return Find(id) != null; }
 
         Entry Find(int id)
         {
@@ -72,10 +68,8 @@ namespace UnityEngine
         public void SetTexture(int id, Texture value) { Slot(id, Kind.Texture).m_texture = value; }
         public void SetMatrix(int id, Matrix4x4 value) { Slot(id, Kind.Matrix).m_matrix = value; }
 
-        public float GetFloat(int id) { Entry e = Get(id, Kind.Float); return e != null ? e.m_float : 0f; }
         public Vector4 GetVector(int id) { Entry e = Get(id, Kind.Vector); return e != null ? e.m_vector : Vector4.zero; }
         public Texture GetTexture(int id) { Entry e = Get(id, Kind.Texture); return e != null ? e.m_texture : null; }
-        public Matrix4x4 GetMatrix(int id) { Entry e = Get(id, Kind.Matrix); return e != null ? e.m_matrix : Matrix4x4.identity; }
 
         public void CopyFrom(PropertySheet other)
         {

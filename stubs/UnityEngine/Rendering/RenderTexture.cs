@@ -15,8 +15,6 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
-        static readonly List<RenderTexture> s_freeTemporaries = new List<RenderTexture>();
-
         bool m_created;
 
         public static RenderTexture active { get; set; }
@@ -37,38 +35,6 @@ namespace UnityEngine
         {
             m_created = width > 0 && height > 0;
             return m_created;
-        }
-
-        public void Release() { m_created = false; }
-
-        public bool IsCreated() { return m_created; }
-
-        public static RenderTexture GetTemporary(int width, int height) { return GetTemporary(width, height, 0, RenderTextureFormat.Default); }
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return GetTemporary(width, height, depthBuffer, RenderTextureFormat.Default); }
-
-        // Hands back a released temporary of the same description when there is one.
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format)
-        {
-            for (int i = 0; i < s_freeTemporaries.Count; i++)
-            {
-                RenderTexture rt = s_freeTemporaries[i];
-                if (rt && rt.width == width && rt.height == height && rt.depth == depthBuffer && rt.format == format)
-                {
-                    s_freeTemporaries.RemoveAt(i);
-                    return rt;
-                }
-            }
-            RenderTexture created = new RenderTexture(width, height, depthBuffer, format);
-            created.Create();
-            return created;
-        }
-
-        public static void ReleaseTemporary(RenderTexture temp)
-        {
-            if (temp != null && !s_freeTemporaries.Contains(temp))
-            {
-                s_freeTemporaries.Add(temp);
-            }
         }
     }
 }

@@ -72,51 +72,6 @@ namespace UnityEngine
                 m_propertyBlock.CopyFrom(properties.m_properties);
             }
         }
-
-        public void GetPropertyBlock(MaterialPropertyBlock dest) { dest.m_properties.CopyFrom(m_propertyBlock); }
-
-        // Whether an enabled camera has it in view: nothing is drawn, so this is the cameras' culling alone.
-        public bool isVisible
-        {
-            get
-            {
-                if (!m_enabled || !gameObject.activeInHierarchy)
-                {
-                    return false;
-                }
-                Bounds box = bounds;
-                foreach (Object o in PlayerLoop.LiveObjects(typeof(Camera), false))
-                {
-                    if (((Camera)o).enabled && ((Camera)o).Sees(box, gameObject.layer))
-                    {
-                        return true;
-                    }
-                }
-                return false;
-            }
-        }
-
-        // The world-space box around the mesh beside it (a point at the transform when there is none).
-        public Bounds bounds
-        {
-            get
-            {
-                MeshFilter filter = GetComponent<MeshFilter>();
-                if (filter == null || filter.sharedMesh == null)
-                {
-                    return new Bounds(transform.position, Vector3.zero);
-                }
-                Bounds local = filter.sharedMesh.bounds;
-                Matrix4x4 toWorld = transform.localToWorldMatrix;
-                Bounds world = new Bounds(toWorld.MultiplyPoint3x4(local.min), Vector3.zero);
-                for (int i = 1; i < 8; i++)
-                {
-                    Vector3 corner = new Vector3((i & 1) != 0 ? local.max.x : local.min.x, (i & 2) != 0 ? local.max.y : local.min.y, (i & 4) != 0 ? local.max.z : local.min.z);
-                    world.Encapsulate(toWorld.MultiplyPoint3x4(corner));
-                }
-                return world;
-            }
-        }
     }
 
     public class MeshRenderer : Renderer

@@ -44,21 +44,10 @@ namespace UnityEngine
         }
 
         public static void SetGlobalFloat(string name, float value) { s_globals.SetFloat(PropertyToID(name), value); }
-        public static void SetGlobalFloat(int nameID, float value) { s_globals.SetFloat(nameID, value); }
         public static void SetGlobalColor(string name, Color value) { s_globals.SetVector(PropertyToID(name), value); }
-        public static void SetGlobalColor(int nameID, Color value) { s_globals.SetVector(nameID, value); }
         public static void SetGlobalVector(string name, Vector4 value) { s_globals.SetVector(PropertyToID(name), value); }
-        public static void SetGlobalVector(int nameID, Vector4 value) { s_globals.SetVector(nameID, value); }
-
-        public static float GetGlobalFloat(string name) { return s_globals.GetFloat(PropertyToID(name)); }
-        public static float GetGlobalFloat(int nameID) { return s_globals.GetFloat(nameID); }
-        public static Color GetGlobalColor(string name) { return s_globals.GetVector(PropertyToID(name)); }
-        public static Color GetGlobalColor(int nameID) { return s_globals.GetVector(nameID); }
-        public static Vector4 GetGlobalVector(string name) { return s_globals.GetVector(PropertyToID(name)); }
-        public static Vector4 GetGlobalVector(int nameID) { return s_globals.GetVector(nameID); }
 
         public static void EnableKeyword(string keyword) { s_keywords.Add(keyword); }
         public static void DisableKeyword(string keyword) { s_keywords.Remove(keyword); }
-        public static bool IsKeywordEnabled(string keyword) { return s_keywords.Contains(keyword); }
     }
 }

@@ -27,8 +27,6 @@ namespace UnityEngine
             m_border = border;
         }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
-
         // pivot is relative to the rect (0..1), as Unity takes it; the pivot property answers it in pixels.
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
@@ -46,19 +44,5 @@ namespace UnityEngine
         }
 
         public Texture2D texture { get { return m_texture; } }
-        public Rect rect { get { return m_rect; } }
-        public Vector2 pivot { get { return m_pivot; } }
-        public float pixelsPerUnit { get { return m_pixelsPerUnit; } }
-        public Vector4 border { get { return m_border; } }
-
-        public Bounds bounds
-        {
-            get
-            {
-                Vector2 size = m_rect.size / m_pixelsPerUnit;
-                Vector2 center = (m_rect.size * 0.5f - m_pivot) / m_pixelsPerUnit;
-                return new Bounds(new Vector3(center.x, center.y, 0f), new Vector3(size.x, size.y, 0f));
-            }
-        }
     }
 }

@@ -27,7 +27,6 @@ namespace UnityEngine
         public override int width { get { return base.width; } set { throw new NotSupportedException("Setting the width of a Texture2D is not supported."); } }
         public override int height { get { return base.height; } set { throw new NotSupportedException("Setting the height of a Texture2D is not supported."); } }
         public override int mipmapCount { get { return m_levels.Length; } }
-        public TextureFormat format { get { return m_format; } }
 
         void Allocate(int width, int height, TextureFormat format, bool mipChain)
         {
@@ -144,7 +143,6 @@ namespace UnityEngine
             return Color.Lerp(bottom, top, ty);
         }
 
-        public Color[] GetPixels() { return GetPixels(0); }
         public Color[] GetPixels(int miplevel) { return (Color[])Level(miplevel).Clone(); }
 
         public void SetPixels(Color[] colors) { SetPixels(colors, 0); }

@@ -5,16 +5,7 @@ namespace UnityEngine
     public sealed class Texture3D : Texture
     {
         [SerializeField] int m_depth;
-        [SerializeField] TextureFormat m_format;
-
-        public Texture3D(int width, int height, int depth, TextureFormat format, bool mipChain)
-        {
-            SetSize(width, height);
-            m_depth = depth;
-            m_format = format;
-        }
 
         public int depth { get { return m_depth; } }
-        public TextureFormat format { get { return m_format; } }
     }
 }

@@ -19,9 +19,6 @@ namespace UnityEngine.SceneManagement
         internal int m_buildIndex;
 
         public string name { get { return m_name; } }
-        public int buildIndex { get { return m_buildIndex; } }
-        public bool isLoaded { get { return m_name != null; } }
-        public bool IsValid() { return m_name != null; }
 
         public GameObject[] GetRootGameObjects()
         {
@@ -79,14 +76,6 @@ namespace UnityEngine.SceneManagement
             s_pending = sceneName;
             s_pendingMode = mode;
             s_pendingOperation = new AsyncOperation();
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
-        {
-            LoadScene(sceneName, mode);
-            return s_pendingOperation;
         }
 
         internal static void LoadPending()

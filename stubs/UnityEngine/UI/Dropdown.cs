@@ -15,8 +15,6 @@ namespace UnityEngine.UI
 
             public OptionData() { }
             public OptionData(string text) { m_Text = text; }
-
-            public string text { get { return m_Text; } set { m_Text = value; } }
         }
 
         [Serializable]
@@ -30,7 +28,6 @@ namespace UnityEngine.UI
 
         protected Dropdown() { }
 
-        public List<OptionData> options { get { return m_Options; } set { m_Options = value; } }
         public DropdownEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
         public int value

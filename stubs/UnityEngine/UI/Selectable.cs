@@ -35,8 +35,8 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler,
-        ISelectHandler, IDeselectHandler
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, ISelectHandler,
+        IDeselectHandler
     {
         public enum Transition
         {
@@ -60,7 +60,6 @@ namespace UnityEngine.UI
         [SerializeField] Graphic m_TargetGraphic;
         [SerializeField] bool m_Interactable = true;
 
-        bool m_pointerInside;
         bool m_pointerDown;
         bool m_hasSelection;
 
@@ -104,7 +103,7 @@ namespace UnityEngine.UI
                 {
                     return SelectionState.Selected;
                 }
-                return m_pointerInside ? SelectionState.Highlighted : SelectionState.Normal;
+                return SelectionState.Normal;
             }
         }
 
@@ -133,7 +132,6 @@ namespace UnityEngine.UI
 
         protected virtual void InstantClearState()
         {
-            m_pointerInside = false;
             m_pointerDown = false;
             m_hasSelection = false;
             DoStateTransition(SelectionState.Normal, true);
@@ -183,18 +181,6 @@ namespace UnityEngine.UI
                 return;
             }
             m_pointerDown = false;
-            Evaluate();
-        }
-
-        public virtual void OnPointerEnter(PointerEventData eventData)
-        {
-            m_pointerInside = true;
-            Evaluate();
-        }
-
-        public virtual void OnPointerExit(PointerEventData eventData)
-        {
-            m_pointerInside = false;
             Evaluate();
         }
 

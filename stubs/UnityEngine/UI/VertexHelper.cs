@@ -34,7 +34,6 @@ namespace UnityEngine.UI
         readonly List<int> m_indices = new List<int>();
 
         public int currentVertCount { get { return m_vertices.Count; } }
-        public int currentIndexCount { get { return m_indices.Count; } }
 
         public void Clear()
         {
@@ -45,7 +44,6 @@ namespace UnityEngine.UI
         public void Dispose() { Clear(); }
 
         public void PopulateUIVertex(ref UIVertex vertex, int i) { vertex = m_vertices[i]; }
-        public void SetUIVertex(UIVertex vertex, int i) { m_vertices[i] = vertex; }
 
         public void AddVert(Vector3 position, Color32 color, Vector2 uv0, Vector2 uv1, Vector3 normal, Vector4 tangent)
         {
