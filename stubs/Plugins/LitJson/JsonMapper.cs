@@ -1,5 +1,6 @@
-// Stand-in for LitJSON's JsonMapper (third-party library, not here): keeps the exporters and importers
-// registered per type (an importer turns JSON of one type into a value of another); ToJson writes a value with the exporter registered for its type (or a base type).
+// Stand-in for LitJSON's JsonMapper (third-party library, not here): keeps the exporters registered per
+// type; ToJson writes a value with the exporter registered for its type (or a base type). Nothing reads
+// JSON back, so the importers (JSON of one type turned into a value of another) are not kept.
 using System;
 using System.Collections.Generic;
 
@@ -11,17 +12,13 @@ namespace LitJson
     public static class JsonMapper
     {
         static readonly Dictionary<Type, Action<object, JsonWriter>> s_exporters = new Dictionary<Type, Action<object, JsonWriter>>();
-        static readonly Dictionary<Type, Delegate> s_importers = new Dictionary<Type, Delegate>();
 
         public static void RegisterExporter<T>(ExporterFunc<T> exporter)
         {
             s_exporters[typeof(T)] = (obj, writer) => exporter((T)obj, writer);
         }
 
-        public static void RegisterImporter<TJson, TValue>(ImporterFunc<TJson, TValue> importer)
-        {
-            s_importers[typeof(TValue)] = importer;
-        }
+        public static void RegisterImporter<TJson, TValue>(ImporterFunc<TJson, TValue> importer) { }
 
         public static string ToJson(object obj)
         {

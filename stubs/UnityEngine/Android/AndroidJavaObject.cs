@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.AndroidJavaObject, AndroidJavaClass and AndroidJNIHelper (Unity engine, not
 // rebuilt): there is no Java side. Calls and fields answer the empty value of the asked type (0,
-// false, "", an empty array, or a blank Java object, so that chained calls go on) unless a field was
-// set through the stand-in or is one of the Android constants below; nothing throws.
+// false, "", an empty array, or a blank Java object, so that chained calls go on) unless a static
+// field is one of the Android constants below; nothing throws.
 using System;
 using System.Collections.Generic;
 
@@ -15,7 +15,6 @@ namespace UnityEngine
         };
 
         readonly string m_className;
-        readonly Dictionary<string, object> m_fields = new Dictionary<string, object>();
 
         public AndroidJavaObject(string className, params object[] args) { m_className = className ?? ""; }
 
@@ -24,18 +23,17 @@ namespace UnityEngine
         public void CallStatic(string methodName, params object[] args) { }
         public T CallStatic<T>(string methodName, params object[] args) { return Blank<T>(); }
 
-        public T Get<T>(string fieldName) { return Read<T>(m_fields, fieldName); }
-        public T GetStatic<T>(string fieldName) { return Read<T>(s_staticFields, m_className + "." + fieldName); }
+        public T Get<T>(string fieldName) { return Blank<T>(); }
+
+        public T GetStatic<T>(string fieldName)
+        {
+            object value;
+            return s_staticFields.TryGetValue(m_className + "." + fieldName, out value) && value is T t ? t : Blank<T>();
+        }
 
         public IntPtr GetRawObject() { return IntPtr.Zero; }
 
         public void Dispose() { }
-
-        static T Read<T>(Dictionary<string, object> fields, string key)
-        {
-            object value;
-            return fields.TryGetValue(key, out value) && value is T t ? t : Blank<T>();
-        }
 
         internal static T Blank<T>()
         {

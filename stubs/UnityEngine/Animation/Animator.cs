@@ -1,7 +1,8 @@
-// Stand-in for UnityEngine.Animator (Unity engine, not rebuilt): keeps its parameters (triggers stay
-// set until reset or used up by a transition of the controller), the state last played and the time
-// spent in it. Clips are art that is not rebuilt: a state lasts one second, as an empty state does in
-// Unity, and its time runs with the game clock (or the unscaled one) times speed, plus what Update adds.
+// Stand-in for UnityEngine.Animator (Unity engine, not rebuilt): keeps its bool and trigger parameters
+// (triggers stay set until reset or used up by a transition of the controller; float parameters, which
+// nothing reads back, are not kept), the state last played and the time spent in it. Clips are art that
+// is not rebuilt: a state lasts one second, as an empty state does in Unity, and its time runs with the
+// game clock, plus what Update adds.
 // Each frame, after Update, the frame driver steps it: at its state's end the clip's events go to the
 // object, and the controller's transitions move it on (see RuntimeAnimatorController).
 using System.Collections.Generic;
@@ -9,13 +10,6 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public enum AnimatorUpdateMode
-    {
-        Normal,
-        AnimatePhysics,
-        UnscaledTime
-    }
-
     public class Animator : Behaviour
     {
         const string k_baseLayer = "Base Layer.";
@@ -24,15 +18,10 @@ namespace UnityEngine
         static uint[] s_crcTable;
 
         [SerializeField] RuntimeAnimatorController m_controller;
-        [SerializeField] float m_speed = 1f;
-        [SerializeField] AnimatorUpdateMode m_updateMode;
         readonly Dictionary<int, bool> m_bools = new Dictionary<int, bool>();
-        readonly Dictionary<int, float> m_floats = new Dictionary<int, float>();
-        readonly Dictionary<int, int> m_ints = new Dictionary<int, int>();
         readonly HashSet<int> m_triggers = new HashSet<int>();
         int m_stateHash;
         bool m_stateEnded;
-        int m_statePathHash;
         float m_stateTime;
         float m_clockMark;
 
@@ -45,8 +34,6 @@ namespace UnityEngine
                 Rebind();
             }
         }
-
-        float Clock { get { return m_updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledTime : Time.time; } }
 
         // Unity's name hash: the CRC-32 of the UTF-8 name.
         public static int StringToHash(string name)
@@ -92,7 +79,7 @@ namespace UnityEngine
             return m_bools.TryGetValue(id, out value) && value;
         }
 
-        public void SetFloat(string name, float value) { m_floats[StringToHash(name)] = value; }
+        public void SetFloat(string name, float value) { }
 
         #endregion
 
@@ -101,16 +88,15 @@ namespace UnityEngine
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
             string shortName = stateName.StartsWith(k_baseLayer) ? stateName.Substring(k_baseLayer.Length) : stateName;
-            Enter(StringToHash(shortName), StringToHash(k_baseLayer + shortName), normalizedTime);
+            Enter(StringToHash(shortName), normalizedTime);
         }
 
         // Without a given time, a state already playing goes on and another starts from its beginning.
-        void Enter(int shortHash, int pathHash, float normalizedTime)
+        void Enter(int shortHash, float normalizedTime)
         {
             Advance();
             bool same = m_stateHash == shortHash && m_stateHash != 0;
             m_stateHash = shortHash;
-            m_statePathHash = pathHash;
             if (!float.IsNegativeInfinity(normalizedTime))
             {
                 m_stateTime = normalizedTime * k_stateLength;
@@ -132,20 +118,13 @@ namespace UnityEngine
                 return new AnimatorStateInfo();
             }
             Advance();
-            return new AnimatorStateInfo
-            {
-                m_fullPathHash = m_statePathHash,
-                m_shortNameHash = m_stateHash,
-                m_normalizedTime = m_stateTime / k_stateLength,
-                m_length = k_stateLength,
-                m_speed = m_speed
-            };
+            return new AnimatorStateInfo { m_normalizedTime = m_stateTime / k_stateLength };
         }
 
         public void Update(float deltaTime)
         {
             Advance();
-            m_stateTime += deltaTime * m_speed;
+            m_stateTime += deltaTime;
         }
 
         // The frame driver's step: the clip's events once at the state's end, then the first transition
@@ -191,22 +170,19 @@ namespace UnityEngine
         public void Rebind()
         {
             m_bools.Clear();
-            m_floats.Clear();
-            m_ints.Clear();
             m_triggers.Clear();
             m_stateHash = 0;
-            m_statePathHash = 0;
             m_stateTime = 0f;
-            m_clockMark = Clock;
+            m_clockMark = Time.time;
         }
 
         // Adds the clock's time since the last look, while the animator runs.
         void Advance()
         {
-            float now = Clock;
+            float now = Time.time;
             if (isActiveAndEnabled && now > m_clockMark)
             {
-                m_stateTime += (now - m_clockMark) * m_speed;
+                m_stateTime += now - m_clockMark;
             }
             m_clockMark = now;
         }

@@ -73,14 +73,8 @@ namespace UnityEngine
             return path;
         }
 
-        // The phone's browser is not here: the address is logged and kept for the host to see.
-        public static string LastOpenedURL { get; private set; }
-
-        public static void OpenURL(string url)
-        {
-            LastOpenedURL = url;
-            Console.Out.WriteLine("OpenURL: " + url);
-        }
+        // The phone's browser is not here: the address is logged.
+        public static void OpenURL(string url) { Console.Out.WriteLine("OpenURL: " + url); }
 
         public static void Quit() { PlayerLoop.Quit(); }
 

@@ -1,8 +1,6 @@
 // Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour (Unity engine, not rebuilt): the
-// component side of GameObject, enabled flags, coroutines and Invoke, run by PlayerLoop.
-using System;
+// component side of GameObject, enabled flags and coroutines, run by PlayerLoop.
 using System.Collections;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -93,10 +91,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) { PlayerLoop.StopCoroutines(this, c => c == routine); }
         public void StopCoroutine(IEnumerator routine) { PlayerLoop.StopCoroutines(this, c => c.m_routine == routine); }
         public void StopCoroutine(string methodName) { PlayerLoop.StopCoroutines(this, c => c.m_methodName == methodName); }
-
-        #endregion
-
-        #region Invoke
 
         #endregion
     }

@@ -1,6 +1,5 @@
 // Stand-in for Unity's yield instructions and async operations (Unity engine, not rebuilt): what a
 // coroutine may wait for; PlayerLoop resumes each coroutine when its wait is over.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -74,18 +73,10 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         bool m_isDone;
-        Action<AsyncOperation> m_completed;
 
         public bool isDone { get { return m_isDone; } }
 
-        internal void Complete()
-        {
-            if (!m_isDone)
-            {
-                m_isDone = true;
-                m_completed?.Invoke(this);
-            }
-        }
+        internal void Complete() { m_isDone = true; }
     }
 
     public class ResourceRequest : AsyncOperation

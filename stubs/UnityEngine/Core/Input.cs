@@ -46,7 +46,6 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> s_held = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_down = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_up = new HashSet<KeyCode>();
-        static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
         static readonly List<Touch> s_touches = new List<Touch>();
 
         public static Vector3 mousePosition { get; set; }
@@ -61,11 +60,8 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) { return s_up.Contains(KeyCode.Mouse0 + button); }
         public static Touch GetTouch(int index) { return s_touches[index]; }
 
-        public static float GetAxis(string axisName)
-        {
-            float value;
-            return s_axes.TryGetValue(axisName, out value) ? value : 0f;
-        }
+        // No axis is ever moved: there is no wheel or stick.
+        public static float GetAxis(string axisName) { return 0f; }
 
         #region Host
 
@@ -100,7 +96,6 @@ namespace UnityEngine
         {
             EndFrame();
             s_held.Clear();
-            s_axes.Clear();
             s_touches.Clear();
             mousePosition = Vector3.zero;
         }

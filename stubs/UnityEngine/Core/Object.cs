@@ -68,7 +68,7 @@ namespace UnityEngine
 
         #region Destroy
 
-        public static void Destroy(Object obj) { PlayerLoop.Destroy(obj, 0f); }
+        public static void Destroy(Object obj) { PlayerLoop.Destroy(obj); }
         public static void DestroyImmediate(Object obj) { PlayerLoop.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)

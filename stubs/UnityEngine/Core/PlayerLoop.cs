@@ -1,8 +1,8 @@
 // The frame driver of the Unity engine stand-in (Unity engine, not rebuilt): the Player and the tests
 // call RunFrames. It keeps the scene's objects and calls the lifecycle methods as Unity calls them
-// (Awake, OnEnable, Start, FixedUpdate and the physics step, Update, coroutines, Invoke, LateUpdate,
-// camera callbacks, OnGUI, end of frame, OnDisable, OnDestroy) in the script execution order the host
-// sets, with a fixed time step so that runs repeat.
+// (Awake, OnEnable, Start, FixedUpdate and the physics step, Update, coroutines, LateUpdate, camera
+// callbacks, OnGUI, end of frame, OnDisable, OnDestroy) in the script execution order the host sets,
+// with a fixed time step so that runs repeat.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,20 +14,10 @@ namespace UnityEngine
     {
         public const float k_frameTime = 1f / 60f;
 
-        class Invocation
-        {
-            public MonoBehaviour m_owner;
-            public string m_method;
-            public float m_time;
-            public float m_repeatRate;
-        }
-
         static readonly List<GameObject> s_objects = new List<GameObject>();
         static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
         static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
-        static readonly List<Invocation> s_invocations = new List<Invocation>();
         static readonly List<Object> s_pendingDestroy = new List<Object>();
-        static readonly List<KeyValuePair<Object, float>> s_delayedDestroy = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
         static readonly Dictionary<Type, int> s_executionOrder = new Dictionary<Type, int>();
         static float s_fixedAccumulator;
@@ -92,9 +82,7 @@ namespace UnityEngine
             s_objects.Clear();
             s_behaviours.Clear();
             s_coroutines.Clear();
-            s_invocations.Clear();
             s_pendingDestroy.Clear();
-            s_delayedDestroy.Clear();
             s_fixedAccumulator = 0f;
             QuitRequested = false;
             Time.Reset();
@@ -126,7 +114,6 @@ namespace UnityEngine
             }
 
             CallActive("Update");
-            RunInvocations();
             ResumeCoroutines(c => !(c.m_wait is WaitForFixedUpdate) && !(c.m_wait is WaitForEndOfFrame) && Ready(c));
             UpdateAnimation();
             CallActive("LateUpdate");
@@ -350,17 +337,9 @@ namespace UnityEngine
             }
         }
 
-        internal static void Destroy(Object obj, float t)
+        internal static void Destroy(Object obj)
         {
-            if (ReferenceEquals(obj, null))
-            {
-                return;
-            }
-            if (t > 0f)
-            {
-                s_delayedDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
-            }
-            else if (!s_pendingDestroy.Contains(obj))
+            if (!ReferenceEquals(obj, null) && !s_pendingDestroy.Contains(obj))
             {
                 s_pendingDestroy.Add(obj);
             }
@@ -368,14 +347,6 @@ namespace UnityEngine
 
         static void DestroyDue()
         {
-            foreach (KeyValuePair<Object, float> pair in s_delayedDestroy.ToArray())
-            {
-                if (Time.time >= pair.Value)
-                {
-                    s_delayedDestroy.Remove(pair);
-                    s_pendingDestroy.Add(pair.Key);
-                }
-            }
             while (s_pendingDestroy.Count > 0)
             {
                 Object obj = s_pendingDestroy[0];
@@ -448,7 +419,6 @@ namespace UnityEngine
             if (c is MonoBehaviour mb)
             {
                 StopCoroutines(mb, co => true);
-                CancelInvoke(mb, null);
                 if (mb.m_awoken)
                 {
                     Call(mb, "OnDestroy");
@@ -676,38 +646,6 @@ namespace UnityEngine
                 if (!c.m_done && Live(c.m_owner) && ready(c))
                 {
                     Step(c);
-                }
-            }
-        }
-
-        #endregion
-
-        #region Invoke
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            s_invocations.RemoveAll(i => i.m_owner == (object)owner && (method == null || i.m_method == method));
-        }
-
-        static void RunInvocations()
-        {
-            foreach (Invocation i in s_invocations.ToArray())
-            {
-                if (!s_invocations.Contains(i) || Time.time < i.m_time)
-                {
-                    continue;
-                }
-                if (i.m_repeatRate > 0f)
-                {
-                    i.m_time += i.m_repeatRate;
-                }
-                else
-                {
-                    s_invocations.Remove(i);
-                }
-                if (Live(i.m_owner))
-                {
-                    CallMessage(i.m_owner, i.m_method, null);
                 }
             }
         }

@@ -4,7 +4,6 @@ namespace UnityEngine
 {
     public static class Time
     {
-        static float s_fixedTime;
         static bool s_inFixedStep;
         static float s_frameDelta;
 
@@ -17,7 +16,6 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float maximumDeltaTime { get; set; } = 1f / 3f;
         public static float deltaTime { get { return s_inFixedStep ? fixedDeltaTime : s_frameDelta; } }
-        internal static float LevelLoadTime { get; set; }
 
         internal static void BeginFrame(float frameTime)
         {
@@ -28,11 +26,7 @@ namespace UnityEngine
             time += s_frameDelta;
         }
 
-        internal static void BeginFixedStep()
-        {
-            s_inFixedStep = true;
-            s_fixedTime += fixedDeltaTime;
-        }
+        internal static void BeginFixedStep() { s_inFixedStep = true; }
 
         internal static void EndFixedStep() { s_inFixedStep = false; }
 
@@ -43,10 +37,8 @@ namespace UnityEngine
             unscaledTime = 0f;
             unscaledDeltaTime = 0f;
             s_frameDelta = 0f;
-            s_fixedTime = 0f;
             timeScale = 1f;
             fixedDeltaTime = 0.02f;
-            LevelLoadTime = 0f;
         }
     }
 }

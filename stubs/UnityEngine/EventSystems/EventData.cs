@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.EventSystems.BaseEventData and PointerEventData (Unity engine, not rebuilt):
-// what an event carries to its handlers (pointer id, button, positions, press, click count).
+// what an event carries to its handlers (button, position, the raycast of the press).
 namespace UnityEngine.EventSystems
 {
     public class BaseEventData

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.GUIContent (Unity engine, not rebuilt): the text, image and tooltip that an
-// IMGUI control shows.
+// Stand-in for UnityEngine.GUIContent (Unity engine, not rebuilt): the text and image that an IMGUI
+// control shows.
 using System;
 
 namespace UnityEngine

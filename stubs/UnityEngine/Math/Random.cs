@@ -6,19 +6,16 @@ namespace UnityEngine
     public static class Random
     {
         static int s_Seed = Environment.TickCount;
-        static long s_Draws;
         static System.Random s_Rng = new System.Random(s_Seed);
 
         public static void InitState(int seed)
         {
             s_Seed = seed;
-            s_Draws = 0;
             s_Rng = new System.Random(seed);
         }
 
         static double Next()
         {
-            s_Draws++;
             return s_Rng.NextDouble();
         }
 

@@ -1,9 +1,5 @@
-// Stand-in for UnityEngine.Assertions.Assert and AssertionException (Unity engine, not rebuilt): a
-// failed assertion is logged as an assertion (LogType.Assert), as in the player, or thrown as an
-// AssertionException when raiseExceptions is set.
-using System;
-using System.Collections.Generic;
-
+// Marker for the UnityEngine.Assertions namespace (Unity engine, not rebuilt): files import it and use
+// nothing from it.
 namespace UnityEngine.Assertions
 {
     public static class Assert

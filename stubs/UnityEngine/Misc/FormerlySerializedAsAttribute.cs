@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Serialization.FormerlySerializedAsAttribute (Unity engine, not rebuilt):
-// the name a serialized field had before it was renamed.
+// Marker for the UnityEngine.Serialization namespace (Unity engine, not rebuilt): HutchSlider imports
+// it and uses nothing from it.
 using System;
 
 namespace UnityEngine.Serialization

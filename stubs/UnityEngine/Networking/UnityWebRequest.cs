@@ -1,17 +1,8 @@
-// Stand-in for UnityEngine.Networking.UnityWebRequest, its download handlers and its async operation
-// (Unity engine, not rebuilt): sending completes at once, reading a local file for a file:// URL or a
-// path, and failing with a network error for any other address (there is no network).
-using System;
-using System.Text;
-
+// Marker for the UnityEngine.Networking namespace (Unity engine, not rebuilt): the spreadsheet builders
+// import it and use nothing from it; the game downloads through WWW.
 namespace UnityEngine.Networking
 {
-    public sealed class UnityWebRequestAsyncOperation : AsyncOperation
+    public class UnityWebRequest
     {
-    }
-
-    public class UnityWebRequest : IDisposable
-    {
-        public void Dispose() { }
     }
 }

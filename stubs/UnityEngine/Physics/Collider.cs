@@ -7,22 +7,13 @@ namespace UnityEngine
         [SerializeField] bool m_enabled = true;
         [SerializeField] bool m_isTrigger;
         [SerializeField] PhysicMaterial m_material;
-        bool m_materialInstanced;
 
         public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
         public bool isTrigger { get { return m_isTrigger; } set { m_isTrigger = value; } }
 
         public Rigidbody attachedRigidbody { get { return m_gameObject.GetComponentInParent<Rigidbody>(true); } }
 
-        public PhysicMaterial sharedMaterial
-        {
-            get { return m_material; }
-            set
-            {
-                m_material = value;
-                m_materialInstanced = false;
-            }
-        }
+        public PhysicMaterial sharedMaterial { get { return m_material; } set { m_material = value; } }
 
         // Whether Physics' ray and overlap queries see this shape.
         internal virtual bool Queryable { get { return true; } }

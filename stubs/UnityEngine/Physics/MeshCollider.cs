@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.MeshCollider (Unity engine, not rebuilt): holds its mesh and convex flag.
+// Stand-in for UnityEngine.MeshCollider (Unity engine, not rebuilt): holds its mesh.
 // Meshes are not rebuilt, so Physics' queries do not test it.
 namespace UnityEngine
 {

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Physics and RaycastHit (Unity engine, not rebuilt): bodies move in the
-// physics step (PlayerLoopPhysics); the queries test the enabled box, sphere and capsule colliders
-// placed in the scene, honouring the layer mask and triggers, and report what they really hit
-// (nothing where nothing was placed).
+// physics step (PlayerLoopPhysics); the queries test the enabled box colliders placed in the scene,
+// honouring the layer mask and triggers, and report what they really hit (nothing where nothing was
+// placed).
 using System.Collections.Generic;
 
 namespace UnityEngine

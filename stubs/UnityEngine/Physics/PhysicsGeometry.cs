@@ -1,5 +1,5 @@
 // Part of the stand-in for Unity's physics (Unity engine, not rebuilt): the ray and overlap tests of
-// boxes, spheres and capsules that Physics' queries and the colliders answer from.
+// boxes that Physics' queries and the colliders answer from.
 using System;
 
 namespace UnityEngine

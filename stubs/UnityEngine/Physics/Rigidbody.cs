@@ -1,8 +1,6 @@
 // Stand-in for UnityEngine.Rigidbody (Unity engine, not rebuilt): holds its mass, drag, flags and
 // velocities; forces and torques change the velocities as their ForceMode says over one fixed step,
 // and the physics step (PlayerLoopPhysics) moves and turns the body by them; no collision is solved.
-using System;
-
 namespace UnityEngine
 {
     public enum ForceMode
@@ -13,36 +11,6 @@ namespace UnityEngine
         VelocityChange = 2
     }
 
-    public enum RigidbodyInterpolation
-    {
-        None,
-        Interpolate,
-        Extrapolate
-    }
-
-    public enum CollisionDetectionMode
-    {
-        Discrete,
-        Continuous,
-        ContinuousDynamic,
-        ContinuousSpeculative
-    }
-
-    [Flags]
-    public enum RigidbodyConstraints
-    {
-        None = 0,
-        FreezePositionX = 2,
-        FreezePositionY = 4,
-        FreezePositionZ = 8,
-        FreezeRotationX = 16,
-        FreezeRotationY = 32,
-        FreezeRotationZ = 64,
-        FreezePosition = 14,
-        FreezeRotation = 112,
-        FreezeAll = 126
-    }
-
     public class Rigidbody : Component
     {
         [SerializeField] float m_mass = 1f;
@@ -50,7 +18,6 @@ namespace UnityEngine
         [SerializeField] float m_angularDrag = 0.05f;
         [SerializeField] bool m_useGravity = true;
         [SerializeField] bool m_isKinematic;
-        [SerializeField] RigidbodyConstraints m_constraints;
         Vector3 m_velocity;
         Vector3 m_angularVelocity;
         Vector3 m_centerOfMass;
@@ -114,7 +81,7 @@ namespace UnityEngine
         {
             if (!m_isKinematic)
             {
-                m_velocity += Frozen(Change(force, mode, m_mass), RigidbodyConstraints.FreezePositionX);
+                m_velocity += Change(force, mode, m_mass);
             }
         }
 
@@ -133,7 +100,7 @@ namespace UnityEngine
             bool perMass = mode == ForceMode.Force || mode == ForceMode.Impulse;
             Vector3 accel = perMass ? new Vector3(Divide(local.x, inertia.x), Divide(local.y, inertia.y), Divide(local.z, inertia.z)) : local;
             float step = mode == ForceMode.Force || mode == ForceMode.Acceleration ? Time.fixedDeltaTime : 1f;
-            m_angularVelocity += Frozen(frame * accel * step, RigidbodyConstraints.FreezeRotationX);
+            m_angularVelocity += frame * accel * step;
         }
 
         public void AddForceAtPosition(Vector3 force, Vector3 position) { AddForceAtPosition(force, position, ForceMode.Force); }
@@ -156,24 +123,5 @@ namespace UnityEngine
         }
 
         static float Divide(float a, float b) { return b > 0f ? a / b : 0f; }
-
-        // Drops the change along the world axes that the constraints freeze (X, Y, Z flags in a row).
-        Vector3 Frozen(Vector3 change, RigidbodyConstraints firstAxis)
-        {
-            int first = (int)firstAxis;
-            if ((m_constraints & (RigidbodyConstraints)first) != 0)
-            {
-                change.x = 0f;
-            }
-            if ((m_constraints & (RigidbodyConstraints)(first << 1)) != 0)
-            {
-                change.y = 0f;
-            }
-            if ((m_constraints & (RigidbodyConstraints)(first << 2)) != 0)
-            {
-                change.z = 0f;
-            }
-            return change;
-        }
     }
 }

@@ -31,7 +31,6 @@ namespace UnityEngine
         public Vector3 forwardDir { get; set; }
         public Vector3 sidewaysDir { get; set; }
         public float force { get; set; }
-        public float forwardSlip { get; set; }
         public float sidewaysSlip { get; set; }
     }
 
@@ -108,7 +107,6 @@ namespace UnityEngine
             hit.forwardDir = forward;
             hit.sidewaysDir = sideways;
             hit.force = m_suspensionSpring.spring * compression;
-            hit.forwardSlip = 0f;
             hit.sidewaysSlip = Mathf.Atan2(Vector3.Dot(velocity, sideways), Mathf.Max(Mathf.Abs(Vector3.Dot(velocity, forward)), 1f));
             return true;
         }

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Playables.PlayableDirector (Unity engine, not rebuilt): plays its asset's
 // timeline as a clock only: while playing, time runs with the game clock (Time.time) from where it
 // was started, and at the end it holds, loops or stops as the wrap mode says. It has nothing to
-// animate, so Evaluate changes nothing.
+// animate.
 using System;
 
 namespace UnityEngine.Playables
@@ -23,7 +23,6 @@ namespace UnityEngine.Playables
     {
         [SerializeField] PlayableAsset m_playableAsset = new BlankTimelineAsset();
         [SerializeField] DirectorWrapMode m_wrapMode;
-        [SerializeField] double m_initialTime;
         double m_time;
         float m_startClock;
         bool m_playing;
@@ -69,12 +68,10 @@ namespace UnityEngine.Playables
             }
         }
 
-        public void Resume() { Play(); }
-
         public void Stop()
         {
             Catch();
-            m_time = m_initialTime;
+            m_time = 0.0;
             if (m_playing)
             {
                 m_playing = false;
@@ -107,7 +104,7 @@ namespace UnityEngine.Playables
                     break;
                 default:
                     m_playing = false;
-                    m_time = m_initialTime;
+                    m_time = 0.0;
                     stopped?.Invoke(this);
                     break;
             }

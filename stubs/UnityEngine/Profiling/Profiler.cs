@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.Profiling.Profiler (Unity engine, not rebuilt): memory figures come from the
-// .NET garbage collector and the process; samples are only checked for pairing, as nothing records them.
+// .NET garbage collector and from the objects' own fields.
 using System;
-using System.Collections.Generic;
 using System.Reflection;
 
 namespace UnityEngine.Profiling

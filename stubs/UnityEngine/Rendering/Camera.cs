@@ -1,32 +1,18 @@
-// Stand-in for UnityEngine.Camera and CameraClearFlags (Unity engine, not rebuilt): rendering is not
-// rebuilt; the camera holds its values and answers the real perspective (or orthographic) projection from
-// its transform, fieldOfView and viewport. PlayerLoop calls OnPreCull / OnPreRender / OnPostRender on
-// scripts beside it; Render() draws nothing but runs the camera's callbacks with its target active.
+// Stand-in for UnityEngine.Camera (Unity engine, not rebuilt): rendering is not rebuilt; the camera holds
+// its values and answers the real perspective projection from its transform, fieldOfView and the size of
+// its target. PlayerLoop calls OnPreCull / OnPreRender / OnPostRender on scripts beside it, then
+// Camera.onPostRender for each enabled camera with its target active.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags
-    {
-        Skybox = 1,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
-    }
-
     public class Camera : Behaviour
     {
         public delegate void CameraCallback(Camera cam);
 
-        public static CameraCallback onPreCull;
-        public static CameraCallback onPreRender;
         public static CameraCallback onPostRender;
 
         [SerializeField] float m_fieldOfView = 60f;
-        [SerializeField] bool m_orthographic;
-        [SerializeField] float m_orthographicSize = 5f;
-        [SerializeField] Rect m_rect = new Rect(0f, 0f, 1f, 1f);
-        [SerializeField] float m_depth;
         [SerializeField] int m_eventMask = -1;
         [SerializeField] RenderTexture m_targetTexture;
         float m_aspect = -1f;
@@ -59,16 +45,14 @@ namespace UnityEngine
             set { m_aspect = value; }
         }
 
-        // The viewport in pixels of the target texture, or of the screen when there is none.
+        // The viewport in pixels: the whole target texture, or the whole screen when there is none.
         public Rect pixelRect
         {
             get
             {
                 float w = m_targetTexture != null ? m_targetTexture.width : Screen.width;
                 float h = m_targetTexture != null ? m_targetTexture.height : Screen.height;
-                float xMin = Mathf.Clamp01(m_rect.x), yMin = Mathf.Clamp01(m_rect.y);
-                float xMax = Mathf.Clamp01(m_rect.xMax), yMax = Mathf.Clamp01(m_rect.yMax);
-                return new Rect(xMin * w, yMin * h, (xMax - xMin) * w, (yMax - yMin) * h);
+                return new Rect(0f, 0f, w, h);
             }
         }
 
@@ -82,10 +66,6 @@ namespace UnityEngine
         // Half the width and height of the view at a depth in front of the camera.
         Vector2 HalfExtents(float depth)
         {
-            if (m_orthographic)
-            {
-                return new Vector2(m_orthographicSize * aspect, m_orthographicSize);
-            }
             float halfHeight = Mathf.Tan(m_fieldOfView * 0.5f * Mathf.Deg2Rad) * depth;
             return new Vector2(halfHeight * aspect, halfHeight);
         }
@@ -108,8 +88,8 @@ namespace UnityEngine
 
         #region Rendering
 
-        // The frame's camera callbacks (Camera.onPreCull / onPreRender / onPostRender) for every enabled
-        // camera, lowest depth first, each with its target texture active; for the frame driver to call.
+        // The frame's Camera.onPostRender for every enabled camera, each with its target texture active; for
+        // the frame driver to call.
         internal static void RaiseFrameCallbacks()
         {
             List<Camera> cameras = new List<Camera>();
@@ -120,13 +100,10 @@ namespace UnityEngine
                     cameras.Add((Camera)o);
                 }
             }
-            cameras.Sort((a, b) => a.m_depth.CompareTo(b.m_depth));
             RenderTexture previous = RenderTexture.active;
             foreach (Camera camera in cameras)
             {
                 RenderTexture.active = camera.m_targetTexture;
-                onPreCull?.Invoke(camera);
-                onPreRender?.Invoke(camera);
                 onPostRender?.Invoke(camera);
             }
             RenderTexture.active = previous;

@@ -1,11 +1,9 @@
 // Stand-in for UnityEngine.MaterialPropertyBlock (Unity engine, not rebuilt): per-renderer property values
-// laid over the material's; Renderer.SetPropertyBlock copies them in, GetPropertyBlock copies them out.
+// laid over the material's. Nothing reads them back, so neither the block nor the renderer keeps them.
 namespace UnityEngine
 {
     public sealed class MaterialPropertyBlock
     {
-        internal readonly PropertySheet m_properties = new PropertySheet();
-
-        public void SetFloat(int nameID, float value) { m_properties.SetFloat(nameID, value); }
+        public void SetFloat(int nameID, float value) { }
     }
 }

@@ -3,14 +3,6 @@
 // a copy of the module sets it on the system.
 namespace UnityEngine
 {
-    public enum ParticleSystemCurveMode
-    {
-        Constant = 0,
-        Curve = 1,
-        TwoCurves = 2,
-        TwoConstants = 3
-    }
-
     public sealed class ParticleSystem : Component
     {
         [SerializeField] MinMaxCurve m_rateOverTime = new MinMaxCurve(10f);
@@ -23,16 +15,9 @@ namespace UnityEngine
         [System.Serializable]
         public struct MinMaxCurve
         {
-            [SerializeField] ParticleSystemCurveMode m_mode;
-            [SerializeField] float m_constantMin;
             [SerializeField] float m_constantMax;
 
-            public MinMaxCurve(float constant)
-            {
-                m_mode = ParticleSystemCurveMode.Constant;
-                m_constantMin = 0f;
-                m_constantMax = constant;
-            }
+            public MinMaxCurve(float constant) { m_constantMax = constant; }
 
             public float constantMax { get { return m_constantMax; } set { m_constantMax = value; } }
 

@@ -1,7 +1,6 @@
-// The named values of a Material, a MaterialPropertyBlock or the shader globals (Unity engine, not
-// rebuilt): one entry per Shader.PropertyToID id, so a property is the same whether it is set by name or
-// by id. Floats and ints share one slot, colours and vectors another, as in Unity. Serializable, so that
-// Instantiate copies a material's values.
+// The named values of a Material (Unity engine, not rebuilt): one entry per Shader.PropertyToID id, so a
+// property is the same whether it is set by name or by id. Floats and ints share one slot, colours and
+// vectors another, as in Unity. Serializable, so that Instantiate copies a material's values.
 using System;
 using System.Collections.Generic;
 
@@ -30,8 +29,6 @@ namespace UnityEngine
         }
 
         [SerializeField] List<Entry> m_entries = new List<Entry>();
-
-        public void Clear() { m_entries.Clear(); }
 
         Entry Find(int id)
         {

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.Renderer, MeshRenderer and TrailRenderer (Unity engine, not rebuilt): nothing is
-// drawn; a renderer holds its materials, property block and settings. Reading material gives the renderer
-// its own copy of the shared material, as Unity does; bounds are the mesh's bounds in world space, and it
-// is visible when an enabled camera has those bounds in view.
+// drawn; a renderer holds its materials and settings. Reading material gives the renderer its own copy of
+// the shared material, as Unity does.
 using System.Collections.Generic;
 using UnityEngine.Rendering;
 
@@ -16,7 +15,6 @@ namespace UnityEngine
         [SerializeField] LightProbeUsage m_lightProbeUsage = LightProbeUsage.BlendProbes;
         [SerializeField] ReflectionProbeUsage m_reflectionProbeUsage = ReflectionProbeUsage.BlendProbes;
         readonly List<Material> m_instances = new List<Material>();
-        readonly PropertySheet m_propertyBlock = new PropertySheet();
 
         public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
         public ShadowCastingMode shadowCastingMode { get { return m_shadowCastingMode; } set { m_shadowCastingMode = value; } }
@@ -61,17 +59,7 @@ namespace UnityEngine
             set { sharedMaterial = value; }
         }
 
-        public void SetPropertyBlock(MaterialPropertyBlock properties)
-        {
-            if (properties == null)
-            {
-                m_propertyBlock.Clear();
-            }
-            else
-            {
-                m_propertyBlock.CopyFrom(properties.m_properties);
-            }
-        }
+        public void SetPropertyBlock(MaterialPropertyBlock properties) { }
     }
 
     public class MeshRenderer : Renderer

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Shader (Unity engine, not rebuilt): shaders are not compiled; Find gives the one
-// shader of each name, PropertyToID a stable id per property name, and the global values and keywords
-// are held for whoever reads them.
+// shader of each name and PropertyToID a stable id per property name. Nothing reads the global values and
+// keywords back, so they are not kept.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,8 +9,6 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, Shader> s_shaders = new Dictionary<string, Shader>();
         static readonly Dictionary<string, int> s_propertyIds = new Dictionary<string, int>();
-        static readonly PropertySheet s_globals = new PropertySheet();
-        static readonly HashSet<string> s_keywords = new HashSet<string>();
 
         // The blank placeholder that Resources.Load makes for missing art.
         Shader() { }
@@ -43,11 +41,11 @@ namespace UnityEngine
             return id;
         }
 
-        public static void SetGlobalFloat(string name, float value) { s_globals.SetFloat(PropertyToID(name), value); }
-        public static void SetGlobalColor(string name, Color value) { s_globals.SetVector(PropertyToID(name), value); }
-        public static void SetGlobalVector(string name, Vector4 value) { s_globals.SetVector(PropertyToID(name), value); }
+        public static void SetGlobalFloat(string name, float value) { }
+        public static void SetGlobalColor(string name, Color value) { }
+        public static void SetGlobalVector(string name, Vector4 value) { }
 
-        public static void EnableKeyword(string keyword) { s_keywords.Add(keyword); }
-        public static void DisableKeyword(string keyword) { s_keywords.Remove(keyword); }
+        public static void EnableKeyword(string keyword) { }
+        public static void DisableKeyword(string keyword) { }
     }
 }

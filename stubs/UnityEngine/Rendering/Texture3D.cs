@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Texture3D (Unity engine, not rebuilt): a volume texture holds its size and
-// format; its texels are not kept.
+// Stand-in for UnityEngine.Texture3D (Unity engine, not rebuilt): a volume texture holds its size; its
+// texels are not kept.
 namespace UnityEngine
 {
     public sealed class Texture3D : Texture

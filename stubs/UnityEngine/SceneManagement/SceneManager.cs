@@ -16,7 +16,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         internal string m_name;
-        internal int m_buildIndex;
 
         public string name { get { return m_name; } }
 
@@ -95,8 +94,7 @@ namespace UnityEngine.SceneManagement
                 }
             }
             int index = IndexOf(name);
-            s_active = new Scene { m_name = System.IO.Path.GetFileNameWithoutExtension(s_table[index].Key), m_buildIndex = index };
-            Time.LevelLoadTime = Time.time;
+            s_active = new Scene { m_name = System.IO.Path.GetFileNameWithoutExtension(s_table[index].Key) };
             s_table[index].Value?.Invoke();
             sceneLoaded?.Invoke(s_active, s_pendingMode);
             operation.Complete();
