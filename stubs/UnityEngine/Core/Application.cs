@@ -47,7 +47,6 @@ namespace UnityEngine
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isMobilePlatform { get { return true; } }
         public static string version { get { return "1.0.0"; } }
         public static string productName { get { return "RacingGame"; } }
         public static string identifier { get { return "com.racinggame.android"; } }
@@ -74,14 +73,8 @@ namespace UnityEngine
             return path;
         }
 
-        // The phone's browser is not here: the address is logged and kept for the host to see.
-        public static string LastOpenedURL { get; private set; }
-
-        public static void OpenURL(string url)
-        {
-            LastOpenedURL = url;
-            Console.Out.WriteLine("OpenURL: " + url);
-        }
+        // The phone's browser is not here: the address is logged.
+        public static void OpenURL(string url) { Console.Out.WriteLine("OpenURL: " + url); }
 
         public static void Quit() { PlayerLoop.Quit(); }
 
@@ -110,7 +103,6 @@ namespace UnityEngine
         public static string operatingSystem { get { return "Android OS 10 / API-29"; } }
         public static string deviceModel { get { return "Stand-in Phone"; } }
         public static string deviceName { get { return "Stand-in Phone"; } }
-        public static string deviceUniqueIdentifier { get { return "00000000000000000000000000000000"; } }
         public static DeviceType deviceType { get { return DeviceType.Handheld; } }
         public static int systemMemorySize { get { return 4096; } }
         public static int processorCount { get { return Environment.ProcessorCount; } }

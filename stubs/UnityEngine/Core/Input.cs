@@ -46,28 +46,22 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> s_held = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_down = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_up = new HashSet<KeyCode>();
-        static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
         static readonly List<Touch> s_touches = new List<Touch>();
 
         public static Vector3 mousePosition { get; set; }
         public static bool touchPressureSupported { get { return false; } }
         public static int touchCount { get { return s_touches.Count; } }
-        public static Touch[] touches { get { return s_touches.ToArray(); } }
         public static bool anyKeyDown { get { return s_down.Count > 0; } }
 
         public static bool GetKey(KeyCode key) { return s_held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return s_up.Contains(key); }
         public static bool GetMouseButton(int button) { return s_held.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return s_down.Contains(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return s_up.Contains(KeyCode.Mouse0 + button); }
         public static Touch GetTouch(int index) { return s_touches[index]; }
 
-        public static float GetAxis(string axisName)
-        {
-            float value;
-            return s_axes.TryGetValue(axisName, out value) ? value : 0f;
-        }
+        // No axis is ever moved: there is no wheel or stick.
+        public static float GetAxis(string axisName) { return 0f; }
 
         #region Host
 
@@ -86,8 +80,6 @@ namespace UnityEngine
             }
         }
 
-        public static void SetAxis(string axisName, float value) { s_axes[axisName] = value; }
-
         public static void SetTouches(params Touch[] touches)
         {
             s_touches.Clear();
@@ -104,7 +96,6 @@ namespace UnityEngine
         {
             EndFrame();
             s_held.Clear();
-            s_axes.Clear();
             s_touches.Clear();
             mousePosition = Vector3.zero;
         }

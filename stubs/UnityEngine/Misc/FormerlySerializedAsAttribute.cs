@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Serialization.FormerlySerializedAsAttribute (Unity engine, not rebuilt):
-// the name a serialized field had before it was renamed.
+// Marker for the UnityEngine.Serialization namespace (Unity engine, not rebuilt): HutchSlider imports
+// it and uses nothing from it.
 using System;
 
 namespace UnityEngine.Serialization
@@ -7,10 +7,5 @@ namespace UnityEngine.Serialization
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class FormerlySerializedAsAttribute : Attribute
     {
-        readonly string m_oldName;
-
-        public FormerlySerializedAsAttribute(string oldName) { m_oldName = oldName; }
-
-        public string oldName { get { return m_oldName; } }
     }
 }

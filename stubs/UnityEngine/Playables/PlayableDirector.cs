@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Playables.PlayableDirector (Unity engine, not rebuilt): plays its asset's
 // timeline as a clock only: while playing, time runs with the game clock (Time.time) from where it
 // was started, and at the end it holds, loops or stops as the wrap mode says. It has nothing to
-// animate, so Evaluate changes nothing.
+// animate.
 using System;
 
 namespace UnityEngine.Playables
@@ -23,18 +23,14 @@ namespace UnityEngine.Playables
     {
         [SerializeField] PlayableAsset m_playableAsset = new BlankTimelineAsset();
         [SerializeField] DirectorWrapMode m_wrapMode;
-        [SerializeField] double m_initialTime;
         double m_time;
         float m_startClock;
         bool m_playing;
 
         public event Action<PlayableDirector> played;
-        public event Action<PlayableDirector> paused;
         public event Action<PlayableDirector> stopped;
 
         public PlayableAsset playableAsset { get { return m_playableAsset; } set { m_playableAsset = value; } }
-        public DirectorWrapMode extrapolationMode { get { return m_wrapMode; } set { m_wrapMode = value; } }
-        public double initialTime { get { return m_initialTime; } set { m_initialTime = value; } }
         public double duration { get { return m_playableAsset != null ? m_playableAsset.duration : 0.0; } }
 
         public PlayState state
@@ -72,30 +68,16 @@ namespace UnityEngine.Playables
             }
         }
 
-        public void Pause()
-        {
-            Catch();
-            if (m_playing)
-            {
-                m_playing = false;
-                paused?.Invoke(this);
-            }
-        }
-
-        public void Resume() { Play(); }
-
         public void Stop()
         {
             Catch();
-            m_time = m_initialTime;
+            m_time = 0.0;
             if (m_playing)
             {
                 m_playing = false;
                 stopped?.Invoke(this);
             }
         }
-
-        public void Evaluate() { Catch(); }
 
         // Brings the time up to the clock and applies the wrap mode at the end of the timeline.
         void Catch()
@@ -122,7 +104,7 @@ namespace UnityEngine.Playables
                     break;
                 default:
                     m_playing = false;
-                    m_time = m_initialTime;
+                    m_time = 0.0;
                     stopped?.Invoke(this);
                     break;
             }

@@ -1,7 +1,6 @@
-// The named values of a Material, a MaterialPropertyBlock or the shader globals (Unity engine, not
-// rebuilt): one entry per Shader.PropertyToID id, so a property is the same whether it is set by name or
-// by id. Floats and ints share one slot, colours and vectors another, as in Unity. Serializable, so that
-// Instantiate copies a material's values.
+// The named values of a Material (Unity engine, not rebuilt): one entry per Shader.PropertyToID id, so a
+// property is the same whether it is set by name or by id. Floats and ints share one slot, colours and
+// vectors another, as in Unity. Serializable, so that Instantiate copies a material's values.
 using System;
 using System.Collections.Generic;
 
@@ -30,12 +29,6 @@ namespace UnityEngine
         }
 
         [SerializeField] List<Entry> m_entries = new List<Entry>();
-
-        public bool IsEmpty { get { return m_entries.Count == 0; } }
-
-        public void Clear() { m_entries.Clear(); }
-
-        public bool Has(int id) { return Find(id) != null; }
 
         Entry Find(int id)
         {
@@ -72,10 +65,8 @@ namespace UnityEngine
         public void SetTexture(int id, Texture value) { Slot(id, Kind.Texture).m_texture = value; }
         public void SetMatrix(int id, Matrix4x4 value) { Slot(id, Kind.Matrix).m_matrix = value; }
 
-        public float GetFloat(int id) { Entry e = Get(id, Kind.Float); return e != null ? e.m_float : 0f; }
         public Vector4 GetVector(int id) { Entry e = Get(id, Kind.Vector); return e != null ? e.m_vector : Vector4.zero; }
         public Texture GetTexture(int id) { Entry e = Get(id, Kind.Texture); return e != null ? e.m_texture : null; }
-        public Matrix4x4 GetMatrix(int id) { Entry e = Get(id, Kind.Matrix); return e != null ? e.m_matrix : Matrix4x4.identity; }
 
         public void CopyFrom(PropertySheet other)
         {

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.Renderer, MeshRenderer and TrailRenderer (Unity engine, not rebuilt): nothing is
-// drawn; a renderer holds its materials, property block and settings. Reading material gives the renderer
-// its own copy of the shared material, as Unity does; bounds are the mesh's bounds in world space, and it
-// is visible when an enabled camera has those bounds in view.
+// drawn; a renderer holds its materials and settings. Reading material gives the renderer its own copy of
+// the shared material, as Unity does.
 using System.Collections.Generic;
 using UnityEngine.Rendering;
 
@@ -16,7 +15,6 @@ namespace UnityEngine
         [SerializeField] LightProbeUsage m_lightProbeUsage = LightProbeUsage.BlendProbes;
         [SerializeField] ReflectionProbeUsage m_reflectionProbeUsage = ReflectionProbeUsage.BlendProbes;
         readonly List<Material> m_instances = new List<Material>();
-        readonly PropertySheet m_propertyBlock = new PropertySheet();
 
         public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
         public ShadowCastingMode shadowCastingMode { get { return m_shadowCastingMode; } set { m_shadowCastingMode = value; } }
@@ -61,62 +59,7 @@ namespace UnityEngine
             set { sharedMaterial = value; }
         }
 
-        public void SetPropertyBlock(MaterialPropertyBlock properties)
-        {
-            if (properties == null)
-            {
-                m_propertyBlock.Clear();
-            }
-            else
-            {
-                m_propertyBlock.CopyFrom(properties.m_properties);
-            }
-        }
-
-        public void GetPropertyBlock(MaterialPropertyBlock dest) { dest.m_properties.CopyFrom(m_propertyBlock); }
-
-        // Whether an enabled camera has it in view: nothing is drawn, so this is the cameras' culling alone.
-        public bool isVisible
-        {
-            get
-            {
-                if (!m_enabled || !gameObject.activeInHierarchy)
-                {
-                    return false;
-                }
-                Bounds box = bounds;
-                foreach (Object o in PlayerLoop.LiveObjects(typeof(Camera), false))
-                {
-                    if (((Camera)o).enabled && ((Camera)o).Sees(box, gameObject.layer))
-                    {
-                        return true;
-                    }
-                }
-                return false;
-            }
-        }
-
-        // The world-space box around the mesh beside it (a point at the transform when there is none).
-        public Bounds bounds
-        {
-            get
-            {
-                MeshFilter filter = GetComponent<MeshFilter>();
-                if (filter == null || filter.sharedMesh == null)
-                {
-                    return new Bounds(transform.position, Vector3.zero);
-                }
-                Bounds local = filter.sharedMesh.bounds;
-                Matrix4x4 toWorld = transform.localToWorldMatrix;
-                Bounds world = new Bounds(toWorld.MultiplyPoint3x4(local.min), Vector3.zero);
-                for (int i = 1; i < 8; i++)
-                {
-                    Vector3 corner = new Vector3((i & 1) != 0 ? local.max.x : local.min.x, (i & 2) != 0 ? local.max.y : local.min.y, (i & 4) != 0 ? local.max.z : local.min.z);
-                    world.Encapsulate(toWorld.MultiplyPoint3x4(corner));
-                }
-                return world;
-            }
-        }
+        public void SetPropertyBlock(MaterialPropertyBlock properties) { }
     }
 
     public class MeshRenderer : Renderer

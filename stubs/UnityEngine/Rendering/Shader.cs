@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Shader (Unity engine, not rebuilt): shaders are not compiled; Find gives the one
-// shader of each name, PropertyToID a stable id per property name, and the global values and keywords
-// are held for whoever reads them.
+// shader of each name and PropertyToID a stable id per property name. Nothing reads the global values and
+// keywords back, so they are not kept.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,8 +9,6 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, Shader> s_shaders = new Dictionary<string, Shader>();
         static readonly Dictionary<string, int> s_propertyIds = new Dictionary<string, int>();
-        static readonly PropertySheet s_globals = new PropertySheet();
-        static readonly HashSet<string> s_keywords = new HashSet<string>();
 
         // The blank placeholder that Resources.Load makes for missing art.
         Shader() { }
@@ -43,22 +41,11 @@ namespace UnityEngine
             return id;
         }
 
-        public static void SetGlobalFloat(string name, float value) { s_globals.SetFloat(PropertyToID(name), value); }
-        public static void SetGlobalFloat(int nameID, float value) { s_globals.SetFloat(nameID, value); }
-        public static void SetGlobalColor(string name, Color value) { s_globals.SetVector(PropertyToID(name), value); }
-        public static void SetGlobalColor(int nameID, Color value) { s_globals.SetVector(nameID, value); }
-        public static void SetGlobalVector(string name, Vector4 value) { s_globals.SetVector(PropertyToID(name), value); }
-        public static void SetGlobalVector(int nameID, Vector4 value) { s_globals.SetVector(nameID, value); }
+        public static void SetGlobalFloat(string name, float value) { }
+        public static void SetGlobalColor(string name, Color value) { }
+        public static void SetGlobalVector(string name, Vector4 value) { }
 
-        public static float GetGlobalFloat(string name) { return s_globals.GetFloat(PropertyToID(name)); }
-        public static float GetGlobalFloat(int nameID) { return s_globals.GetFloat(nameID); }
-        public static Color GetGlobalColor(string name) { return s_globals.GetVector(PropertyToID(name)); }
-        public static Color GetGlobalColor(int nameID) { return s_globals.GetVector(nameID); }
-        public static Vector4 GetGlobalVector(string name) { return s_globals.GetVector(PropertyToID(name)); }
-        public static Vector4 GetGlobalVector(int nameID) { return s_globals.GetVector(nameID); }
-
-        public static void EnableKeyword(string keyword) { s_keywords.Add(keyword); }
-        public static void DisableKeyword(string keyword) { s_keywords.Remove(keyword); }
-        public static bool IsKeywordEnabled(string keyword) { return s_keywords.Contains(keyword); }
+        public static void EnableKeyword(string keyword) { }
+        public static void DisableKeyword(string keyword) { }
     }
 }

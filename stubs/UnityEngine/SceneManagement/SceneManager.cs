@@ -16,12 +16,8 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         internal string m_name;
-        internal int m_buildIndex;
 
         public string name { get { return m_name; } }
-        public int buildIndex { get { return m_buildIndex; } }
-        public bool isLoaded { get { return m_name != null; } }
-        public bool IsValid() { return m_name != null; }
 
         public GameObject[] GetRootGameObjects()
         {
@@ -81,14 +77,6 @@ namespace UnityEngine.SceneManagement
             s_pendingOperation = new AsyncOperation();
         }
 
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
-        {
-            LoadScene(sceneName, mode);
-            return s_pendingOperation;
-        }
-
         internal static void LoadPending()
         {
             if (s_pending == null)
@@ -106,8 +94,7 @@ namespace UnityEngine.SceneManagement
                 }
             }
             int index = IndexOf(name);
-            s_active = new Scene { m_name = System.IO.Path.GetFileNameWithoutExtension(s_table[index].Key), m_buildIndex = index };
-            Time.LevelLoadTime = Time.time;
+            s_active = new Scene { m_name = System.IO.Path.GetFileNameWithoutExtension(s_table[index].Key) };
             s_table[index].Value?.Invoke();
             sceneLoaded?.Invoke(s_active, s_pendingMode);
             operation.Complete();
