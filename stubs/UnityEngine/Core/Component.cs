@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour (Unity engine, not rebuilt): the
-// component side of GameObject, enabled flags and coroutines, run by PlayerLoop.
+// component side of GameObject, enabled flags, coroutines and Invoke, run by PlayerLoop.
 using System.Collections;
 
 namespace UnityEngine
@@ -91,6 +91,15 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) { PlayerLoop.StopCoroutines(this, c => c == routine); }
         public void StopCoroutine(IEnumerator routine) { PlayerLoop.StopCoroutines(this, c => c.m_routine == routine); }
         public void StopCoroutine(string methodName) { PlayerLoop.StopCoroutines(this, c => c.m_methodName == methodName); }
+
+        #endregion
+
+        #region Invoke
+
+        public void Invoke(string methodName, float time) { PlayerLoop.Invoke(this, methodName, time, -1f); }
+        public void InvokeRepeating(string methodName, float time, float repeatRate) { PlayerLoop.Invoke(this, methodName, time, repeatRate); }
+        public void CancelInvoke() { PlayerLoop.CancelInvoke(this, null); }
+        public void CancelInvoke(string methodName) { PlayerLoop.CancelInvoke(this, methodName); }
 
         #endregion
     }

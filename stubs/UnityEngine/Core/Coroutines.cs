@@ -1,5 +1,6 @@
 // Stand-in for Unity's yield instructions and async operations (Unity engine, not rebuilt): what a
 // coroutine may wait for; PlayerLoop resumes each coroutine when its wait is over.
+using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -68,6 +69,24 @@ namespace UnityEngine
                 return waiting;
             }
         }
+    }
+
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        readonly Func<bool> m_predicate;
+
+        public WaitUntil(Func<bool> predicate) { m_predicate = predicate; }
+
+        public override bool keepWaiting { get { return !m_predicate(); } }
+    }
+
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        readonly Func<bool> m_predicate;
+
+        public WaitWhile(Func<bool> predicate) { m_predicate = predicate; }
+
+        public override bool keepWaiting { get { return m_predicate(); } }
     }
 
     public class AsyncOperation : YieldInstruction

@@ -1,8 +1,8 @@
 // The frame driver of the Unity engine stand-in (Unity engine, not rebuilt): the Player and the tests
 // call RunFrames. It keeps the scene's objects and calls the lifecycle methods as Unity calls them
-// (Awake, OnEnable, Start, FixedUpdate and the physics step, Update, coroutines, LateUpdate, camera
-// callbacks, OnGUI, end of frame, OnDisable, OnDestroy) in the script execution order the host sets,
-// with a fixed time step so that runs repeat.
+// (Awake, OnEnable, Start, FixedUpdate and the physics step, Update, coroutines, Invoke, LateUpdate,
+// camera callbacks, OnGUI, end of frame, OnDisable, OnDestroy) in the script execution order the host
+// sets, with a fixed time step so that runs repeat.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,9 +14,18 @@ namespace UnityEngine
     {
         public const float k_frameTime = 1f / 60f;
 
+        class Invocation
+        {
+            public MonoBehaviour m_owner;
+            public string m_method;
+            public float m_time;
+            public float m_repeatRate;
+        }
+
         static readonly List<GameObject> s_objects = new List<GameObject>();
         static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
         static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
+        static readonly List<Invocation> s_invocations = new List<Invocation>();
         static readonly List<Object> s_pendingDestroy = new List<Object>();
         static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
         static readonly Dictionary<Type, int> s_executionOrder = new Dictionary<Type, int>();
@@ -82,6 +91,7 @@ namespace UnityEngine
             s_objects.Clear();
             s_behaviours.Clear();
             s_coroutines.Clear();
+            s_invocations.Clear();
             s_pendingDestroy.Clear();
             s_fixedAccumulator = 0f;
             QuitRequested = false;
@@ -114,6 +124,7 @@ namespace UnityEngine
             }
 
             CallActive("Update");
+            RunInvocations();
             ResumeCoroutines(c => !(c.m_wait is WaitForFixedUpdate) && !(c.m_wait is WaitForEndOfFrame) && Ready(c));
             UpdateAnimation();
             CallActive("LateUpdate");
@@ -419,6 +430,7 @@ namespace UnityEngine
             if (c is MonoBehaviour mb)
             {
                 StopCoroutines(mb, co => true);
+                CancelInvoke(mb, null);
                 if (mb.m_awoken)
                 {
                     Call(mb, "OnDestroy");
@@ -646,6 +658,43 @@ namespace UnityEngine
                 if (!c.m_done && Live(c.m_owner) && ready(c))
                 {
                     Step(c);
+                }
+            }
+        }
+
+        #endregion
+
+        #region Invoke
+
+        internal static void Invoke(MonoBehaviour owner, string method, float time, float repeatRate)
+        {
+            s_invocations.Add(new Invocation { m_owner = owner, m_method = method, m_time = Time.time + time, m_repeatRate = repeatRate });
+        }
+
+        internal static void CancelInvoke(MonoBehaviour owner, string method)
+        {
+            s_invocations.RemoveAll(i => i.m_owner == (object)owner && (method == null || i.m_method == method));
+        }
+
+        static void RunInvocations()
+        {
+            foreach (Invocation i in s_invocations.ToArray())
+            {
+                if (!s_invocations.Contains(i) || Time.time < i.m_time)
+                {
+                    continue;
+                }
+                if (i.m_repeatRate > 0f)
+                {
+                    i.m_time += i.m_repeatRate;
+                }
+                else
+                {
+                    s_invocations.Remove(i);
+                }
+                if (Live(i.m_owner))
+                {
+                    CallMessage(i.m_owner, i.m_method, null);
                 }
             }
         }
