@@ -35,13 +35,6 @@ public class CustomisationTests : GameTest
         PlayerLoop.RunFrames(20);
     }
 
-    static string Show()
-    {
-        StringWriter output = new StringWriter();
-        Commands.Execute("show", output);
-        return output.ToString();
-    }
-
     // The option shown with this label (its price, FACTORY or OWNED), as the Player lists it and taps it: PATH#N,
     // the Nth option at its path.
     static string Option(string label)

@@ -11,13 +11,6 @@ public class GameCoreTests : GameTest
 {
     static Save Current { get { return HutchSaveManager<Save>.Current; } }
 
-    static string Show()
-    {
-        StringWriter output = new StringWriter();
-        Commands.Execute("show", output);
-        return output.ToString();
-    }
-
     // The app closes after the save had its second to autosave, and opens again on the same phone.
     static void Restart()
     {

@@ -43,6 +43,23 @@ public abstract class GameTest : IDisposable
         }
     }
 
+    // What the Player's show prints now.
+    protected static string Show()
+    {
+        StringWriter output = new StringWriter();
+        Commands.Execute("show", output);
+        return output.ToString();
+    }
+
+    // A Player command that answers nothing, then half a second of frames.
+    protected static void Execute(string command)
+    {
+        StringWriter output = new StringWriter();
+        Assert.True(Commands.Execute(command, output));
+        Assert.Equal("", output.ToString());
+        PlayerLoop.RunFrames(30);
+    }
+
     public virtual void Dispose()
     {
         Application.logMessageReceived -= OnLog;

@@ -18,21 +18,6 @@ public class GarageTests : GameTest
         Current.SetFlag(Save.Flag.TutorialGoToMap);
     }
 
-    static void Execute(string command)
-    {
-        StringWriter output = new StringWriter();
-        Assert.True(Commands.Execute(command, output));
-        Assert.Equal("", output.ToString());
-        PlayerLoop.RunFrames(30);
-    }
-
-    static string Show()
-    {
-        StringWriter output = new StringWriter();
-        Commands.Execute("show", output);
-        return output.ToString();
-    }
-
     // The car inventory, as the garage's cars button opens it.
     static void OpenInventory()
     {

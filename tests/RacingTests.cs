@@ -18,13 +18,6 @@ public class RacingTests : GameTest
         CarController.UseBoostFillMechanic = true;
     }
 
-    static string Show()
-    {
-        StringWriter output = new StringWriter();
-        Commands.Execute("show", output);
-        return output.ToString();
-    }
-
     static void Tap(string path)
     {
         StringWriter output = new StringWriter();

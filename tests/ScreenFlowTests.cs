@@ -61,13 +61,6 @@ public class ScreenFlowTests : GameTest
         PlayerLoop.RunFrames(2);
     }
 
-    static string Show()
-    {
-        StringWriter output = new StringWriter();
-        Commands.Execute("show", output);
-        return output.ToString();
-    }
-
     [Fact]
     public void GoingToAScreenOpensItsOverlayAndTheBackButtonReturnsToTheScreenBefore()
     {

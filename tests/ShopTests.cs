@@ -28,13 +28,6 @@ public class ShopTests : GameTest
         PlayerLoop.RunFrames(10);
     }
 
-    static string Show()
-    {
-        StringWriter output = new StringWriter();
-        Commands.Execute("show", output);
-        return output.ToString();
-    }
-
     // Taps the button that shows this text, as the Player's tap does (a list's items share one path).
     static void TapText(string text)
     {

@@ -12,21 +12,6 @@ public class UpgradeTests : GameTest
 
     static Save.CarUpgradeLevelSaveData Intake { get { return Current.GetCurrentCar().UpgradeLevels[CarUpgradeType.Intake]; } }
 
-    static void Execute(string command)
-    {
-        StringWriter output = new StringWriter();
-        Assert.True(Commands.Execute(command, output));
-        Assert.Equal("", output.ToString());
-        PlayerLoop.RunFrames(30);
-    }
-
-    static string Show()
-    {
-        StringWriter output = new StringWriter();
-        Commands.Execute("show", output);
-        return output.ToString();
-    }
-
     static void OpenUpgrades()
     {
         StartPlayer();

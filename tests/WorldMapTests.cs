@@ -12,13 +12,6 @@ public class WorldMapTests : GameTest
 
     static Save Current { get { return HutchSaveManager<Save>.Current; } }
 
-    static string Show()
-    {
-        StringWriter output = new StringWriter();
-        Commands.Execute("show", output);
-        return output.ToString();
-    }
-
     static void Tap(string path)
     {
         Assert.True(PhoneScreen.Tap(path), "nothing to tap at " + path);
