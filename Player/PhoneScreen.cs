@@ -61,9 +61,10 @@ public static class PhoneScreen
             output.WriteLine(kind + screen.GetType().Name + " (" + PathOf(t) + ")");
         }
         Text text = t.GetComponent<Text>();
-        if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
+        string shown = text == null ? null : text.text ?? Drawn(t.GetComponent<CanvasRenderer>());
+        if (text != null && text.enabled && !string.IsNullOrEmpty(shown))
         {
-            output.WriteLine("  \"" + text.text.Replace("\n", " ") + "\"");
+            output.WriteLine("  \"" + shown.Replace("\n", " ") + "\"");
         }
         Selectable selectable = t.GetComponent<Selectable>();
         if (selectable != null && selectable.enabled)
@@ -74,6 +75,18 @@ public static class PhoneScreen
         {
             ShowTree(child, output);
         }
+    }
+
+    // What a text that gives no string (TextFloat builds its own quads) drew: each quad's uvs name its glyph.
+    static string Drawn(CanvasRenderer renderer)
+    {
+        Vector2[] uv = renderer == null || renderer.GetMesh() == null ? new Vector2[0] : renderer.GetMesh().uv;
+        char[] glyphs = new char[uv.Length / 4];
+        for (int i = 0; i < glyphs.Length; i++)
+        {
+            glyphs[i] = (char)uv[i * 4].x;
+        }
+        return new string(glyphs);
     }
 
     // The active object at this hierarchy path, or at the only path that ends so, on no closed screen;

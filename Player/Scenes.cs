@@ -17,13 +17,19 @@ public static class Scenes
 
     // The first scene: the boot loader, which loads the Frontend once the install's expansion file is there.
     // A development build's tools are there from the start; the game's own start (Game) does not create
-    // them, so the boot scene does.
+    // them, so the boot scene does: the debug panel and overlay, and the frame counters that a development
+    // scene holds, kept across scene loads (the IMGUI FPS counter, and UiFps with its TextFloats on an
+    // overlay canvas).
     static void Boot()
     {
         new GameObject("ZalnoviaOBBDownloader").AddComponent<ZalnoviaOBBDownloader>().m_startSceneName = "Frontend";
         DebugPanel.Create();
         DebuggableClassRenderer.Create();
         DebugOverlay.Create();
+        GameObject counters = new GameObject("FrameCounters", typeof(RectTransform), typeof(HutchFPSCounter));
+        Object.DontDestroyOnLoad(counters);
+        ((RectTransform)counters.transform).AddOverlayCanvas();
+        counters.AddUiChild("UiFps").AddComponent<UiFps>();
     }
 
     // The Frontend: its event system, the main camera with the screen cameras, the world map (its prefab:

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.UI.Graphic and MaskableGraphic (Unity engine, not rebuilt): the colour and
 // raycast target of a UI element, its canvas, its colour fades, and the mesh it would build
-// (OnPopulateMesh into a VertexHelper), built again before drawing when its vertices changed; nothing is
-// drawn.
+// (OnPopulateMesh into a VertexHelper), built again before drawing when its vertices changed and given to
+// its canvas renderer; nothing is drawn.
 using System.Collections;
 using UnityEngine.EventSystems;
 
@@ -17,6 +17,7 @@ namespace UnityEngine.UI
         Coroutine m_tween;
         bool m_vertsDirty = true;
         Canvas m_canvas;
+        Mesh m_mesh;
 
         public virtual Color color
         {
@@ -87,8 +88,8 @@ namespace UnityEngine.UI
             }
         }
 
-        // Builds the mesh as the canvas would before drawing it (the mesh modifiers run over it too);
-        // the result is thrown away, as nothing is drawn.
+        // Builds the mesh as the canvas would before drawing it (the mesh modifiers run over it too) and
+        // gives it to the canvas renderer, where the host reads what it shows; nothing draws it.
         protected virtual void UpdateGeometry()
         {
             using (VertexHelper helper = new VertexHelper())
@@ -102,6 +103,8 @@ namespace UnityEngine.UI
                 {
                     effect.ModifyMesh(helper);
                 }
+                helper.FillMesh(m_mesh ?? (m_mesh = new Mesh()));
+                canvasRenderer.SetMesh(m_mesh);
             }
         }
 

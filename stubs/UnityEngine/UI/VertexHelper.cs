@@ -90,6 +90,14 @@ namespace UnityEngine.UI
             }
         }
 
+        // The vertices' positions and uvs and the triangles, into a mesh.
+        public void FillMesh(Mesh mesh)
+        {
+            mesh.vertices = m_vertices.ConvertAll(v => v.position).ToArray();
+            mesh.uv = m_vertices.ConvertAll(v => v.uv0).ToArray();
+            mesh.triangles = m_indices.ToArray();
+        }
+
         // One vertex per triangle corner.
         public void GetUIVertexStream(List<UIVertex> stream)
         {
