@@ -31,6 +31,13 @@ public static class Program
     // first scene, as the player does when the app opens, or the scene named.
     public static void Start(string sceneName = null)
     {
+        // The split install's settings, from the environment as the data folder is (UNITY_PERSISTENT_DATA_PATH).
+        string mainObbVersion = Environment.GetEnvironmentVariable("MAIN_OBB_VERSION");
+        if (mainObbVersion != null)
+        {
+            GooglePlayDownloader.MainOBBVersion = int.Parse(mainObbVersion);
+        }
+        GooglePlayDownloader.DownloadURL = Environment.GetEnvironmentVariable("OBB_DOWNLOAD_URL") ?? GooglePlayDownloader.DownloadURL;
         foreach (Type type in typeof(ScriptOrderAttribute).Assembly.GetTypes())
         {
             ScriptOrderAttribute order = (ScriptOrderAttribute)Attribute.GetCustomAttribute(type, typeof(ScriptOrderAttribute));

@@ -2,7 +2,7 @@
 // install live in <persistentDataPath>/Android/obb/<identifier>/. This install is not split: its APK holds
 // everything and it needs no expansion file (MainOBBVersion 0), so the main expansion is never missing.
 // A split install (a version above 0) has its main file only once it is there; FetchOBB copies it from
-// DownloadURL, a setting that points at this machine only (file://).
+// DownloadURL, a setting that points at this machine only (file://). The host sets both from its environment.
 using System.IO;
 using UnityEngine;
 
