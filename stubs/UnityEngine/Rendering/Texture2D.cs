@@ -1,8 +1,9 @@
 // Stand-in for UnityEngine.Texture2D (Unity engine, not rebuilt): keeps real pixels, with its mip chain,
 // in the precision and channels of its format. Row 0 is the bottom row, as in Unity. EncodeToPNG writes a
-// real PNG; LoadImage reads one back. ReadPixels copies from RenderTexture.active (or the screen), whose
-// pixels are blank because rendering is not rebuilt.
+// real PNG; LoadImage reads one back (both through the BigGustave package). ReadPixels copies from
+// RenderTexture.active (or the screen), whose pixels are blank because rendering is not rebuilt.
 using System;
+using BigGustave;
 
 namespace UnityEngine
 {
@@ -277,21 +278,39 @@ namespace UnityEngine
 
         #region PNG
 
+        // An 8-bit RGBA PNG, written by BigGustave; a PNG's first row is the top one.
         public byte[] EncodeToPNG()
         {
-            return Png.Encode(width, height, GetPixels32(0));
+            Color32[] pixels = GetPixels32(0);
+            PngBuilder png = PngBuilder.Create(width, height, true);
+            for (int i = 0; i < pixels.Length; i++)
+            {
+                Color32 c = pixels[i];
+                png.SetPixel(new Pixel(c.r, c.g, c.b, c.a, false), i % width, height - 1 - i / width);
+            }
+            return png.Save();
         }
 
         public bool LoadImage(byte[] data) { return LoadImage(data, false); }
 
-        // Reads a PNG into the texture: its size becomes the image's and its format RGBA32 (ARGB32 kept).
+        // Reads a PNG (BigGustave) into the texture: its size becomes the image's and its format RGBA32 (ARGB32 kept).
         public bool LoadImage(byte[] data, bool markNonReadable)
         {
-            int w, h;
-            Color32[] pixels = Png.Decode(data, out w, out h);
-            if (pixels == null)
+            Png png;
+            try
+            {
+                png = Png.Open(data);
+            }
+            catch (Exception)
             {
                 return false;
+            }
+            int w = png.Width, h = png.Height;
+            Color32[] pixels = new Color32[w * h];
+            for (int i = 0; i < pixels.Length; i++)
+            {
+                Pixel p = png.GetPixel(i % w, h - 1 - i / w);
+                pixels[i] = new Color32(p.R, p.G, p.B, p.A);
             }
             Allocate(w, h, m_format == TextureFormat.ARGB32 ? TextureFormat.ARGB32 : TextureFormat.RGBA32, m_levels.Length > 1);
             SetPixels32(pixels);
