@@ -6,7 +6,7 @@
 //   show        print the open screen, popups and overlays with their visible texts and buttons
 //   tap PATH    click the button at that hierarchy path
 //   key NAME    press a key (Escape is the back button)
-//   quit        leave the app (it goes to the background first)
+//   quit        leave the app (it goes to the background first, then quits; so does the end of the input)
 using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -24,11 +24,17 @@ public static class Program
                 break;
             }
         }
+        if (!PlayerLoop.QuitRequested)
+        {
+            Commands.Execute("quit", Console.Out);
+        }
         return 0;
     }
 
     // Applies the scripts' execution order (the project settings), fills the scene table and loads the
-    // first scene, as the player does when the app opens, or the scene named.
+    // first scene, as the player does when the app opens, or the scene named. As on a phone, the app gets
+    // the focus once its first scene has started and shown its first frame: after the second frame, when a
+    // scene that it loads at once (the boot loader's Frontend) has started too.
     public static void Start(string sceneName = null)
     {
         foreach (Type type in typeof(ScriptOrderAttribute).Assembly.GetTypes())
@@ -48,6 +54,7 @@ public static class Program
         {
             SceneManager.LoadScene(sceneName);
         }
-        PlayerLoop.RunFrames(1);
+        PlayerLoop.RunFrames(2);
+        PlayerLoop.SetFocus(true);
     }
 }

@@ -10,11 +10,11 @@ public class PlayerTests : GameTest
     public void ThePlayerStartsOnTheFirstSceneRunsFramesAndQuits()
     {
         Program.Start();
-        Assert.Equal("Boot", SceneManager.GetActiveScene().name);
+        Assert.Equal("Frontend", SceneManager.GetActiveScene().name);
 
         StringWriter output = new StringWriter();
         Assert.True(Commands.Execute("frames 10", output));
-        Assert.Equal(11, Time.frameCount);
+        Assert.Equal(12, Time.frameCount);
         Assert.True(Commands.Execute("jump", output));
         Assert.Contains("unknown command: jump", output.ToString());
         Assert.False(Commands.Execute("quit", output));

@@ -72,14 +72,17 @@ namespace UnityEngine
         public static void SetPaused(bool paused) { CallAll("OnApplicationPause", paused); }
         public static void SetFocus(bool focus) { CallAll("OnApplicationFocus", focus); }
 
+        // The app quits as Unity's player quits: OnApplicationQuit, then every live object is disabled and
+        // destroyed (OnDisable, OnDestroy), and the prefs are written.
         public static void Quit()
         {
             CallAll("OnApplicationQuit", null);
+            DestroyAll();
+            PlayerPrefs.Save();
             QuitRequested = true;
         }
 
-        // Ends every object and starts the clock again: each test begins on an empty engine.
-        public static void Reset()
+        static void DestroyAll()
         {
             foreach (GameObject go in s_objects.ToArray())
             {
@@ -88,6 +91,12 @@ namespace UnityEngine
                     DestroyNow(go);
                 }
             }
+        }
+
+        // Ends every object and starts the clock again: each test begins on an empty engine.
+        public static void Reset()
+        {
+            DestroyAll();
             s_objects.Clear();
             s_behaviours.Clear();
             s_coroutines.Clear();
