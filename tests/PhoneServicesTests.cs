@@ -53,7 +53,7 @@ public class PhoneServicesTests : GameTest
 
         ZalnoviaNotifications.AddLocalNotification("Fuel", "Rebel Racing", "Refuelled", 60);
         ZalnoviaNotifications.AddLocalNotification("Fuel", "Rebel Racing", "Refuelled", 3600);
-        ZalnoviaNotifications.AddLocalNotification("Race", "Rebel Racing", "Up for a race?", 5, new Dictionary<string, string> { { "screen", "WorldMapScreen" } });
+        ZalnoviaNotifications.AddLocalNotification("Race", "Rebel Racing", "Up for a race?", 0, new Dictionary<string, string> { { "screen", "WorldMapScreen" } });
         ZalnoviaNotifications.AddLocalNotification("Boss", "Rebel Racing", "Beat me", 5);
         int[] ids = Enumerable.Range(0, 4).Select(n => ZalnoviaPlayerPrefs.GetInt("LiveNotificationID" + n, -1)).ToArray();
         ZalnoviaNotifications.RemoveLocalNotification("Boss");
@@ -62,7 +62,6 @@ public class PhoneServicesTests : GameTest
         Assert.Equal(new[] { ids[0], ids[1], ids[2], -1 }, Enumerable.Range(0, 4).Select(n => ZalnoviaPlayerPrefs.GetInt("LiveNotificationID" + n, -1)));
         Assert.Equal(new[] { ids[1], ids[2] }, EtceteraAndroid.notificationsScheduled.Keys.OrderBy(id => id));
 
-        PlayerLoop.RunFrames(6 * 60);
         ZalnoviaNotifications.ProcessReceivedNotifications();
         Assert.Equal("WorldMapScreen", Assert.Single(received)["screen"]);
         Assert.Empty(EtceteraAndroid.notificationsScheduled);

@@ -1,6 +1,9 @@
 // Stand-in for Prime31's AndroidNotificationConfiguration (third-party plug-in, not here): what a local
 // notification shows, the extra data it hands back when opened, and when (dueTime, on the phone's clock),
 // as EtceteraAndroid.scheduleNotification keeps it.
+using System;
+using Newtonsoft.Json;
+
 namespace Prime31
 {
     public class AndroidNotificationConfiguration
@@ -13,7 +16,8 @@ namespace Prime31
         public string largeIcon;
         public string smallIcon;
         public int color;
-        internal float dueTime;
+        [JsonProperty]
+        internal DateTime dueTime;
 
         public AndroidNotificationConfiguration(long secondsFromNow, string title, string subtitle, string tickerText)
         {
