@@ -27,6 +27,25 @@ public static class PhoneScreen
         return roots;
     }
 
+    // The active objects in the order that show goes through them: the roots in the order they were made,
+    // each tree depth first.
+    static List<Transform> InShowOrder()
+    {
+        List<Transform> objects = new List<Transform>();
+        foreach (Transform root in Roots())
+        {
+            objects.AddRange(root.GetComponentsInChildren<Transform>());
+        }
+        return objects;
+    }
+
+    // Whether show lists the object by its path, as a button.
+    static bool Listed(Transform t)
+    {
+        Selectable selectable = t.GetComponent<Selectable>();
+        return selectable != null && selectable.enabled;
+    }
+
     // The open screen, popups and overlays (as the screen manager marks them), their visible texts and
     // buttons, and what IMGUI drew in the last frame. A closed screen shows nothing.
     public static void Show(TextWriter output)
@@ -65,10 +84,9 @@ public static class PhoneScreen
         {
             output.WriteLine("  \"" + text.text.Replace("\n", " ") + "\"");
         }
-        Selectable selectable = t.GetComponent<Selectable>();
-        if (selectable != null && selectable.enabled)
+        if (Listed(t))
         {
-            output.WriteLine("  [" + (selectable.interactable ? "button" : "disabled") + "] " + PathOf(t));
+            output.WriteLine("  [" + (t.GetComponent<Selectable>().interactable ? "button" : "disabled") + "] " + PathOf(t));
         }
         foreach (Transform child in t)
         {
@@ -77,12 +95,13 @@ public static class PhoneScreen
     }
 
     // The active object at this hierarchy path, or at the only path that ends so, on no closed screen;
-    // PATH#N is the Nth of several objects at that same path (as show lists them).
+    // PATH#N is the Nth of the objects that show lists at that same path, in its order.
     public static GameObject Find(string path)
     {
-        int nth;
+        int nth = 1;
         int hash = path.LastIndexOf('#');
-        if (hash > 0 && int.TryParse(path.Substring(hash + 1), out nth))
+        bool counted = hash > 0 && int.TryParse(path.Substring(hash + 1), out nth);
+        if (counted)
         {
             path = path.Substring(0, hash);
         }
@@ -91,7 +110,7 @@ public static class PhoneScreen
             nth = 1;
         }
         GameObject found = null;
-        foreach (Transform t in Object.FindObjectsOfType<Transform>())
+        foreach (Transform t in InShowOrder())
         {
             HutchScreenBase screen = t.GetComponentInParent<HutchScreenBase>();
             if (screen != null && !screen.IsOpen)
@@ -99,7 +118,7 @@ public static class PhoneScreen
                 continue;
             }
             string full = PathOf(t);
-            if (full == path && --nth == 0)
+            if (full == path && (!counted || Listed(t)) && --nth == 0)
             {
                 return t.gameObject;
             }
