@@ -1,10 +1,13 @@
 // What the Player shows of the phone's screen and how it touches it: the visible texts and buttons of
-// the active UI (uGUI and IMGUI), and a tap on a button by its hierarchy path.
+// the active UI (uGUI and IMGUI), a tap on a button by its hierarchy path, and fingers held or moved on
+// the screen from an object's centre.
+using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 public static class PhoneScreen
 {
@@ -132,5 +135,37 @@ public static class PhoneScreen
             return true;
         }
         return false;
+    }
+
+    // The screen point at the centre of the object's rectangle, where a finger on it lands (a canvas's
+    // world units are the screen's pixels).
+    public static bool CentreOf(string path, out Vector2 centre)
+    {
+        GameObject target = Find(path);
+        RectTransform rect = target != null ? target.transform as RectTransform : null;
+        centre = rect != null ? (Vector2)rect.TransformPoint(rect.rect.center) : Vector2.zero;
+        return rect != null;
+    }
+
+    // Fingers on the phone's screen, one frame each: down at places(0), then at places(frame) (moved, or
+    // still) while frame is below frames, and lifted where they last were. The event system and the game
+    // read them from Input's touches.
+    public static void Fingers(int frames, Func<int, Vector2[]> places)
+    {
+        Vector2[] last = places(0);
+        for (int frame = 0; frame <= frames; frame++)
+        {
+            Vector2[] at = frame < frames ? places(frame) : last;
+            Touch[] touches = new Touch[at.Length];
+            for (int i = 0; i < at.Length; i++)
+            {
+                TouchPhase phase = frame == 0 ? TouchPhase.Began : frame == frames ? TouchPhase.Ended : at[i] != last[i] ? TouchPhase.Moved : TouchPhase.Stationary;
+                touches[i] = new Touch { fingerId = i, position = at[i], deltaPosition = at[i] - last[i], deltaTime = PlayerLoop.k_frameTime, phase = phase, tapCount = 1 };
+            }
+            Input.SetTouches(touches);
+            PlayerLoop.RunFrames(1);
+            last = at;
+        }
+        Input.SetTouches();
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Input (Unity engine, not rebuilt): keys, mouse and touches are state that
-// the Player and the tests set before a frame; the "down" and "up" states last that one frame.
+// the Player and the tests set before a frame; the "down" and "up" states last that one frame. As on a
+// phone, the touches also move the mouse: its button is held while a finger is down, at the first finger.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -84,6 +85,21 @@ namespace UnityEngine
         {
             s_touches.Clear();
             s_touches.AddRange(touches);
+            if (touches.Length > 0)
+            {
+                mousePosition = touches[0].position;
+            }
+            if (!s_touches.TrueForAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled))
+            {
+                if (!s_held.Contains(KeyCode.Mouse0))
+                {
+                    PressKey(KeyCode.Mouse0);
+                }
+            }
+            else
+            {
+                ReleaseKey(KeyCode.Mouse0);
+            }
         }
 
         internal static void EndFrame()
