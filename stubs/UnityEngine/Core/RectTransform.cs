@@ -50,7 +50,7 @@ namespace UnityEngine
         {
             get
             {
-                if (m_parent as RectTransform == null && m_gameObject != null && m_gameObject.GetComponent<Canvas>() != null)
+                if (m_gameObject != null && m_gameObject.GetComponent<Canvas>() != null && (m_parent == null || m_parent.gameObject.GetComponentInParent<Canvas>(true) == null))
                 {
                     return new Vector2(Screen.width, Screen.height);
                 }
