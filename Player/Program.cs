@@ -5,7 +5,10 @@
 //   frames N    run N frames
 //   show        print the open screen, popups and overlays with their visible texts and buttons
 //   tap PATH    click the button at that hierarchy path
-//   key NAME    press a key (Escape is the back button)
+//   key NAME [FRAMES]            hold a key (Escape is the back button)
+//   hold PATH FRAMES             hold a finger on the object at that path
+//   drag PATH DX DY [FRAMES]     move a finger from the object's centre
+//   pinch PATH FROM TO [FRAMES]  move two fingers apart or together about the object's centre
 //   quit        leave the app (it goes to the background first)
 using System;
 using UnityEngine;
