@@ -19,7 +19,7 @@ namespace UnityEngine.UI
             public OptionData() { }
             public OptionData(string text) { m_Text = text; }
 
-            public string text { get { return m_Text; } }
+            internal string text { get { return m_Text; } }
         }
 
         [Serializable]
@@ -58,7 +58,7 @@ namespace UnityEngine.UI
             }
         }
 
-        public void RefreshShownValue()
+        void RefreshShownValue()
         {
             if (m_CaptionText != null)
             {
