@@ -75,9 +75,9 @@ public class CustomisationTests : GameTest
         OpenCustomisation();
 
         Assert.Contains("screen CustomisationScreen (Game/ScreenManager/CustomisationScreen)", Show());
-        Assert.Equal(new[] { "CUSTOMISATION_PAINT_SOLID", "FACTORY", "CUSTOMISATION_PAINT_METALLIC", "500" }, Rows("PaintPanel"));
+        Assert.Equal(new[] { "SOLID", "FACTORY", "METALLIC", "500" }, Rows("PaintPanel"));
         Tap("PaintPanel/CustomisationSelector(Clone)/Tabs/Tab1");
-        Assert.Equal(new[] { "CUSTOMISATION_PAINT_SOLID", "FACTORY" }, Rows("PaintPanel"));
+        Assert.Equal(new[] { "SOLID", "FACTORY" }, Rows("PaintPanel"));
         Assert.Empty(m_errors);
     }
 
@@ -88,20 +88,20 @@ public class CustomisationTests : GameTest
         OpenCustomisation();
         Tap(Option("500"));
         Assert.Equal("Blue", Customisation.Variant().DefaultColorProperties.Name);
-        Assert.Contains("\"BUTTON_BUY\"", Show());
+        Assert.Contains("\"BUY\"", Show());
         Tap("BuyButton");
 
         Assert.Equal(Save.kInitialCash - 500, Current.Cash);
-        Assert.Equal(new[] { "CUSTOMISATION_PAINT_SOLID", "FACTORY", "CUSTOMISATION_PAINT_METALLIC", "OWNED" }, Rows("PaintPanel"));
-        Assert.Contains("\"BUTTON_EQUIPPED\"", Show());
+        Assert.Equal(new[] { "SOLID", "FACTORY", "METALLIC", "OWNED" }, Rows("PaintPanel"));
+        Assert.Contains("\"EQUIPPED\"", Show());
         Restart();
 
         Assert.Equal(k_bluePaint, Customisation.BodyPaint().Key());
         Assert.Equal("Blue", Customisation.Variant().DefaultColorProperties.Name);
         OpenCustomisation();
-        Assert.Equal(new[] { "CUSTOMISATION_PAINT_SOLID", "FACTORY", "CUSTOMISATION_PAINT_METALLIC", "OWNED" }, Rows("PaintPanel"));
+        Assert.Equal(new[] { "SOLID", "FACTORY", "METALLIC", "OWNED" }, Rows("PaintPanel"));
         Tap(Option("FACTORY"));
-        Assert.Contains("\"BUTTON_EQUIP\"", Show());
+        Assert.Contains("\"EQUIP\"", Show());
         Tap("BuyButton");
         Assert.Equal(Save.kInitialCash - 500, Current.Cash);
         Assert.Equal(k_redPaint, Current.GetCurrentCar().Customisation.m_body_paint);
@@ -115,7 +115,7 @@ public class CustomisationTests : GameTest
         OpenCustomisation();
         Current.Cash = 499;
         Tap(Option("500"));
-        Assert.Contains("\"BUTTON_BUY\"", Show());
+        Assert.Contains("\"BUY\"", Show());
         Assert.DoesNotContain("[button] Game/ScreenManager/CustomisationScreen/BuyButton", Show());
         Tap("BuyButton");
 
@@ -140,7 +140,7 @@ public class CustomisationTests : GameTest
 
         Assert.Equal("Red", Customisation.Variant().DefaultColorProperties.Name);
         Assert.Equal("Silver", Customisation.Variant().FrontWheelColors1.Name);
-        Assert.Contains("\"BUTTON_EQUIPPED\"", Show());
+        Assert.Contains("\"EQUIPPED\"", Show());
         Assert.Equal(Save.kInitialCash, Current.Cash);
         Tap("PaintTab");
         Tap(Option("500"));

@@ -98,7 +98,7 @@ public class ShopTests : GameTest
         TapText("Camaro SS");
         Assert.Contains("\"CAMARO SS\"\n  \"$5000\"\n  [disabled]", Show());
         Execute("tap BuyCashButton");
-        Assert.Contains("\"SHOP_POPUP_MORE_MONEY_NEEDED\"", Show());
+        Assert.Contains("\"You need more cash to buy this car.\"", Show());
         Execute("tap CloseButton");
 
         Current.Cash = 6000;
@@ -107,7 +107,7 @@ public class ShopTests : GameTest
         Execute("tap ConfirmButton");
         Assert.Equal(1000, Current.Cash);
         Execute("tap BuyCashButton");
-        Assert.Contains("\"SHOP_POPUP_ALREADY_OWNED\"", Show());
+        Assert.Contains("\"You already own this car.\"", Show());
         Assert.NotNull(Current.GetCarByCarDataGuid(CarDatabase.GetByModel("Chevrolet_Camaro_SS_1969").Guid));
         Assert.Empty(m_errors);
     }

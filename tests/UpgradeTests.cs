@@ -41,7 +41,7 @@ public class UpgradeTests : GameTest
     {
         OpenUpgrades();
         Assert.Contains("overlay UpgradeScreenTutorialOverlay", Show());
-        Assert.Contains("\"TUTORIAL_UPGRADE_CAR\"", Show());
+        Assert.Contains("\"Tap UPGRADE to upgrade your car.\"", Show());
 
         // The tutorial's upgrade needs no confirmation.
         Execute("tap UpgradeButton");
@@ -50,7 +50,7 @@ public class UpgradeTests : GameTest
         Assert.False(Intake.DeliveringNextLevel);
         Assert.True(Current.IsFlagSet(Save.Flag.TutorialUpgradeCar));
         Assert.Contains("\"10 PP\"", Show());
-        Assert.Contains("\"TUTORIAL_GO_TO_HUB_AFTER_UPGRADE\"", Show());
+        Assert.Contains("\"Great! Now go back to the garage.\"", Show());
 
         Execute("tap ExhaustToggle");
         Assert.Contains("\"EXHAUST\"", Show());
