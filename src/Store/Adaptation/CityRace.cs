@@ -558,6 +558,9 @@ public class RaceController : MonoBehaviour
             awardedGoldPrize += winGold;
             HutchSaveManager<Save>.Current.Gold += winGold;
 
+            if (reward.m_unlockTier > 0)
+                HutchSaveManager<Save>.Current.UnlockedTier = reward.m_unlockTier;
+
             if (reward.m_additionalRewardType == AdditionalRewardType.Car)
             {
                 GUID carGuid = reward.m_additionalRewardId;

@@ -313,6 +313,12 @@ public class HUD : HutchScreenBase
 		// refresh our UI stuff
 		if( RaceController.Exists )
 		{
+			// the blocker goes away with the intro, so a race that waits for its intro again shows it again
+			if( m_race_intro_input_blocker != null && RaceController.Get.RaceWaitingForIntro )
+			{
+				m_race_intro_input_blocker.SetActive( true );
+			}
+
 			UpdatePosition();
 			UpdateBoostButton();
 		}
