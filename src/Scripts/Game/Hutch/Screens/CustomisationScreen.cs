@@ -362,6 +362,18 @@ public class CustomisationScreen : HutchScreenBase
         {
             m_current_cost += m_customisation_preview_records.m_wheel.CashCost();
         }
+
+        if(m_customisation_preview_records.m_window_colour != null && 
+            !m_customisation_purchased_options.OwnsRecord(m_customisation_preview_records.m_window_colour))
+        {
+            m_current_cost += m_customisation_preview_records.m_window_colour.CashCost();
+        }
+
+        CarRideHeightRecord ride_height = RecordForRideHeight(m_customisation_preview_records.m_front_ride_height);
+        if(ride_height != null && !m_customisation_purchased_options.OwnsRecord(ride_height))
+        {
+            m_current_cost += ride_height.CashCost();
+        }
     }
 
     private void UpdateBuyButton()
@@ -438,6 +450,17 @@ public class CustomisationScreen : HutchScreenBase
         if(m_customisation_preview_records.m_wheel != null)
         {
             m_customisation_purchased_options.PurchaseRecord(m_customisation_preview_records.m_wheel);
+        }
+
+        if(m_customisation_preview_records.m_window_colour != null)
+        {
+            m_customisation_purchased_options.PurchaseRecord(m_customisation_preview_records.m_window_colour);
+        }
+
+        CarRideHeightRecord ride_height = RecordForRideHeight(m_customisation_preview_records.m_front_ride_height);
+        if(ride_height != null)
+        {
+            m_customisation_purchased_options.PurchaseRecord(ride_height);
         }
     }
 

@@ -46,7 +46,10 @@ public class AugmentsScrollerItem : HutchScrollerItem
             m_augmentNames[i].gameObject.SetActive(augment != null);
             if (augment != null)
             {
-                m_augmentNames[i].text = m_carUpgradesDatabase.GetAugment(augment.ID).Displayname;
+                UpgradeAugmentsData augmentData = m_carUpgradesDatabase.GetAugment(augment.ID);
+                m_augmentNames[i].text = augmentData.Displayname;
+                m_applyButtons[i].interactable = augmentData.Cashinstallprice <= HutchSaveManager<Save>.Current.Cash;
+                m_removeButtons[i].interactable = augmentData.Golduninstallprice <= HutchSaveManager<Save>.Current.Gold;
             }
 
             bool isCurrent = !m_isEmptySlot && m_augmentsIndex * m_colAugments + i == 0;
