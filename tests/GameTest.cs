@@ -60,6 +60,17 @@ public abstract class GameTest : IDisposable
         PlayerLoop.RunFrames(30);
     }
 
+    // The app closes after the save had its second to autosave, and opens again on the same phone.
+    protected static void Reopen()
+    {
+        PlayerLoop.RunFrames(70);
+        Commands.Execute("quit", TextWriter.Null);
+        string folder = PlayerLoop.PersistentDataPath;
+        PlayerLoop.Reset();
+        PlayerLoop.PersistentDataPath = folder;
+        StartPlayer();
+    }
+
     public virtual void Dispose()
     {
         Application.logMessageReceived -= OnLog;

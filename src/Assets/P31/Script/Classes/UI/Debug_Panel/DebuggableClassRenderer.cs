@@ -175,7 +175,7 @@ public class DebuggableClassRenderer : PersistentSingleton<DebuggableClassRender
             }
         }
 
-        const BindingFlags methodFlags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+        const BindingFlags methodFlags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
 
         // Search for special methods
         foreach (MethodInfo method in type.GetMethods(methodFlags))
