@@ -127,7 +127,7 @@ public class GameRulesTests : GameTest
         Tap("CustomiseButton");
         Tap("WindowsTab");
         Tap("WindowsPanel/CustomisationSelector(Clone)/scroll_rect/Viewport/Content/Item(Clone)/item_element_row/element_positions1/CustomisationScrollItemElement(Clone)/toggle");
-        Assert.Contains("\"BUTTON_BUY\"", Show());
+        Assert.Contains("\"BUY\"", Show());
         Tap("BuyButton");
         Assert.Equal(Save.kInitialCash - 300, Current.Cash);
 
