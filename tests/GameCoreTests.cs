@@ -11,17 +11,6 @@ public class GameCoreTests : GameTest
 {
     static Save Current { get { return HutchSaveManager<Save>.Current; } }
 
-    // The app closes after the save had its second to autosave, and opens again on the same phone.
-    static void Restart()
-    {
-        PlayerLoop.RunFrames(70);
-        Commands.Execute("quit", TextWriter.Null);
-        string folder = PlayerLoop.PersistentDataPath;
-        PlayerLoop.Reset();
-        PlayerLoop.PersistentDataPath = folder;
-        StartPlayer();
-    }
-
     [Fact]
     public void ThePlayersStartOpensTheGarageOnANewSave()
     {
@@ -44,7 +33,7 @@ public class GameCoreTests : GameTest
         StartPlayer();
         Current.Cash -= 300;
         Save.CarSaveData added = Current.AddCar(CarDatabase.GetByModel("Ford_GT_2017"));
-        Restart();
+        Reopen();
 
         Assert.Equal(Save.kInitialCash - 300, Current.Cash);
         Assert.Equal(2, Current.Cars.Count);
@@ -60,7 +49,7 @@ public class GameCoreTests : GameTest
         StartPlayer();
         Current.Cash -= 300;
         ZalnoviaPlayerPrefs.SetInt("SaveManagerVersion", 8, true);
-        Restart();
+        Reopen();
 
         Assert.Contains("SaveManager:Load - version changed from 8 to 9, resetting!", m_logs);
         Assert.Equal(Save.kInitialCash, Current.Cash);
