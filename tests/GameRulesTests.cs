@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -21,15 +20,6 @@ public class GameRulesTests : GameTest
     {
         Assert.True(PhoneScreen.Tap(path), "nothing to tap at " + path + "\n" + Show());
         PlayerLoop.RunFrames(30);
-    }
-
-    static void RunUntil(Func<bool> condition, int frames)
-    {
-        for (int i = 0; i < frames && !condition(); i++)
-        {
-            PlayerLoop.RunFrames(1);
-        }
-        Assert.True(condition(), Show());
     }
 
     // From the garage's race button, the map's Nth race tile to the race's HUD, waiting for its intro.

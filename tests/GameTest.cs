@@ -60,6 +60,16 @@ public abstract class GameTest : IDisposable
         PlayerLoop.RunFrames(30);
     }
 
+    // Frames until the condition holds, at most that many; what the Player shows when it never does.
+    protected static void RunUntil(Func<bool> condition, int frames)
+    {
+        for (int i = 0; i < frames && !condition(); i++)
+        {
+            PlayerLoop.RunFrames(1);
+        }
+        Assert.True(condition(), Show());
+    }
+
     // The app closes after the save had its second to autosave, and opens again on the same phone.
     protected static void Reopen()
     {

@@ -25,15 +25,6 @@ public class RacingTests : GameTest
         Assert.Equal("", output.ToString());
     }
 
-    static void RunUntil(Func<bool> condition, int frames)
-    {
-        for (int i = 0; i < frames && !condition(); i++)
-        {
-            PlayerLoop.RunFrames(1);
-        }
-        Assert.True(condition(), Show());
-    }
-
     // From the Player's start to the first ladder race of tier 1, its intro skipped by a tap; the save's flags
     // first, as a save of that progress has them.
     static CarController StartRace(params Save.Flag[] flags)

@@ -9,15 +9,6 @@ public class TouchInputTests : GameTest
 {
     static Save Current { get { return HutchSaveManager<Save>.Current; } }
 
-    static void RunUntil(System.Func<bool> condition, int frames)
-    {
-        for (int i = 0; i < frames && !condition(); i++)
-        {
-            PlayerLoop.RunFrames(1);
-        }
-        Assert.True(condition(), Show());
-    }
-
     [Fact]
     public void DraggingOnTheGarageOrbitsTheHubCameraAndPinchingZoomsIt()
     {
