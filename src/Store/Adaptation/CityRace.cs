@@ -445,6 +445,7 @@ public class RaceController : MonoBehaviour
         {
             RaceEventType eventType = RaceEventPayload.RaceEventType;
             int tier = RaceEventPayload.Tier;
+            HutchSaveManager<Save>.Current.GetTier(tier).RacesCompleted++;
 
             if (Won)
             {
