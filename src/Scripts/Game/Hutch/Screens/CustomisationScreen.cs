@@ -506,6 +506,8 @@ public class CustomisationScreen : HutchScreenBase
 
         m_buy_button.enabled = true;
         CustomisationSelected();
+        UpdateCosts();
+        UpdateBuyButton();
         m_target_normalised_ride_height = c_no_target_ride_height;
     }
 
