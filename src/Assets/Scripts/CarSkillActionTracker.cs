@@ -22,6 +22,7 @@ public class CarSkillActionTrackerRaceStart : CarSkillActionTracker
         if (bActionPerformedThisUpdate)
         {
             m_had_first_in_race_update = true;
+            m_multiplier_increase_this_update = true;
             CarData.CarStartData car_start_data = m_car_controller.CarStartData;
             if (car_start_data != null)
             {
