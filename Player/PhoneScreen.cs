@@ -147,7 +147,8 @@ public static class PhoneScreen
     }
 
     // Presses and releases a finger on the object, as the event system sends it to the first handler
-    // up the hierarchy; else clicks the IMGUI button showing that text.
+    // up the hierarchy; else clicks the IMGUI button showing that text (TEXT#N: the Nth button or toggle
+    // showing it, in show's order).
     public static bool Tap(string path)
     {
         GameObject target = Find(path);
@@ -160,6 +161,18 @@ public static class PhoneScreen
             return true;
         }
         GUIItem item = GUIRecord.Find(path);
+        int hash = path.LastIndexOf('#');
+        int nth;
+        if (item == null && hash > 0 && int.TryParse(path.Substring(hash + 1), out nth))
+        {
+            foreach (GUIItem drawn in GUIRecord.Items)
+            {
+                if ((drawn.Kind == GUIItemKind.Button || drawn.Kind == GUIItemKind.Toggle) && drawn.Text == path.Substring(0, hash) && --nth == 0)
+                {
+                    item = drawn;
+                }
+            }
+        }
         if (item != null)
         {
             GUIRecord.Click(item.Rect.center);
