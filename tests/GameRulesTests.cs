@@ -1,9 +1,11 @@
+using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The game's rules as the Player meets them: a won race's tier unlock, the intro blocker of each race, an
-// augment applied only with its price, the window tint paid for, and the save manager's debug panel section.
+// The game's rules as the Player meets them: a won race's tier unlock, the intro blocker of each race, the
+// races counted, an augment applied only with its price, the window tint and ride height paid for, and the
+// save manager's debug panel section.
 public class GameRulesTests : GameTest
 {
     const string k_marker = "Game/ScreenManager/WorldMapScreen/MapRaceEventElement(Clone)";
@@ -89,6 +91,24 @@ public class GameRulesTests : GameTest
     }
 
     [Fact]
+    public void AFinishedRaceFromTheMapIsCountedAndTheThirdAsksForARating()
+    {
+        StartPlayer();
+        PlayerLoop.RunFrames(30);
+        Current.SetFlag(Save.Flag.TutorialRaceFinished);
+        Current.GetTier(1).RacesCompleted = 2;
+        RaceFromTheMap(1);
+        Tap("race_intro_input_blocker");
+        Tap("GasPedal");
+        RunUntil(() => Show().Contains("screen ResultScreen"), 3000);
+        Tap("ContinueButton");
+        RunUntil(() => SceneManager.GetActiveScene().name == "Frontend" && Show().Contains("screen CarScreen"), 300);
+
+        Assert.Equal(3, Current.GetNumRacesCompleted());
+        Assert.Contains("\"ENJOYING THE GAME? PLEASE RATE US!\"", Show());
+    }
+
+    [Fact]
     public void AnAugmentIsNotAppliedWithoutTheCashForItsInstallPrice()
     {
         StartPlayer();
@@ -125,6 +145,42 @@ public class GameRulesTests : GameTest
         Assert.Equal(Save.kInitialCash - 300, Current.Cash);
         Assert.Equal("Ford_Mustang_Mach1_1971_Window_Dark", Current.GetCurrentCar().Customisation.m_window_colour);
         Assert.Contains("Ford_Mustang_Mach1_1971_Window_Dark", Current.GetCurrentCar().PurchasedCustomisations.m_window_colours);
+    }
+
+    [Fact]
+    public void TheRaisedRideHeightAloneIsPaidForAndKeptAfterAReload()
+    {
+        StartPlayer();
+        PlayerLoop.RunFrames(60);
+        Tap("CustomiseButton");
+        Tap("BodyTab");
+        Execute("drag BodyPanel/height_slider 300 0");
+        // The game animates a ride height change on the wall clock.
+        for (int i = 0; i < 400 && !Show().Contains("\"BUY\""); i++)
+        {
+            PlayerLoop.RunFrames(1);
+            Thread.Sleep(5);
+        }
+        Assert.Contains("\"250\"", Show());
+        Tap("BuyButton");
+        Assert.Equal(Save.kInitialCash - 250, Current.Cash);
+
+        Reopen();
+        Assert.Equal(Save.kInitialCash - 250, Current.Cash);
+        Assert.Equal(-0.5f, Current.GetCurrentCar().Customisation.m_front_ride_height, 3);
+    }
+
+    [Fact]
+    public void TheSaveManagersDebugSectionStepsTheNthNumberByItsButtons()
+    {
+        StartPlayer();
+        PlayerLoop.RunFrames(30);
+        Tap("Open Button");
+        Tap("SaveManager - static");
+        Tap("+1000#2");
+
+        Assert.Equal(Save.kInitialGold + 1000, Current.Gold);
+        Assert.Equal(Save.kInitialCash, Current.Cash);
     }
 
     [Fact]

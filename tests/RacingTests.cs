@@ -112,6 +112,7 @@ public class RacingTests : GameTest
         Assert.Contains("\"PERFECT START!\"", Show());
         float perfect = Resources.Load<CarSkillActionTrackingAsset>("CarSkillActionTrackingAsset").m_race_start_perfect_start_score;
         Assert.Equal((int)perfect, player.SkillActionTracking.TrackerTotalScore(CarSkillActionTracking.TrackedAction.RaceStart));
+        Assert.Contains("\"x 2\"", Show());
     }
 
     [Fact]
