@@ -114,17 +114,8 @@ public static class PhoneScreen
     // PATH#N is the Nth of the objects that show lists at that same path, in its order.
     public static GameObject Find(string path)
     {
-        int nth = 1;
-        int hash = path.LastIndexOf('#');
-        bool counted = hash > 0 && int.TryParse(path.Substring(hash + 1), out nth);
-        if (counted)
-        {
-            path = path.Substring(0, hash);
-        }
-        else
-        {
-            nth = 1;
-        }
+        int nth;
+        bool counted = Counted(ref path, out nth);
         GameObject found = null;
         foreach (Transform t in InShowOrder())
         {
@@ -146,6 +137,19 @@ public static class PhoneScreen
         return found;
     }
 
+    // A path or text ending in #N: that ending taken off, and N (else 1).
+    static bool Counted(ref string path, out int nth)
+    {
+        int hash = path.LastIndexOf('#');
+        if (hash > 0 && int.TryParse(path.Substring(hash + 1), out nth))
+        {
+            path = path.Substring(0, hash);
+            return true;
+        }
+        nth = 1;
+        return false;
+    }
+
     // Presses and releases a finger on the object, as the event system sends it to the first handler
     // up the hierarchy; else clicks the IMGUI button showing that text (TEXT#N: the Nth button or toggle
     // showing it, in show's order).
@@ -161,13 +165,13 @@ public static class PhoneScreen
             return true;
         }
         GUIItem item = GUIRecord.Find(path);
-        int hash = path.LastIndexOf('#');
+        string text = path;
         int nth;
-        if (item == null && hash > 0 && int.TryParse(path.Substring(hash + 1), out nth))
+        if (item == null && Counted(ref text, out nth))
         {
             foreach (GUIItem drawn in GUIRecord.Items)
             {
-                if ((drawn.Kind == GUIItemKind.Button || drawn.Kind == GUIItemKind.Toggle) && drawn.Text == path.Substring(0, hash) && --nth == 0)
+                if ((drawn.Kind == GUIItemKind.Button || drawn.Kind == GUIItemKind.Toggle) && drawn.Text == text && --nth == 0)
                 {
                     item = drawn;
                 }
