@@ -15,8 +15,6 @@ public class CustomisationTests : GameTest
     const string k_bluePaint = "Ford_Mustang_Mach1_1971_Body_BlueMetallic";
     const string k_redPaint = "Ford_Mustang_Mach1_1971_Body_RedGloss";
 
-    static Save Current { get { return HutchSaveManager<Save>.Current; } }
-
     static CarCustomisation Customisation { get { return Game.Get.CarCustomisations.GetCustomisation(Current.GetCurrentCar().ID); } }
 
     // The customisation screen, from the garage's customise button.

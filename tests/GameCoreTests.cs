@@ -9,8 +9,6 @@ using Xunit;
 // currency protection.
 public class GameCoreTests : GameTest
 {
-    static Save Current { get { return HutchSaveManager<Save>.Current; } }
-
     [Fact]
     public void ThePlayersStartOpensTheGarageOnANewSave()
     {

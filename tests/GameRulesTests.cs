@@ -10,8 +10,6 @@ public class GameRulesTests : GameTest
 {
     const string k_marker = "Game/ScreenManager/WorldMapScreen/MapRaceEventElement(Clone)";
 
-    static Save Current { get { return HutchSaveManager<Save>.Current; } }
-
     public GameRulesTests()
     {
         RaceController.UseRaceStartMechanic = true;

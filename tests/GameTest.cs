@@ -13,6 +13,8 @@ public abstract class GameTest : IDisposable
     protected readonly List<string> m_logs = new List<string>();
     protected readonly List<string> m_errors = new List<string>();
 
+    protected static Save Current { get { return HutchSaveManager<Save>.Current; } }
+
     protected GameTest()
     {
         PlayerLoop.Reset();

@@ -8,8 +8,6 @@ using Xunit;
 // inventory with its filters and the car sale, car selection, fuel, and the car images.
 public class GarageTests : GameTest
 {
-    static Save Current { get { return HutchSaveManager<Save>.Current; } }
-
     // The Player's start in the garage, with the tutorial done (until then the back button does nothing).
     static void StartGarage()
     {

@@ -11,8 +11,6 @@ using Xunit;
 // against the billing stand-in, and the loot crates.
 public class ShopTests : GameTest
 {
-    static Save Current { get { return HutchSaveManager<Save>.Current; } }
-
     public override void Dispose()
     {
         GooglePlayBilling.CloseStore();

@@ -7,8 +7,6 @@ using Xunit;
 // the game reads and the event system sends to the objects under them; a held key; the dropdowns' lists.
 public class TouchInputTests : GameTest
 {
-    static Save Current { get { return HutchSaveManager<Save>.Current; } }
-
     [Fact]
     public void DraggingOnTheGarageOrbitsTheHubCameraAndPinchingZoomsIt()
     {

@@ -8,8 +8,6 @@ using Xunit;
 // screen, whose upgrade button starts, or skips with gold, the shown type's next stage; its slots take augments.
 public class UpgradeTests : GameTest
 {
-    static Save Current { get { return HutchSaveManager<Save>.Current; } }
-
     static Save.CarUpgradeLevelSaveData Intake { get { return Current.GetCurrentCar().UpgradeLevels[CarUpgradeType.Intake]; } }
 
     static void OpenUpgrades()

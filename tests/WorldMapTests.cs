@@ -10,8 +10,6 @@ public class WorldMapTests : GameTest
 {
     const string k_marker = "Game/ScreenManager/WorldMapScreen/MapRaceEventElement(Clone)";
 
-    static Save Current { get { return HutchSaveManager<Save>.Current; } }
-
     static void Tap(string path)
     {
         Assert.True(PhoneScreen.Tap(path), "nothing to tap at " + path);
