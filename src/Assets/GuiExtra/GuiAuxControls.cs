@@ -6,7 +6,7 @@ public class GuiColour : IDisposable {
     Color Original;
 
     public GuiColour(Color colour, Mode mode = Mode.Replace) {
-        Original = GUI.color;
+        Original = this is GuiBackground ? GUI.backgroundColor : GUI.color;
         switch(mode) {
             case Mode.Replace: SetColour(colour); break;
             case Mode.Tint: SetColour(Original * colour); break;
