@@ -125,7 +125,7 @@ public class GuiScroll {
         SetFlags(flags);
     }
 
-    public GuiScroll(Vector2 scrollPos) {
+    public GuiScroll(Vector2 scrollPos) : this() {
         SetPosition(scrollPos);
     }
 
