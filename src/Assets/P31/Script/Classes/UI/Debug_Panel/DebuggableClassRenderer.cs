@@ -644,7 +644,7 @@ public class DebuggableClassRenderer : PersistentSingleton<DebuggableClassRender
         }
 
         // Search up the class hierarchy to find a control
-        for (Type type = value.GetType(); type != null; type = type.BaseType)
+        for (Type type = (value != null ? value.GetType() : entry.GetMemberType()); type != null; type = type.BaseType)
         {
             TypeControl control = null;
             if (TypeControls.TryGetValue(type, out control))
@@ -653,7 +653,7 @@ public class DebuggableClassRenderer : PersistentSingleton<DebuggableClassRender
             }
         }
 
-        GUILayout.Label("Don't know how to edit {0} value!".Args(value.GetType()), ErrorLabel);
+        GUILayout.Label("Don't know how to edit {0} value!".Args(value != null ? value.GetType() : entry.GetMemberType()), ErrorLabel);
         return false;
     }
 
