@@ -133,7 +133,7 @@ public static class DateTimeExtensions
   /// <returns>Iso8601 format string of the UTC DateTime.</returns>
   public static string ToIso8601(this DateTime dateTime)
   {
-    return dateTime.ToString(Iso8601Format);
+    return dateTime.ToString(Iso8601Format, CultureInfo.InvariantCulture);
   }
 
   /// <summary>
