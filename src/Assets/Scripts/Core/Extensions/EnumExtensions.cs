@@ -8,7 +8,7 @@ public static class EnumExtensions
 	public static string Description(this Enum value)
 	{
     var field = value.GetType().GetField(value.ToString());
-    var desc = field.GetAttribute<DescriptionAttribute>();
+    var desc = (field != null) ? field.GetAttribute<DescriptionAttribute>() : null;
     return (desc != null) ? desc.Description : value.ToString().Replace("_", " ");
 	}
   
