@@ -500,15 +500,15 @@ public static class StringExtensions
       while (true)
       {
         // Check that the highest bits are set correctly for what we expect is a UTF8-encoded start byte.
-        for (; (byteBuffer[byteIndex] & 0b11000000) == 0b11000000; --byteIndex)
+        for (; (byteBuffer[byteIndex] & 0b11000000) == 0b10000000; --byteIndex)
           ;
 
-        // Point to the next UTF8 start byte, so we have a correct count of available bytes.
-        --byteIndex;
-        if (byteIndex <= byteLimit) break;
-
         // Remove an associated glyph, since we can't use this byte int he string
-        --charLength;
+        charLength -= ((byteBuffer[byteIndex] & 0b11111000) == 0b11110000) ? 2 : 1;
+
+        // Point to the last byte before this glyph, so we have a correct count of available bytes.
+        --byteIndex;
+        if (byteIndex < byteLimit) break;
       }
 
       return original.Substring(0, charLength);
@@ -549,7 +549,7 @@ public static class StringExtensions
 
       if (byteIndex > byteLimit) break;
 
-      ++charLength;
+      charLength += (charDelta == 4) ? 2 : 1;
     }
 
     return original.Substring(0, charLength);
@@ -559,7 +559,7 @@ public static class StringExtensions
   {
     var yield = original;
 
-    var parts = original.Split(oldValues, StringSplitOptions.RemoveEmptyEntries);
+    var parts = original.Split(oldValues, StringSplitOptions.None);
 
     yield = string.Join(newValue, parts);
 
