@@ -6,7 +6,7 @@ public static class TimeSpanExtensions
 {
   public static TimeSpan FromMilliseconds(double value)
   {
-    var ticks = (long)(value * Stopwatch.Frequency);
+    var ticks = (long)(value * TimeSpan.TicksPerMillisecond);
     return TimeSpan.FromTicks(ticks);
   }
 
