@@ -108,6 +108,12 @@ public class DeveloperToolsTests : GameTest
         PlayerLoop.RunFrames(30);
         GUIRecord.Click(GUIRecord.Items.SkipWhile(i => i.Text != "DebugPanelOptions - static").First(i => i.Text == "Pin").Rect.center);
         PlayerLoop.RunFrames(2);
+        // Pinned and unpinned again before the pinned view drew it.
+        for (int n = 0; n < 2; n++)
+        {
+            GUIRecord.Click(GUIRecord.Items.SkipWhile(i => i.Text != "ShaderLods - static").First(i => i.Text == "Pin").Rect.center);
+            PlayerLoop.RunFrames(2);
+        }
         Tap("Chunkier");
         Assert.Equal(1440, SingletonBehaviour<DebugPanel>.Instance.ScreenWidth);
         Commands.Execute("quit", m_output);

@@ -205,6 +205,15 @@ public class DebugPanel : PersistentSingleton<DebugPanel, DebugPanelSettings>
 		{
 			int idx = SingletonBehaviour<DebugPanel>.Instance.DebugSections.IndexOf(matchingSection);
 			SingletonBehaviour<DebugPanel>.Instance.DebugSections.RemoveAt(idx);
+			var instance = SingletonBehaviour<DebugPanel>.Instance;
+			instance.State.OpenSections.RemoveAll(x => x.Target == matchingSection);
+			instance.State.PinnedSections.RemoveAll(x => x.Target == matchingSection);
+			EventBlocker.Region region;
+			if (instance.BlockedRegions != null && instance.BlockedRegions.TryGetValue(matchingSection, out region))
+			{
+				instance.BlockedRegions.Remove(matchingSection);
+				instance.Blocker.RemoveRegion(region);
+			}
 		}
 	}
 
@@ -479,10 +488,13 @@ public class DebugPanel : PersistentSingleton<DebugPanel, DebugPanelSettings>
 
                     panelState.PinnedSections.RemoveAt(pinnedIndex);
 
-                    var bg = BlockedRegions[section];
-                    BlockedRegions.Remove(section);
+                    EventBlocker.Region bg;
+                    if (BlockedRegions.TryGetValue(section, out bg))
+                    {
+                        BlockedRegions.Remove(section);
 
-                    Blocker.RemoveRegion(bg);
+                        Blocker.RemoveRegion(bg);
+                    }
                 }
 
                 SavePinnedSections();
