@@ -149,6 +149,7 @@ public class CarControllerAsyncLoader
 		   }
 
 			owner.StopCoroutine( m_car_controller_loader.Coroutine );
+			m_car_controller_loader = null;
 		}
 
 		if( m_car_controller != null )
@@ -166,6 +167,7 @@ public class CarControllerAsyncLoader
 		   }
 
 			owner.StopCoroutine( m_car_resources_loader.Coroutine );
+			m_car_resources_loader = null;
 		}
 
 		if( m_car_resources != null )
