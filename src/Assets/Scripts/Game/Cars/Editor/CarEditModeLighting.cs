@@ -25,7 +25,7 @@ public class CarEditModeLighting : MonoBehaviour
 	/// </summary>
 	void Update ()
 	{
-		if (LightingNode != null && Visuals != null)
+		if (LightingNode != null && Visuals == null)
 		{
 			if (Application.isPlaying)
 			{
