@@ -376,7 +376,7 @@ public class HutchText : Text
 			for ( int i = 0; i < ellipsisVerts.Count; i++ )
 			{
 				var vert = ellipsisVerts [i];
-				Vector3 position = vert.position / textScaleX + new Vector3 ( lastMaxX + textMaxWidth * pivotX * textScaleX + m_ellipsisKerning, 0, 0 );
+				Vector3 position = vert.position / textScaleX + new Vector3 ( lastMaxX + textMaxWidth * pivotX / textScaleX + m_ellipsisKerning, 0, 0 );
 
 				var vert2 = ellipsisVerts [i];
 				vert2.position = position;
