@@ -198,7 +198,9 @@ public sealed class ZalnoviaPlayerPrefs : HutchSingleton<ZalnoviaPlayerPrefs> {
 
 		if ( g_cloudProvider != null && g_cloudProvider.IsAvailable && g_bUseCloudIfAvailable ) {
 			if ( bUseCloudIfAvailable ) {
-				return g_cloudProvider.HasKey( key );
+				if ( g_cloudProvider.HasKey( key ) || !g_bUseLocalFallThru ) {
+					return g_cloudProvider.HasKey( key );
+				}
 			}
 		}
 
