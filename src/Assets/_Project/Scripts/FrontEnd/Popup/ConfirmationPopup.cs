@@ -22,7 +22,7 @@ public class ConfirmationPopup : ZalnoviaPopupBase<ConfirmationPopup.Data>
 		{
 			m_popupData.m_confirmCallback();
 			
-			Close();
+			base.Close();
 		}
 	}
 
