@@ -76,7 +76,7 @@ public class LevelUpRewardPopup : ZalnoviaPopupBase<LevelUpRewardPopup.Data>
                 }
             }
 
-            if (levelData.m_lootCrateId.IsValid)
+            if (levelData.m_lootCrateId.IsValid && activeRewardIndex < m_levelRewards.Length)
             {
 				m_lootCrate = HutchSingleton<Game>.Get.LootCratesDatabase.GetLootCrateByGuid(levelData.m_lootCrateId);
                 m_levelRewards[activeRewardIndex].gameObject.SetActive(true);
