@@ -140,7 +140,7 @@ public class CarSkillActionTrackingHUD : MonoBehaviour
             }
 
             // work out which actions have started being tracked
-            int new_actions = active ^ m_last_active_tracked_actions;
+            int new_actions = active & ~m_last_active_tracked_actions;
             if ( new_actions != 0 )
             {
                 foreach (CarSkillActionTracking.TrackedAction action in EnumUtils.GetValues<CarSkillActionTracking.TrackedAction>())
