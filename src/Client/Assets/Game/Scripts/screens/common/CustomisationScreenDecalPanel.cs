@@ -102,7 +102,7 @@ public class CustomisationScreenDecalPanel : CustomisationScreenPanelSelectorBas
                 }
 
                 // Build the "no decal" item
-                if (decal_index == customisation_options.m_decals.Count)
+                if (decal_index == customisation_options.m_decals.Count && elements.Count < CustomisationScreenPanelSelectorBase.s_elements_per_row)
                 {
                     elements.Add(new CustomisationScrollItemElementData(
                                     ModelName(),
