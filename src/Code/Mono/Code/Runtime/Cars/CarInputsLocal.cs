@@ -33,6 +33,7 @@ public class CarInputsLocal : CarInputs
                 if (portraitMode)
                 {
                     steer = Mathf.Clamp((pt.x * 2.0f) - 1.0f, -1.0f, 1.0f);
+                    HasSteered = true;
                 }
                 else
                 {
