@@ -21,7 +21,7 @@ public class TextFloat : Text
     private float Value;
     private CharArrayBuilder Chars;
     private string[] NumberStrings; // Used for preferredWidth
-    private List<UIVertex>[] NumberVerts; // 10 stored vertex arrays, one for each digit 0-9 (the decimal point is taken from them too)
+    private List<UIVertex>[] NumberVerts; // 11 stored vertex arrays, one for each digit 0-9 (the decimal point is taken from them too), then the minus sign
     private List<UIVertex> PrefixVerts; // Verts for PrefixText
     private List<UIVertex> SuffixVerts; // Verts for SuffixText
     private readonly UIVertex[] m_TempVerts = new UIVertex[4];
@@ -122,7 +122,7 @@ public class TextFloat : Text
         else
         {
             // Preload font texture with character data we'll use
-            AddChars("0123456789" + DecimalSeparator); // This can change depending on device locale
+            AddChars("0123456789-" + DecimalSeparator); // This can change depending on device locale
             AddChars(PrefixText);
             AddChars(SuffixText);
         }
@@ -239,7 +239,7 @@ public class TextFloat : Text
     private bool RebuildVerts()
     {
         // Set up the vertices we need to draw each character
-        NumberVerts = new List<UIVertex>[10];
+        NumberVerts = new List<UIVertex>[11];
 
         var settings = GetGenerationSettings(rectTransform.rect.size);
 
@@ -279,6 +279,12 @@ public class TextFloat : Text
                 return false;
             }
         }
+
+        // Populate the minus sign
+        cachedTextGenerator.Populate("-", settings);
+        if (NumberVerts == null)
+            return false;
+        NumberVerts[10] = new List<UIVertex>(cachedTextGenerator.verts);
 
         return true;
     }
@@ -404,9 +410,18 @@ public class TextFloat : Text
 
             int vert = toFill.currentVertCount; // Where we'll be adding verts for the current char
             var verts = NumberVerts[digit];
+            int first = i * 4;
+            float shift = 0;
+            if (c == '-' && NumberVerts[10].Count >= 4)
+            {
+                verts = NumberVerts[10];
+                first = 0;
+                shift = NumberVerts[digit][i * 4].position.x - verts[0].position.x;
+            }
             for (int v = 0; v < 4; v++)
             {
-                var vertex = verts[i * 4 + v];
+                var vertex = verts[first + v];
+                vertex.position.x += shift;
                 vertex.position *= verticesToUnits;
                 vertex.position.x += extraOffset.x;
                 vertex.position.y += extraOffset.y;
