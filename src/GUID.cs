@@ -84,8 +84,8 @@ public struct GUID : IComparable, IComparable<GUID>, IEquatable<GUID>
 
     public int CompareTo(GUID g)
     {
-        var bytes1 = m_bytes == null ? k_invalidBytes : m_bytes;
-        var bytes2 = g.m_bytes == null ? k_invalidBytes : g.m_bytes;
+        var bytes1 = m_bytes == null || m_bytes.Length != N ? k_invalidBytes : m_bytes;
+        var bytes2 = g.m_bytes == null || g.m_bytes.Length != N ? k_invalidBytes : g.m_bytes;
         for (var i = 0; i < N; i++)
         {
             if (bytes1[i] != bytes2[i])
@@ -111,8 +111,8 @@ public struct GUID : IComparable, IComparable<GUID>, IEquatable<GUID>
 
     public bool Equals(GUID g)
     {
-        var bytes1 = m_bytes == null ? k_invalidBytes : m_bytes;
-        var bytes2 = g.m_bytes == null ? k_invalidBytes : g.m_bytes;
+        var bytes1 = m_bytes == null || m_bytes.Length != N ? k_invalidBytes : m_bytes;
+        var bytes2 = g.m_bytes == null || g.m_bytes.Length != N ? k_invalidBytes : g.m_bytes;
         for (var i = 0; i < N; i++)
         {
             if (bytes1[i] != bytes2[i])
@@ -123,7 +123,7 @@ public struct GUID : IComparable, IComparable<GUID>, IEquatable<GUID>
 
     public override int GetHashCode()
     {
-        var bytes = m_bytes == null ? k_invalidBytes : m_bytes;
+        var bytes = m_bytes == null || m_bytes.Length != N ? k_invalidBytes : m_bytes;
 
         const int p = 16777619;
         int hash = unchecked((int)2166136261);
