@@ -241,7 +241,8 @@ public class LocalSettings
             value = null;
             return false;
         }
-        List<string> stringList = new List<string>(PlayerPrefs.GetString(key).Split(separator));
+        string stored = PlayerPrefs.GetString(key);
+        List<string> stringList = string.IsNullOrEmpty(stored) ? new List<string>() : new List<string>(stored.Split(separator));
         value = stringList;
 
         return true;
