@@ -409,7 +409,7 @@ public class Hub : EventSubscriber
 				m_heroCars.RemoveAt(index);
 
 				UpdateHeroCarPositions();
-				m_selectedHeroCarIndex = Mathf.Min(m_selectedHeroCarIndex, m_heroCars.Count - 1);
+				m_selectedHeroCarIndex = Mathf.Max(0, Mathf.Min(m_selectedHeroCarIndex, m_heroCars.Count - 1));
 			}
 		}
 	}
@@ -441,11 +441,12 @@ public class Hub : EventSubscriber
 				// The car is already a hero car, swap the order
 				HeroCarData prevSelectedCar = m_heroCars[m_selectedHeroCarIndex];
 				Vector3 prevLocalPosition = prevSelectedCar.CarController.transform.localPosition;
+				Vector3 otherLocalPosition = m_heroCars[index].CarController.transform.localPosition;
 				m_heroCars[m_selectedHeroCarIndex] = m_heroCars[index];
 				m_heroCars[index] = prevSelectedCar;
 
-				m_heroCars[m_selectedHeroCarIndex].CarController.transform.localPosition = m_heroCars[index].CarController.transform.localPosition;
-				m_heroCars[index].CarController.transform.localPosition = prevLocalPosition;
+				m_heroCars[m_selectedHeroCarIndex].CarController.transform.localPosition = prevLocalPosition;
+				m_heroCars[index].CarController.transform.localPosition = otherLocalPosition;
 			}
 		}
 	}
