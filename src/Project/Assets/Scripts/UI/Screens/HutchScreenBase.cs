@@ -498,7 +498,7 @@ public class HutchScreenBase : MonoBehaviour, IScreenEventListener, IRapidAction
 			}
 			case BackActionType.PreviousScreen:
 			{
-				if ((m_source != ScreenNames.None || m_sourceObj != null))
+				if ((Source != ScreenNames.None || m_sourceObj != null))
 				{
 					Close();
 					EventRouter.Global.RouteEvent(WelnoDexEventCode.Back);
