@@ -186,6 +186,8 @@ public static class MemberDescription
     {
         string protection = (field.IsPublic) ? "public" :
                             (field.IsPrivate) ? "private" : 
+                            (field.IsAssembly) ? "internal" :
+                            (field.IsFamilyOrAssembly) ? "protected internal" :
                             "protected";
         string stateSpecifier = (field.IsLiteral) ? " const" : 
                                ((field.IsStatic) ? " static" : 
@@ -429,8 +431,8 @@ public static class MemberDescription
         string[] arr = new string[2] { string.Empty, string.Empty };
         if (accessor != null)
         {
-            isPublic = accessor.IsPublic;
-            isProtected = (!isPublic) && (!accessor.IsPrivate);
+            isPublic = isPublic || accessor.IsPublic;
+            isProtected = (!isPublic) && (isProtected || !accessor.IsPrivate);
             isStatic = accessor.IsStatic;
 
             // Compile the information for the property's accessors.
@@ -464,6 +466,10 @@ public static class MemberDescription
         if (method.IsFamilyOrAssembly)
         {
             return "protected internal";
+        }
+        if (method.IsFamilyAndAssembly)
+        {
+            return "private protected";
         }
         if (method.IsPrivate)
         {
