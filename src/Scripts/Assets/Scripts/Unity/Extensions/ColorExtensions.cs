@@ -2,7 +2,7 @@ using UnityEngine;
 
 public static class ColorExtensions
 {
-	public static void Alpha(this Color colour, float alpha)
+	public static void Alpha(this ref Color colour, float alpha)
 	{
 		colour.a = (colour.a * alpha);
 	}
