@@ -105,13 +105,13 @@ public static class TimeZoneInfoExtensions
 
 		while (true)
 		{
-			if (start >= n)
+			if (start == 0 || start > n)
 			{
 				start -= delta;
 			}
 			else
 			{
-				var rule = rules[start];
+				var rule = rules[start - 1];
 				if (rule.DateStart > dateTime)
 				{
 					start -= delta;
