@@ -12,7 +12,7 @@ public static class TypeExtensions
 	{
 		if (sourceType.IsAssignableTo<TTarget>())
 		{
-			return (TTarget) Convert.ChangeType(value, typeof(TTarget));
+			return (TTarget) value;
 		}
 
 		var implicitConverter = sourceType.GetImplicitConverter(typeof(TTarget));
