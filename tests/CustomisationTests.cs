@@ -174,6 +174,8 @@ public class CustomisationTests : GameTest
         Assert.Equal(-0.5f, Customisation.Variant().RearWheelOffsets.y, 3);
         Tap("ResetButton");
         WaitForFrontRideHeight(-0.35f);
+        PlayerLoop.RunFrames(1);
+        Assert.Contains("\"EQUIPPED\"", Show());
         Assert.Equal(-0.35f, Customisation.Variant().RearWheelOffsets.y, 3);
         Assert.Equal(-0.35f, Current.GetCurrentCar().Customisation.m_front_ride_height, 3);
         Assert.Empty(m_errors);

@@ -282,9 +282,10 @@ public class CustomisationScreen : HutchScreenBase
         if(m_customisation_preview_records != m_customisation_current_profile_records)
         {
             float target_height = m_customisation_current_profile_records.m_front_ride_height;
-            m_customisation_current_profile_records.m_front_ride_height = m_current_ride_height;
-            m_customisation_current_profile_records.m_rear_ride_height = m_current_ride_height;
-            m_car_customisation.SetRecords(m_customisation_current_profile_records.Clone());
+            CarCustomisationRecords reset_records = m_customisation_current_profile_records.Clone();
+            reset_records.m_front_ride_height = m_current_ride_height;
+            reset_records.m_rear_ride_height = m_current_ride_height;
+            m_car_customisation.SetRecords(reset_records);
             m_customisation_preview_records = m_car_customisation.Records().Clone();
 
             m_target_normalised_ride_height = ConvertHeightToNormalisedHeight(target_height);
