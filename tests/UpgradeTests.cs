@@ -101,6 +101,16 @@ public class UpgradeTests : GameTest
         Assert.Equal(1, Intake.Level);
         Assert.False(Intake.DeliveringNextLevel);
         Assert.Equal(Save.kInitialCash, Current.Cash);
+
+        // The panel's countdown stops: the level-up is told at most once more, not each second.
+        int levelUps = 0;
+        EventRouter.Global.Subscribe(() => levelUps++, GameEventCode.Upgrades_StageLevelUp);
+        for (int i = 0; i < 3; i++)
+        {
+            System.Threading.Thread.Sleep(1100);
+            PlayerLoop.RunFrames(2);
+        }
+        Assert.InRange(levelUps, 0, 1);
         Assert.Empty(m_errors);
     }
 

@@ -259,6 +259,7 @@ public class UpgradeLevel : MonoBehaviour
 				m_nextUpdate = m_nextUpdate.AddSeconds( 1 );
 				if( !IsDeliveringUpgrade() )
 				{
+					m_delivering = false;
 					UpdateValues();
 					EventRouter.Global.RouteEvent( GameEventCode.Upgrades_StageLevelUp, m_upgradeType );
 				}
