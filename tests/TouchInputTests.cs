@@ -34,6 +34,7 @@ public class TouchInputTests : GameTest
         PlayerLoop.RunFrames(60);
         Transform camera = Camera.main.transform;
         Vector3 start = camera.position;
+        Assert.Equal(WorldMap.Get.WorldMapCamera.ZoomMinTargetDist, start.y / -camera.forward.y, 1);
 
         Execute("drag WorldMapScreen -400 0");
         Assert.True(camera.position.x > start.x + 1f, "not panned: " + camera.position);

@@ -95,7 +95,7 @@ public class WorldMapCamera : TouchCameraBase
             float distToLookAtPoint = basePos.y - LookAtPoint.y;
 
             Vector3 camEuler = Camera.transform.eulerAngles;
-            float distForward = Mathf.Tan(camEuler.x) * distToLookAtPoint;
+            float distForward = distToLookAtPoint / Mathf.Tan(camEuler.x * Mathf.Deg2Rad);
 	
             ZoomTargetDist = Mathf.Sqrt(distToLookAtPoint * distToLookAtPoint + distForward * distForward);
             ZoomVel = Mathf.Clamp(ZoomVel, (ZoomTargetDist - ZoomMaxTargetDist) / ZoomClampDamping, (ZoomTargetDist - ZoomMinTargetDist) / ZoomClampDamping);
