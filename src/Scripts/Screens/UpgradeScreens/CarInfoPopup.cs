@@ -86,6 +86,9 @@ public class CarInfoPopup : ZalnoviaPopupBase<CarInfoPopup.Data>
             GUID savedCarID = this.m_popupData.SavedCarID;
             GUID carDataGuid = this.m_popupData.CarDataGuid;
 
+            this.m_savedCar = null;
+            this.m_carData = null;
+
             if (savedCarID.IsValid)
             {
                 this.m_savedCar = HutchSaveManager<Save>.Current.GetCarByID(savedCarID);
@@ -94,7 +97,7 @@ public class CarInfoPopup : ZalnoviaPopupBase<CarInfoPopup.Data>
                     this.m_carData = CarDatabase.GetByGuid(this.m_savedCar.CarDataGuid); // use the saved car first
                 }
             }
-            else if (carDataGuid.IsValid)
+            if (this.m_carData == null && carDataGuid.IsValid)
             {
                 this.m_carData = CarDatabase.GetByGuid(carDataGuid); // otherwise ues the car data
             }
