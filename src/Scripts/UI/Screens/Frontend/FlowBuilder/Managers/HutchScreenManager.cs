@@ -802,7 +802,25 @@ public class HutchScreenManager : EventSubscriber, ICloneAndDeprecate
         {
             if(m_dict[request.m_resourceIndex].LoadRequested == true)
             {
-                return;
+                if(request.m_openOnLoad == false)
+                {
+                    return;
+                }
+
+                for(int i = 0 ; i < m_loadingQueue.Count; ++i)
+                {
+                    if(m_loadingQueue[i].m_resourceIndex == request.m_resourceIndex)
+                    {
+                        if(m_loadingQueue[i].m_openOnLoad == false)
+                        {
+                            request.SetAsyncRequest(Resources.LoadAsync(request.m_path));
+                            m_loadingQueue[i] = request;
+                            GestureController.WaitingForScreens = true;
+                        }
+
+                        return;
+                    }
+                }
             }
             else
             {
