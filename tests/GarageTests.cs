@@ -179,6 +179,9 @@ public class GarageTests : GameTest
         Execute("tap CarInventoryPopup/CloseButton");
 
         Save.CarSaveData gt = Current.AddCar(CarDatabase.GetByModel("Ford_GT_2017"));
+        // The current car is listed after the one sold, and stays current.
+        Save.CarSaveData camaro = Current.AddCar(CarDatabase.GetByModel("Chevrolet_Camaro_SS_1969"));
+        Current.CurrentCarIndex = 2;
         OpenInventory();
         Execute("tap Tier2");
         Execute("tap CarItem(Clone)");
@@ -187,7 +190,8 @@ public class GarageTests : GameTest
         Assert.Contains("\"$10000\"", Show());
         Execute("tap SellButton");
 
-        Assert.Equal(new[] { mustang }, Current.Cars);
+        Assert.Equal(new[] { mustang, camaro }, Current.Cars);
+        Assert.Same(camaro, Current.GetCurrentCar());
         Assert.Equal(Save.kInitialCash + CarDatabase.GetByModel("Ford_GT_2017").SaleCost, Current.Cash);
         Assert.DoesNotContain("popup", Show());
     }

@@ -478,6 +478,10 @@ public class Save : ZalnoviaSaveRoot
                         list[i].InUse = false;
                         list[i].CarIndex = 0;
                     }
+                    else if (list[i].CarIndex > index)
+                    {
+                        --list[i].CarIndex;
+                    }
                 }
             }
 
@@ -487,6 +491,10 @@ public class Save : ZalnoviaSaveRoot
             if (index == CurrentCarIndex)
             {
                 CurrentCarIndex = Mathf.Min(CurrentCarIndex, Cars.Count - 1);
+            }
+            else if (index < CurrentCarIndex)
+            {
+                --CurrentCarIndex;
             }
 
             Info("Removed {0} from save", savedCarID);
