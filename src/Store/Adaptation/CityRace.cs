@@ -249,7 +249,7 @@ public class RaceController : MonoBehaviour
             OpponentCars = new CarController[RaceEvent.NumOpponents];
             for (int i = 0; i < RaceEvent.NumOpponents; i++)
             {
-                CarVariant opponentVariant = RaceEvent.OpponentCarVariants[variantOrder[i] % RaceEvent.OpponentCarVariants.Length];
+                CarVariant opponentVariant = RaceEvent.OpponentCarVariants[variantOrder[i % variantOrder.Count] % RaceEvent.OpponentCarVariants.Length];
                 float gridDistance = (RaceEvent.NumOpponents - i) * RaceEvent.OpponentGridSpacing + RaceEvent.SplineStartDist;
                 float laneOffset = (i % 2 - 0.5f) * RaceEvent.OpponentGridWidth;
                 float gridFraction = RaceEvent.NumOpponents < 2 ? 1f : (float)i / (float)(RaceEvent.NumOpponents - 1);
