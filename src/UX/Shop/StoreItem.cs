@@ -20,11 +20,15 @@ public class StoreItem : MonoBehaviour
         m_title.text = iap.m_sTitle;
         m_iap_id = iap.m_sProductIdentifier;
         m_layout = layout;
+        if(isActiveAndEnabled)
+        {
+            OnEnable();
+        }
     }
 
     private void OnEnable()
     {
-        if(m_image != null)
+        if(m_image != null && m_iap_id != null)
         {
             var color = Color.white;
             color.a = 0.0f;
