@@ -261,7 +261,7 @@ public class PixelRegion
   /// </summary>
   public void Clear(Color colour)
   {
-    Fill(Area, colour);
+    Fill(colour);
   }
 
   public void Text(char text, int x, int y, Color fg, Color bg, bool blend = false)
