@@ -147,6 +147,17 @@ public abstract class ProfilerReporter<TSample, TTime> : ProfilerReporter
   {
     if (SupportedPlatform)
     {
+      if (RenderThreadDie)
+      {
+        // Restart the render thread stopped when disabled.
+        RenderThread.Join();
+        RenderThreadDie = false;
+        RenderStarted = false;
+        RenderFinished = false;
+        RenderThread = new Thread(RenderWorker);
+        RenderThread.Start();
+      }
+
       EndOfFrameRoutine = StartCoroutine(EndOfFrame());
     }
   }
