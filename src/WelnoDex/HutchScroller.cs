@@ -1505,12 +1505,12 @@ public class HutchScrollRect : UIBehaviour
                 {
                     case ShortAlignment.Middle:
                         m_components.m_content.anchoredPosition = !m_isHorizontal ?
-                              new Vector2(0, selLength / 2 - m_viewportSize / 2) :
+                              new Vector2(0, -selLength / 2 - m_viewportSize / 2) :
                               new Vector2(-selLength / 2 + m_viewportSize / 2, 0);
                         break;
                     case ShortAlignment.RightOrBottom:
                         m_components.m_content.anchoredPosition = !m_isHorizontal ?
-                            new Vector2(0, selLength - m_viewportSize + m_padding) :
+                            new Vector2(0, -selLength - m_viewportSize + m_padding) :
                             new Vector2(-selLength + m_viewportSize - m_padding, 0);
                         break;
                 }
