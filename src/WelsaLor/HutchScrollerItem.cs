@@ -207,7 +207,7 @@ public class HutchScrollerItem : UIBehaviour, IItemEventListener, ICloneAndDepre
       else m_itemText.text = string.Format(m_itemTextFormat, index + 1);
     }
     
-    m_sizeDelta = new Vector2(RectTransform.sizeDelta.x, RectTransform.sizeDelta.y);
+    if (!m_isExpanded) m_sizeDelta = new Vector2(RectTransform.sizeDelta.x, RectTransform.sizeDelta.y);
     if (m_isExpanded)
     {
       ToggleExpanded();
