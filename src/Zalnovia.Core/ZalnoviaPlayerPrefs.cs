@@ -113,7 +113,7 @@ public sealed class Prefs : IEnumerable<KeyValuePair<string, object>>
     public void SetInt(string key, int val) { SetValue(key, val); }
     public void SetBool(string key, bool val) { SetValue(key, val); }
     public void SetFloat(string key, float val) { SetValue(key, val); }
-    public void SetString(string key, string val) { SetValue(key, val); }
+    public void SetString(string key, string val) { SetValue(key, val ?? ""); }
 
     public bool HasKey(string key)
     {
