@@ -232,6 +232,11 @@ public class HUD : HutchScreenBase
 			}
 		}
 		
+		if( !RaceController.Exists )
+		{
+			return;
+		}
+
 		if(RaceController.ManuallyTriggerRaceStart)
 		{
 			// dev control while race is waiting 
