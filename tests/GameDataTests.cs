@@ -118,5 +118,11 @@ public class GameDataTests : GameTest
         levelling.AddXP(levelling.GetXPToNextLevel(0));
         Assert.Equal(1, save.Level);
         Assert.Equal(60, save.XP);
+
+        // At the top level, XP is kept and the level stays.
+        save.Level = levelling.GetMaxLevel();
+        levelling.AddXP(100);
+        Assert.Equal(levelling.GetMaxLevel(), save.Level);
+        Assert.Equal(160, save.XP);
     }
 }

@@ -63,6 +63,8 @@ public class Levelling : MonoBehaviour
         Save local = HutchSaveManager<Save>.Current;
 
         local.XP += amount;
+        if (local.Level >= GetMaxLevel())
+            return;
         int level = GetXPToNextLevel(local.Level);
         if (local.XP >= level)
         {
