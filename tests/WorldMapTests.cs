@@ -41,6 +41,11 @@ public class WorldMapTests : GameTest
     public void TheWorldMapListsTheFirstTiersEventsWithOnlyTheTutorialRaceOpen()
     {
         StartPlayer();
+        // Three easy money races in the last hour lock it until the hour has passed.
+        for (int i = 0; i < 3; i++)
+        {
+            Current.LogRestrictionRaceForTier(1, "EasyMoney");
+        }
         OpenMap();
 
         string shown = Show();
@@ -51,6 +56,17 @@ public class WorldMapTests : GameTest
         }
         Assert.DoesNotContain("GT Gina", shown);
         Assert.Single(Regex.Matches(shown, Regex.Escape("[button] " + k_marker)));
+        Assert.Matches(new Regex("\"00:59:[0-9]{2}\""), shown);
+        try
+        {
+            TimeUtils.Offset = System.TimeSpan.FromHours(1);
+            PlayerLoop.RunFrames(70);
+            Assert.DoesNotMatch(new Regex("\"00:[0-9]{2}:[0-9]{2}\""), Show());
+        }
+        finally
+        {
+            TimeUtils.Offset = System.TimeSpan.Zero;
+        }
         Assert.Empty(m_errors);
     }
 

@@ -338,6 +338,7 @@ public class RaceEventElement : MonoBehaviour
             switch (raceEventType)
             {
                 case RaceEventType.Daily:
+                case RaceEventType.EasyMoney:
                 case RaceEventType.DoublePayout:
                     {
                         // Check whether we need to update
