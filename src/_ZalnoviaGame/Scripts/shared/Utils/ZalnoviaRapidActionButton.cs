@@ -191,7 +191,7 @@ public class ZalnoviaRapidActionButton : ZalnoviaEventTrigger, ICloneAndDeprecat
             if (ActionHasCooldown())
             {
                 m_isCoolingDown = Time.time <= m_nextTrigger;
-                if (m_hasParentScreen && m_isPressed && m_cooldownTime > 0f)
+                if (m_hasParentScreen && m_isPressed && m_interactable && m_cooldownTime > 0f)
                 {
                     CheckNextTrigger();
                 }
@@ -232,6 +232,7 @@ public class ZalnoviaRapidActionButton : ZalnoviaEventTrigger, ICloneAndDeprecat
         {
             m_parentScreen = null;
             FindParentScreen();
+            m_hasParentScreen = m_parentScreen != null;
         }
         m_parentCanvas = GetComponentInParent<Canvas>();
     }
@@ -261,7 +262,7 @@ public class ZalnoviaRapidActionButton : ZalnoviaEventTrigger, ICloneAndDeprecat
     }
     public override void OnPointerEnter(PointerEventData eventData)
     {
-        if (Input.GetMouseButton(0) && GestureController.CanDrag)
+        if (m_interactable && Input.GetMouseButton(0) && GestureController.CanDrag)
         {
             SetPressed(true);
         }
@@ -463,6 +464,7 @@ public class ZalnoviaRapidActionButton : ZalnoviaEventTrigger, ICloneAndDeprecat
     }
     private void SetPressed(bool isPressed)
     {
+        var wasPressed = m_isPressed;
         m_isPressed = isPressed;
         var customAction = m_actionType.Value == RapidActionType.Custom ? m_customActionString : null;
         if (isPressed)
@@ -509,7 +511,7 @@ public class ZalnoviaRapidActionButton : ZalnoviaEventTrigger, ICloneAndDeprecat
                     }
             }
         }
-        else if (m_interactable)
+        else if (m_interactable || wasPressed)
         {
             PlaySound(m_buttonUpSound.Value);
             if (m_hasParentScreen)
