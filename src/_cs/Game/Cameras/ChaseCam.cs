@@ -112,6 +112,10 @@ public class ChaseCam : MonoBehaviour
 		m_target = target;
 		m_fov_tween = 0.0f;
 
+		// Any shake coroutine was stopped when the object was deactivated
+		m_active_camera_shake = null;
+		m_camera_shake_coroutine = null;
+
 		if(m_noise_component != null) {
 			m_noise_component.enabled = false;
 		}
