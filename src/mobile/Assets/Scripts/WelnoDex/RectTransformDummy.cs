@@ -75,7 +75,7 @@ public class RectTransformDummy : MonoBehaviour
 
 	void Update()
 	{
-		if(m_rectTransform.hasChanged && m_target != null)
+		if(m_target != null && m_rectTransform.hasChanged)
 		{
 			Sync();
 		}else if(m_syncColorOnFrame && m_hasGraphic)
