@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J26, J27: the customisation screen from the garage, each car's options from the customisation tables, the
+// The customisation screen from the garage, each car's options from the customisation tables, the
 // choices previewed on the car's variant, bought with cash, equipped and kept in the save.
 public class CustomisationTests : GameTest
 {

@@ -5,7 +5,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// J1, J8 to J10 and the store: the game's start into the garage, the save, fuel, purchases and the store's
+// The game's start into the garage, the save, fuel, purchases and the store's
 // currency protection.
 public class GameCoreTests : GameTest
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J11 to J13: the spreadsheet tables, the game's settings assets and its databases, loaded from the shipped data.
+// The spreadsheet tables, the game's settings assets and its databases, loaded from the shipped data.
 public class GameDataTests : GameTest
 {
     [Fact]

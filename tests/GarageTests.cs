@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// J14 to J20, the garage, from the Player's start: its buttons, the hub's hero cars and camera, the car
+// The garage, from the Player's start: its buttons, the hub's hero cars and camera, the car
 // inventory with its filters and the car sale, car selection, fuel, and the car images.
 public class GarageTests : GameTest
 {

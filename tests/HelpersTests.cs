@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// J7: the helpers the rest of the game calls.
+// The helpers the rest of the game calls.
 public class HelpersTests : GameTest
 {
     [Fact]

@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// J24 and J25, upgrades and augments, from the Player's start: the garage's upgrade button opens the upgrade
+// Upgrades and augments, from the Player's start: the garage's upgrade button opens the upgrade
 // screen, whose upgrade button starts, or skips with gold, the shown type's next stage; its slots take augments.
 public class UpgradeTests : GameTest
 {

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// J28 to J32: the world map, the race popups and the race start, entry criteria and levelling, from the
+// The world map, the race popups and the race start, entry criteria and levelling, from the
 // Player's start in the garage.
 public class WorldMapTests : GameTest
 {
