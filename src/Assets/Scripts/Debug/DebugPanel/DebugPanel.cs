@@ -208,12 +208,7 @@ public class DebugPanel : PersistentSingleton<DebugPanel, DebugPanelSettings>
 			var instance = SingletonBehaviour<DebugPanel>.Instance;
 			instance.State.OpenSections.RemoveAll(x => x.Target == matchingSection);
 			instance.State.PinnedSections.RemoveAll(x => x.Target == matchingSection);
-			EventBlocker.Region region;
-			if (instance.BlockedRegions != null && instance.BlockedRegions.TryGetValue(matchingSection, out region))
-			{
-				instance.BlockedRegions.Remove(matchingSection);
-				instance.Blocker.RemoveRegion(region);
-			}
+			instance.RemoveBlockedRegion(matchingSection);
 		}
 	}
 
@@ -488,13 +483,7 @@ public class DebugPanel : PersistentSingleton<DebugPanel, DebugPanelSettings>
 
                     panelState.PinnedSections.RemoveAt(pinnedIndex);
 
-                    EventBlocker.Region bg;
-                    if (BlockedRegions.TryGetValue(section, out bg))
-                    {
-                        BlockedRegions.Remove(section);
-
-                        Blocker.RemoveRegion(bg);
-                    }
+                    RemoveBlockedRegion(section);
                 }
 
                 SavePinnedSections();
@@ -880,6 +869,16 @@ public class DebugPanel : PersistentSingleton<DebugPanel, DebugPanelSettings>
         var result = Settings.GetStringList("PinnedSections");
         Info("Loaded {0}", result.Count.Item("pinned section"));
         return result;
+    }
+
+    private void RemoveBlockedRegion(DebugSection section)
+    {
+        EventBlocker.Region region;
+        if (BlockedRegions != null && BlockedRegions.TryGetValue(section, out region))
+        {
+            BlockedRegions.Remove(section);
+            Blocker.RemoveRegion(region);
+        }
     }
 
     private void SavePinnedSections()
