@@ -77,6 +77,12 @@ public struct GUID : IComparable, IComparable<GUID>, IEquatable<GUID>
         return m_bytes == null || m_bytes.Length != N ? new Guid().ToString() : new Guid(m_bytes).ToString("D");
     }
 
+    // The bytes compared and hashed: any that are not a whole GUID count as the invalid one.
+    private static byte[] ValidBytes(byte[] bytes)
+    {
+        return bytes == null || bytes.Length != N ? k_invalidBytes : bytes;
+    }
+
     public int CompareTo(object o)
     {
         return CompareTo((GUID)o);
@@ -84,8 +90,8 @@ public struct GUID : IComparable, IComparable<GUID>, IEquatable<GUID>
 
     public int CompareTo(GUID g)
     {
-        var bytes1 = m_bytes == null || m_bytes.Length != N ? k_invalidBytes : m_bytes;
-        var bytes2 = g.m_bytes == null || g.m_bytes.Length != N ? k_invalidBytes : g.m_bytes;
+        var bytes1 = ValidBytes(m_bytes);
+        var bytes2 = ValidBytes(g.m_bytes);
         for (var i = 0; i < N; i++)
         {
             if (bytes1[i] != bytes2[i])
@@ -111,8 +117,8 @@ public struct GUID : IComparable, IComparable<GUID>, IEquatable<GUID>
 
     public bool Equals(GUID g)
     {
-        var bytes1 = m_bytes == null || m_bytes.Length != N ? k_invalidBytes : m_bytes;
-        var bytes2 = g.m_bytes == null || g.m_bytes.Length != N ? k_invalidBytes : g.m_bytes;
+        var bytes1 = ValidBytes(m_bytes);
+        var bytes2 = ValidBytes(g.m_bytes);
         for (var i = 0; i < N; i++)
         {
             if (bytes1[i] != bytes2[i])
@@ -123,7 +129,7 @@ public struct GUID : IComparable, IComparable<GUID>, IEquatable<GUID>
 
     public override int GetHashCode()
     {
-        var bytes = m_bytes == null || m_bytes.Length != N ? k_invalidBytes : m_bytes;
+        var bytes = ValidBytes(m_bytes);
 
         const int p = 16777619;
         int hash = unchecked((int)2166136261);
