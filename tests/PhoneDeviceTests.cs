@@ -23,6 +23,8 @@ public class PhoneDeviceTests : GameTest
         EtceteraAndroid.Email email = Assert.Single(EtceteraAndroid.emailsComposed);
         Dictionary<string, object> metadata = (Dictionary<string, object>)Json.decode(File.ReadAllText(email.attachmentFilePath));
         Assert.Equal(SystemInfo.deviceModel, metadata["manufacturer"] + " " + metadata["model"]);
+        // "Android OS 10 / API-29": the version is the major number alone, without the API level.
+        Assert.Equal(10f, HutchCore.g_fOSVersion);
     }
 
     [Fact]
