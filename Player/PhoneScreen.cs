@@ -117,6 +117,7 @@ public static class PhoneScreen
         int nth;
         bool counted = Counted(ref path, out nth);
         GameObject found = null;
+        int ends = 0;
         foreach (Transform t in InShowOrder())
         {
             HutchScreenBase screen = t.GetComponentInParent<HutchScreenBase>();
@@ -131,7 +132,7 @@ public static class PhoneScreen
             }
             if (full.EndsWith("/" + path))
             {
-                found = found == null ? t.gameObject : null;
+                found = ++ends == 1 ? t.gameObject : null;
             }
         }
         return found;

@@ -17,6 +17,9 @@ public class PlayerTests : GameTest
         Assert.Equal(12, Time.frameCount);
         Assert.True(Commands.Execute("jump", output));
         Assert.Contains("unknown command: jump", output.ToString());
+        // The garage's Upgrades, Customise and Shop buttons each hold a cooldownGauge: a name that several objects end is no object.
+        Assert.True(Commands.Execute("frames 50", output));
+        Assert.Null(PhoneScreen.Find("cooldownGauge"));
         Assert.False(Commands.Execute("quit", output));
         Assert.True(PlayerLoop.QuitRequested);
     }
