@@ -97,6 +97,22 @@ public class ScreenFlowTests : GameTest
         Assert.False(manager.IsPopupOpen(PopupNames.MessagePopup));
         Assert.DoesNotContain("MessagePopup", Show());
         Assert.True(manager.IsScreenOpen(ScreenNames.CarScreen));
+
+        // With an animation of its own, shown to its end, the popup's canvas stays until its out state has played.
+        Route(WelnoDexEventCode.OpenPopup, new object[] { PopupNames.MessagePopup, new MessagePopup.Data("SHOP", "Not enough cash.") });
+        MessagePopup popup = Object.FindObjectOfType<MessagePopup>();
+        RuntimeAnimatorController controller = ScriptableObject.CreateInstance<RuntimeAnimatorController>();
+        controller.m_States = new[]
+        {
+            new RuntimeAnimatorController.State { m_Name = "Shown", m_Transitions = new[] { new RuntimeAnimatorController.Transition { m_To = "Hidden", m_When = "TransitionOut" } } },
+            new RuntimeAnimatorController.State { m_Name = "Hidden" },
+        };
+        popup.GetComponent<Animator>().runtimeAnimatorController = controller;
+        popup.GetComponent<HutchAnimatedUI>().FastForward("Shown");
+        Execute("tap MessagePopup/CloseButton");
+        Assert.True(popup.GetComponentInChildren<Canvas>().enabled);
+        PlayerLoop.RunFrames(70);
+        Assert.False(popup.GetComponentInChildren<Canvas>().enabled);
     }
 
     [Fact]

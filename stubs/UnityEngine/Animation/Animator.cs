@@ -121,6 +121,9 @@ namespace UnityEngine
             return new AnimatorStateInfo { m_normalizedTime = m_stateTime / k_stateLength };
         }
 
+        // Transitions are taken at once, in the frame driver's step.
+        public bool IsInTransition(int layerIndex) { return false; }
+
         public void Update(float deltaTime)
         {
             Advance();

@@ -10,6 +10,7 @@ public class HutchAnimatedUI : MonoBehaviour
 {
 	private Animator m_animator;
 	private Action m_onTransitionEnd;
+	private bool m_triggerPending;
 
 	private Animator Animator
 	{
@@ -25,12 +26,13 @@ public class HutchAnimatedUI : MonoBehaviour
 
 	private void Update()
 	{
-		if (m_onTransitionEnd != null && (Animator.runtimeAnimatorController == null || Animator.GetCurrentAnimatorStateInfo(0).normalizedTime >= 1f))
+		if (m_onTransitionEnd != null && (Animator.runtimeAnimatorController == null || (!m_triggerPending && !Animator.IsInTransition(0) && Animator.GetCurrentAnimatorStateInfo(0).normalizedTime >= 1f)))
 		{
 			Action onTransitionEnd = m_onTransitionEnd;
 			m_onTransitionEnd = null;
 			onTransitionEnd();
 		}
+		m_triggerPending = false;
 	}
 
 	public void SetTrigger(string trigger, Action onTransitionEnd = null)
@@ -38,6 +40,7 @@ public class HutchAnimatedUI : MonoBehaviour
 		WakeAnimator();
 		Animator.SetTrigger(trigger);
 		m_onTransitionEnd = onTransitionEnd;
+		m_triggerPending = true;
 	}
 
 	public void ResetTrigger(string trigger)
